@@ -1,0 +1,58 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.ServerApplication;
+using Welririx.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Events;
+using Welririx.UI.Web.Exceptions;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.CDR.Use
+{
+	/// <summary>
+	/// Code-behind for the application details grid; it declares only the grid and its columns, and
+	/// has no logic of its own in this file.
+	/// </summary>
+	public class UseInspectionApplicationDetails : System.Web.UI.UserControl
+	{
+        protected GridColumn gcKey;
+        protected GridColumn gridColumn1;
+        protected Grid gridApplicationDetails;
+	
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+
+		#region Page Init Method
+
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			// InitializeComponent runs first so the empty Load handler is attached before base
+			// initialization.
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
