@@ -5,9 +5,7 @@ namespace Welririx.CDR.Use
 	using Welririx.Core.AccessControl;
 	using Welririx.Core.Business;
 	using Welririx.Core.Data;
-	using Welririx.Core.ServerAppletTransport;
 	using Welririx.Resources;
-	using Welririx.Security.Cryptography.EncryptionServices;
 	using Welririx.UI.Web;
   using Welririx.UI.Web.Events;
   using Welririx.UI.Web.Controls;
@@ -268,8 +266,8 @@ namespace Welririx.CDR.Use
 					string strInspType = "";
 					string strInspDesc = "";
 					
-					strInspType = (string)GetControlValContaining("ebInspectionType");
-					strInspDesc = (string)GetControlValContaining("ebInspectionDescription");
+					strInspType = (string)GetControlValueContaining("ebInspectionType");
+					strInspDesc = (string)GetControlValueContaining("ebInspectionDescription");
 
 					objUseInspection.UseApplication.ApplicationNumber = (string)GetControlValue("ebApplicationNumber");
 					((BusinessObject) objUseInspection.UseApplication).LoadByID();
@@ -325,7 +323,7 @@ namespace Welririx.CDR.Use
 						// A partial or reschedule result opens the re-inspection dialog and
 						// returns early; the save resumes through OnReInspectionOkay with SaveInsp
 						// set to "true".
-						if (mbInspReIns || objUseInspection.InspectionResult.ResultAction == UseInspectionResultAction.ReSchedule)
+						if (mbInspReIns || objUseInspection.InspectionResult.ResultAction == UseInspectionResultAction.Reschedule)
 						{
 							mResult += OpenModalWindow(PagePath + "/UseReInspection.aspx", 700, 636, "Schedule Re-Inspection");
 							return mResult;
@@ -608,8 +606,8 @@ namespace Welririx.CDR.Use
 			//
 			// Get the old values
 			//
-			strInspType = (string)GetControlValContaining("ebInspectionType");
-			strInspDesc = (string)GetControlValContaining("ebInspectionDescription");
+			strInspType = (string)GetControlValueContaining("ebInspectionType");
+			strInspDesc = (string)GetControlValueContaining("ebInspectionDescription");
 
 			// get a handle to the component associated with this view
 			IInspection objUseInspection = (IInspection)CompList.GetByID(m_UseInspection);

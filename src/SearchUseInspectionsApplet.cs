@@ -1,34 +1,15 @@
 using System;
 using System.Collections;
 using Welririx.Core;
-using Welririx.Core.Configuration;
 using Welririx.Core.Data;
-using Welririx.Core.Message;
-using Welririx.Message;
-using Welririx.Core.Metadata;
-using Welririx.Core.Property;
-using Welririx.Core.ServiceProvisioning;
-using Welririx.Core.Utilities;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Content;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Html;
-using Welririx.CDR.Classlib;
-using Welririx.CDR.Classlib.UseMessageHandler;
-using Welririx.CDR.Classlib.SearchSetup;
-using Welririx.CDR.Map;
 using Welririx.Search;
 
 using Core = Welririx.Core;
-using Message = Welririx.Core.Message;
-using Metadata = Welririx.Core.Metadata;
-using Property = Welririx.Core.Property;
 using Data = Welririx.Core.Data;
-using Framework = Welririx.UI.Web.Content.Framework;
-using Html = Welririx.UI.Web.Html;
 using Welririx.CDR;
 using Welririx.CDR.Use;
-using Welririx.Message.MessageBroker;
 
 namespace Welririx.CDR.Use
 {

@@ -5,8 +5,6 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Welririx.CDR.Classlib;
-using Welririx.CDR.Classlib.Util;
 
 namespace Welririx.CDR.Use 
 {

@@ -6,12 +6,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Welririx.Core;
-using Message = Welririx.Core.Message;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Content;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Html;
-using Welririx.CDR.Classlib;
 
 namespace Welririx.CDR.Use
 {

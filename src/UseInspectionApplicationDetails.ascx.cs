@@ -8,11 +8,9 @@ using System.Web.UI.HtmlControls;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.ServerApplication;
-using Welririx.Data;
+using static Welririx.Core.ServerApplication;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Exceptions;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.CDR.Use

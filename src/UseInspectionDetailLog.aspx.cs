@@ -2,7 +2,6 @@ namespace Welririx.CDR.Use {
     using Welririx.UI.Web.Controls;
     using System;
     using Welririx.Core;
-    using Welririx.UI.Web.Step;
     
     
     /// <summary>

@@ -3,11 +3,8 @@ using Welririx.CDR.Use;
 using Welririx.Core;
 using Welririx.CDR.Use;
 using Welririx.UI.Web;
-using Welririx.UI.Shell;
-using Welririx.Shell;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.Shell;
 
 
 namespace Welririx.CDR.Use {

@@ -8,7 +8,6 @@ namespace Welririx.CDR.Use
 	using System.Web.UI.HtmlControls;
 	using System.Data;
 	using Welririx.Core;
-	using Welririx.CDRCommon;
 	using Welririx.Core.Business;
 	using Welririx.Core.Data;
 	using Welririx.Core.Data.Paging;

@@ -7,7 +7,6 @@ using System.Web.UI;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.UserMessages;
 using Welririx.Core.AccessControl;
 using Welririx.Resources;
 using Welririx.UI.Web;

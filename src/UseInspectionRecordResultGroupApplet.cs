@@ -5,18 +5,13 @@ using System.Collections;
 using System.Web;
 using System.Web.UI;
 using Welririx.Core;
-using Welririx.UI.Core;
-using Welririx.UI.Core.View;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Resources;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
 using Welririx.Resources;
-using Welririx.Resources.Trust;
 using Welririx.CDR;
-using Welririx.CDR.Common;
 
 namespace Welririx.CDR.Use
 {

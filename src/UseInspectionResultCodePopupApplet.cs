@@ -6,7 +6,6 @@ namespace Welririx.CDR.Use
   using Welririx.Core;
   using Welririx.Core.Data;
   using Welririx.Core.Business;
-  using Welririx.Security.Authentication;
   using Welririx.UI.Web.Controls;
   using Welririx.UI.Web.Events;
 

@@ -7,7 +7,6 @@ namespace Welririx.CDR.Use {
     using Welririx.CDR;
     using Welririx.UI.Web.Controls;
     using Welririx.UI.Web.Events;
-    using Welririx.Security.Authentication;
     
     /// <summary>
     /// Page for scheduling a use inspection; the call and schedule dates, time preference, assignee

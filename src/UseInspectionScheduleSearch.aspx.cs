@@ -3,7 +3,6 @@ namespace Welririx.CDR.Use
 	using System;
 	using Welririx.Core.Data;
 	using Welririx.Core.Business;
-	using Welririx.Security.Authentication;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 

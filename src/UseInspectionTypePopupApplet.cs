@@ -5,12 +5,7 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.Search;
-using Welririx.Core.Services;
-using Welririx.Core.Security;
 using Welririx.Search;
-using Welririx.UI.Web.AppInterface;
-using Welririx.UI.Web.Box;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 

@@ -1,0 +1,246 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Resources;
+
+namespace Welririx.CDR.Use
+{
+	/// <summary>
+	/// What a result code makes of an inspection.
+	/// </summary>
+	public enum UseInspectionResultAction
+	{
+		None = 0,
+		Pass = 1,
+		Comply = 2,
+		Fail = 3,
+		Reschedule = 4,
+		Reinspect = 5
+	}
+
+	public interface IInspection : IBusinessObject
+	{
+		int InspectionKey { get; set; }
+		IUseApplication UseApplication { get; }
+		IInspectionType InspectionType { get; }
+		int InspectionTypeNumber { get; set; }
+		IInspectionResult InspectionResult { get; }
+		IEmployee AssignedTo { get; set; }
+		IEmployee InspectedBy { get; }
+		IEmployee ResultBy { get; }
+		DateTime ScheduledDateTime { get; set; }
+		DateTime CallDateTime { get; set; }
+		DateTime ResultDateTime { get; set; }
+		string TimePreference { get; set; }
+		string Comments { get; set; }
+		double Hours { get; set; }
+		string Location { get; set; }
+		int SameTripInspectionNumber { get; set; }
+		bool IsScheduled { get; set; }
+		bool IsAssigned { get; set; }
+		bool IsPartial { get; set; }
+		IInspectionCodeViolationCollection InspectionCodeViolations { get; }
+		IInspectionDetailCollection InspectionDetails { get; }
+		Result CheckScheduleCondition();
+		int GetOpenCodeViolationCount();
+		Result RecordInspectionResult();
+		Result RecordInspectionResult(IInspection reInspection, IInspectionCodeViolation complianceInfo);
+		Result RecordInspectionResult(IInspection result, IInspectionCodeViolation complianceInfo, IInspection reInspection, bool useDefault, bool closeStatus);
+	}
+
+	/// <summary>
+	/// A use inspection (table USEINSP). No result is a result code of a single space.
+	/// </summary>
+	[Table("USEINSP")]
+	public class Inspection : BusinessObject, IInspection
+	{
+		[Column("APUSEINSPKEY", Key = true, Identity = true)]
+		public int InspectionKey { get { return Get<int>(); } set { Set(value); } }
+
+		[Column("APUSEKEY")]
+		public IUseApplication UseApplication { get { return Ref<IUseApplication>(); } }
+
+		[Column("INSPTYPEKEY")]
+		public IInspectionType InspectionType { get { return Ref<IInspectionType>(); } }
+
+		[Column("TYPENO")]
+		public int InspectionTypeNumber { get { return Get<int>(); } set { Set(value); } }
+
+		[Column("RESULT")]
+		public IInspectionResult InspectionResult { get { return Ref<IInspectionResult>(); } }
+
+		[Column("ASSIGNEDTO")]
+		public IEmployee AssignedTo { get { return Ref<IEmployee>(); } set { SetRef(value); } }
+
+		[Column("INSPECTEDBY")]
+		public IEmployee InspectedBy { get { return Ref<IEmployee>(); } }
+
+		[Column("RESULTBY")]
+		public IEmployee ResultBy { get { return Ref<IEmployee>(); } }
+
+		[Column("SCHEDDTTM")]
+		public DateTime ScheduledDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+
+		[Column("CALLDTTM")]
+		public DateTime CallDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+
+		[Column("RESULTDTTM")]
+		public DateTime ResultDateTime { get { return Get<DateTime>(); } set { Set(value); } }
+
+		[Column("TIMEPREF")]
+		public string TimePreference { get { return Get<string>(); } set { Set(value); } }
+
+		[Column("COMMENTS")]
+		public string Comments { get { return Get<string>(); } set { Set(value); } }
+
+		[Column("HOURS")]
+		public double Hours { get { return Get<double>(); } set { Set(value); } }
+
+		[Column("LOC")]
+		public string Location { get { return Get<string>(); } set { Set(value); } }
+
+		[Column("SAMETRIPNO")]
+		public int SameTripInspectionNumber { get { return Get<int>(); } set { Set(value); } }
+
+		[Column("ISSCHEDULED")]
+		public bool IsScheduled { get { return Get<bool>(); } set { Set(value); } }
+
+		[Column("ISASSIGNED")]
+		public bool IsAssigned { get { return Get<bool>(); } set { Set(value); } }
+
+		[Column("ISPARTIAL")]
+		public bool IsPartial { get { return Get<bool>(); } set { Set(value); } }
+
+		[Column("APUSEINSPKEY")]
+		public IInspectionCodeViolationCollection InspectionCodeViolations { get { return Children<IInspectionCodeViolationCollection>(); } }
+
+		[Column("APUSEINSPKEY")]
+		public IInspectionDetailCollection InspectionDetails { get { return Children<IInspectionDetailCollection>(); } }
+
+		/// <summary>
+		/// Runs the inspection type's schedule condition formula; a reply of false refuses the schedule.
+		/// </summary>
+		public Result CheckScheduleCondition()
+		{
+			int handler = InspectionType.ScheduleConditionFormula.HandlerKey;
+			if (handler <= 1)
+			{
+				return Result.Success;
+			}
+			object reply;
+			Result r = ServerApplication.InvokeSpecificEvent(handler, UserInfo, out reply, UseApplication, this);
+			if (r.IsSuccess && reply is bool && !(bool)reply)
+			{
+				return new Result(4192004, ResultSeverity.Error, "The inspection type's schedule condition is not met");
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// The inspection's code violations whose status is an open one.
+		/// </summary>
+		public int GetOpenCodeViolationCount()
+		{
+			if (!HasKey(InspectionKey))
+			{
+				return 0;
+			}
+			IInspectionCodeViolationCollection open = ServerApplication.NewComponent<IInspectionCodeViolationCollection>(UserInfo);
+			DBOperativeCollection ops = new DBOperativeCollection();
+			ops.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.Inspection", ComparisonOperator.Equal, InspectionKey));
+			ops.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.ViolationStatus.IsOpen", ComparisonOperator.Equal, true));
+			open.Load(ops);
+			return open.Count;
+		}
+
+		public Result RecordInspectionResult()
+		{
+			return RecordInspectionResult(null, null);
+		}
+
+		/// <summary>
+		/// Saves the result; then the compliance status goes on every open code violation, and a
+		/// re-inspection with a scheduled date is created as a new inspection of the same type.
+		/// </summary>
+		public Result RecordInspectionResult(IInspection reInspection, IInspectionCodeViolation complianceInfo)
+		{
+			if (ResultDateTime == NullDefault.DateTimeDefault)
+			{
+				ResultDateTime = ServerApplication.GetDateNow();
+			}
+			Result r = Update();
+			if (!r.IsSuccess)
+			{
+				return r;
+			}
+			if (complianceInfo != null && complianceInfo.ViolationStatus.Code.Trim().Length > 0)
+			{
+				r += ApplyCompliance(complianceInfo);
+			}
+			if (r.IsSuccess && reInspection != null && reInspection.ScheduledDateTime != NullDefault.DateTimeDefault)
+			{
+				r += ScheduleReInspection(reInspection);
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// Records the result that another inspection holds (one result for a group).
+		/// </summary>
+		public Result RecordInspectionResult(IInspection result, IInspectionCodeViolation complianceInfo, IInspection reInspection, bool useDefault, bool closeStatus)
+		{
+			InspectionResult.Code = result.InspectionResult.Code;
+			InspectedBy.EmployeeID = result.InspectedBy.EmployeeID;
+			ResultDateTime = result.ResultDateTime;
+			if (result.Comments.Trim().Length > 0)
+			{
+				Comments = result.Comments;
+			}
+			return RecordInspectionResult(reInspection, complianceInfo);
+		}
+
+		private Result ApplyCompliance(IInspectionCodeViolation complianceInfo)
+		{
+			Result r = Result.Success;
+			DateTime when = complianceInfo.StatusDateTime == NullDefault.DateTimeDefault ? ServerApplication.GetDateNow() : complianceInfo.StatusDateTime;
+			foreach (IInspectionCodeViolation violation in InspectionCodeViolations)
+			{
+				if (!violation.ViolationStatus.IsOpen)
+				{
+					continue;
+				}
+				violation.ViolationStatus.Code = complianceInfo.ViolationStatus.Code;
+				violation.StatusDateTime = when;
+				if (complianceInfo.Comments.Trim().Length > 0)
+				{
+					violation.Comments = complianceInfo.Comments;
+				}
+				r += violation.Update();
+			}
+			return r;
+		}
+
+		private Result ScheduleReInspection(IInspection reInspection)
+		{
+			IInspection next = ServerApplication.NewComponent<IInspection>(UserInfo);
+			next.UseApplication.UseApplicationKey = UseApplication.UseApplicationKey;
+			next.InspectionType.InspectionTypeKey = InspectionType.InspectionTypeKey;
+			next.ScheduledDateTime = reInspection.ScheduledDateTime;
+			next.CallDateTime = reInspection.CallDateTime;
+			next.TimePreference = reInspection.TimePreference;
+			next.Comments = reInspection.Comments;
+			next.Location = Location;
+			next.AssignedTo.EmployeeID = reInspection.AssignedTo.EmployeeID;
+			return UseApplication.AddInspection(next);
+		}
+	}
+
+	public interface IInspectionCollection : IBusinessObjectCollection<IInspection>
+	{
+	}
+
+	public class InspectionCollection : BusinessObjectCollection<IInspection>, IInspectionCollection
+	{
+	}
+}

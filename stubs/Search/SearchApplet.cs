@@ -1,0 +1,151 @@
+// Stand-in for the maker's framework, written from its callers in the Use inspections module.
+// SearchApplet: criteria from the bound search controls, the query over the search grid's bound
+// columns, and the results into the grid. A search used as a popup closes with the grid's state.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Search
+{
+	public class SearchApplet : VisualApplet
+	{
+		private DBOperativeCollection m_FixedWheres;
+		private bool m_SearchOnLoad;
+
+		/// <summary>The product part of the common IDs the grid's binds use.</summary>
+		protected virtual string CommonID
+		{
+			get { return BusinessObjectCommon(GetType().Namespace); }
+		}
+
+		private static string BusinessObjectCommon(string ns)
+		{
+			return ns.StartsWith("Welririx.") ? ns.Substring(9) : ns;
+		}
+
+		/// <summary>The search view in a popup; it searches when it opens.</summary>
+		public Result InitView(bool modal, bool searchOnLoad, string path)
+		{
+			m_SearchOnLoad = searchOnLoad;
+			return base.InitView(modal, searchOnLoad, path);
+		}
+
+		protected Result InitView(bool modal, bool searchOnLoad, string path, DBOperativeCollection wheres)
+		{
+			m_FixedWheres = wheres;
+			return InitView(modal, searchOnLoad, path);
+		}
+
+		protected override Result InitialLoad()
+		{
+			Result r = base.InitialLoad();
+			if (m_SearchOnLoad || m_FixedWheres != null) r += PerformSearch();
+			return r;
+		}
+
+		/// <summary>The grid that shows the results: the first grid of the view.</summary>
+		protected GridState SearchGrid
+		{
+			get { return VContext.ControlValues.Values.OfType<GridState>().FirstOrDefault(); }
+		}
+
+		/// <summary>One criterion for each bound search control that has a value.</summary>
+		protected DBOperativeCollection CriteriaFromControls()
+		{
+			DBOperativeCollection ops = new DBOperativeCollection();
+			foreach (KeyValuePair<string, string> bound in ControlBinds)
+			{
+				object value = VContext.ControlValues[bound.Key];
+				string[] range = value as string[];
+				if (range != null)
+				{
+					DateTime from = Converter.CastToDateTime(range[0]);
+					DateTime to = Converter.CastToDateTime(range[1]);
+					if (range[0].Trim().Length > 0)
+						ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.GreaterEqual, from != NullDefault.DateTimeDefault ? (object)from : range[0].Trim()));
+					if (range[1].Trim().Length > 0)
+						ops.Add(to != NullDefault.DateTimeDefault && to.TimeOfDay == TimeSpan.Zero
+							? new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.LessThan, to.AddDays(1))
+							: new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.LessEqual, to != NullDefault.DateTimeDefault ? (object)to : range[1].Trim()));
+				}
+				else if (value is bool)
+				{
+					if ((bool)value) ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.Equal, true));
+				}
+				else
+				{
+					string text = Converter.CastToString(value).Trim();
+					if (text.Length > 0) ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.Like, text));
+				}
+			}
+			return ops;
+		}
+
+		public virtual Result PerformSearch()
+		{
+			return PerformSearch(CriteriaFromControls(), false);
+		}
+
+		/// <summary>Searches with the control criteria and the given operatives added.</summary>
+		public Result PerformSearchAddingWhereOps(DBOperativeCollection ops)
+		{
+			DBOperativeCollection all = CriteriaFromControls();
+			all.AddRange(ops);
+			return PerformSearch(all, false);
+		}
+
+		/// <summary>Runs the query over the grid's columns with the criteria (and those the view opened with).</summary>
+		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
+		{
+			GridState gs = SearchGrid;
+			if (gs == null) return new Result(32004, ResultSeverity.Error, "The search view has no grid");
+			SqlBuilder sb = new SqlBuilder(CurrentUser == null ? null : CurrentUser.GetProvider());
+			sb.InitializeQuery();
+			DBOperativeCollection all = new DBOperativeCollection();
+			if (m_FixedWheres != null && !substitute) all.AddRange(m_FixedWheres);
+			if (wheres != null) all.AddRange(wheres);
+			DataSetPager dsp;
+			Result r;
+			try
+			{
+				foreach (GridState.GridColumnState col in gs.Columns)
+					if (!string.IsNullOrEmpty(col.Bind) && col.Bind.Contains(".")) col.DataColumn = sb.AddSelectColumnNamed(CommonID, col.Bind);
+				if (gs.KeyColumn != null && gs.KeyColumn.Contains(".")) gs.KeyColumn = sb.AddSelectColumnNamed(CommonID, gs.KeyColumn);
+				sb.SetAllWhereOperatives(all);
+				r = sb.ExecuteSql(out dsp);
+			}
+			catch (ArgumentException e)
+			{
+				return new Result(32005, ResultSeverity.Error, e.Message);
+			}
+			if (!r.IsSuccess) return r;
+			DataTablePager table = dsp.Tables[0];
+			return LoadGridData(table, gs);
+		}
+
+		protected virtual Result LoadGridData(DataTablePager table, GridState gridState)
+		{
+			gridState.AddData(table);
+			return Result.Success;
+		}
+
+		/// <summary>The popup's Select: closes with the grid's state.</summary>
+		public Result OnSearchSelect()
+		{
+			GridState gs = SearchGrid;
+			if (gs == null || gs.SelectedRows.Count == 0) return OpenMessageBox("Select a row first.");
+			return CloseView(gs);
+		}
+
+		public Result OnSearchClose()
+		{
+			return CloseView();
+		}
+	}
+}

@@ -1,0 +1,369 @@
+// Stand-in for the maker's framework, written from its callers in the Use inspections module.
+// Grid and GridState: the grid renders an HTML table with a selection box per row; GridState is what
+// the applet sees of it (columns with their ID and Bind, rows, selected rows, the selected key typed as
+// the key column's value, deleted keys, added and updated rows).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+
+namespace Welririx.UI.Web.Controls
+{
+	/// <summary>A column of a grid, declared in the grid's markup or added by code.</summary>
+	[ParseChildren(false)]
+	public class GridColumn : Control
+	{
+		public GridColumn()
+		{
+		}
+
+		public GridColumn(string id, string caption, string bind)
+		{
+			ID = id;
+			Caption = caption;
+			Bind = bind;
+		}
+
+		public string Caption { get; set; }
+		public string Bind { get; set; }
+		/// <summary>The result column this grid column shows; the Bind's physical column when empty.</summary>
+		public string DataColumn { get; set; }
+		public bool HideAlways { get; set; }
+		public DataType DataType { get; set; }
+		public string ZoomColumn { get; set; }
+		public int DecimalPlaces { get; set; }
+		public string Moniker { get; set; }
+		public string Zoom { get; set; }
+		public string SourceMoniker { get; set; }
+		public string SourceMode { get; set; }
+		public Unit Width { get; set; }
+
+		protected override void Render(HtmlTextWriter writer)
+		{
+		}
+	}
+
+	public class GridCommandState
+	{
+		public bool PostData { get; set; }
+	}
+
+	[Serializable]
+	public class GridState
+	{
+		public class GridColumnState
+		{
+			public string ID { get; set; }
+			public string Bind { get; set; }
+			public string Caption { get; set; }
+			public string DataColumn { get; set; }
+			public bool Hidden { get; set; }
+			public string Zoom { get; set; }
+			public string ZoomColumn { get; set; }
+		}
+
+		public class GridCell
+		{
+			public GridColumnState Column { get; set; }
+			public object Value { get; set; }
+		}
+
+		public class GridCellCollection : List<GridCell>
+		{
+			public GridCell this[string bind]
+			{
+				get { return this.FirstOrDefault(c => c.Column.Bind == bind || c.Column.ID == bind); }
+			}
+		}
+
+		public class GridRow
+		{
+			public GridRow()
+			{
+				Cells = new GridCellCollection();
+			}
+
+			public object Key { get; set; }
+			public GridCellCollection Cells { get; private set; }
+		}
+
+		public class GridRowCollection : List<GridRow>
+		{
+		}
+
+		public GridState()
+		{
+			Columns = new List<GridColumnState>();
+			Rows = new GridRowCollection();
+			SelectedRows = new GridRowCollection();
+			AddedRows = new GridRowCollection();
+			UpdatedRows = new GridRowCollection();
+			DeletedKeys = new ArrayList();
+			GridCommand = new GridCommandState();
+			CanAdd = CanEdit = CanDelete = true;
+		}
+
+		public string ID { get; set; }
+		public string KeyColumn { get; set; }
+		public string Bind { get; set; }
+		public bool MultiSelect { get; set; }
+		public List<GridColumnState> Columns { get; private set; }
+		public GridRowCollection Rows { get; private set; }
+		public GridRowCollection SelectedRows { get; private set; }
+		public GridRowCollection AddedRows { get; private set; }
+		public GridRowCollection UpdatedRows { get; private set; }
+		public ArrayList DeletedKeys { get; private set; }
+		public bool CanAdd { get; set; }
+		public bool CanEdit { get; set; }
+		public bool CanDelete { get; set; }
+		public bool Visible { get; set; }
+		public GridCommandState GridCommand { get; private set; }
+		/// <summary>Set by Refresh: the grid reloads its rows from its bound collection before it renders.</summary>
+		public bool NeedsRefresh { get; set; }
+
+		public object SelectedKey
+		{
+			get { return SelectedRows.Count > 0 ? SelectedRows[0].Key : null; }
+		}
+
+		public void ClearSelections()
+		{
+			SelectedRows.Clear();
+		}
+
+		public Result Refresh(bool reload)
+		{
+			NeedsRefresh = reload;
+			return Result.Success;
+		}
+
+		public void SetCellValue(string rowId, GridColumnState column, object value)
+		{
+			GridRow row = rowId == "_EDITOR_RECORD_" ? (UpdatedRows.Count > 0 ? UpdatedRows[0] : AddedRows.FirstOrDefault()) : Rows.FirstOrDefault(r => Convert.ToString(r.Key) == rowId);
+			if (row == null) return;
+			GridCell cell = row.Cells.FirstOrDefault(c => c.Column == column);
+			if (cell != null) cell.Value = value;
+			else row.Cells.Add(new GridCell { Column = column, Value = value });
+		}
+
+		public Result AddData(DataTable table)
+		{
+			return AddData(table, false);
+		}
+
+		/// <summary>Fills the rows from a result table: each column takes its data column, or the one its ID names.</summary>
+		public Result AddData(DataTable table, bool append)
+		{
+			if (!append)
+			{
+				Rows.Clear();
+				SelectedRows.Clear();
+			}
+			if (table == null) return Result.NoDataFound;
+			foreach (DataRow dr in table.Rows)
+			{
+				if (dr.RowState == DataRowState.Deleted) continue;
+				GridRow row = new GridRow();
+				foreach (GridColumnState col in Columns)
+				{
+					string name = col.DataColumn ?? col.ID;
+					object v = name != null && table.Columns.Contains(name) ? dr[name] : null;
+					row.Cells.Add(new GridCell { Column = col, Value = v is DBNull ? null : v });
+				}
+				if (KeyColumn != null && table.Columns.Contains(KeyColumn)) row.Key = TypedKey(dr[KeyColumn]);
+				else if (row.Cells.Count > 0) row.Key = row.Cells[0].Value;
+				Rows.Add(row);
+			}
+			return table.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+
+		/// <summary>Keys that read as whole numbers are ints, as the applets cast them.</summary>
+		public static object TypedKey(object raw)
+		{
+			if (raw == null || raw is DBNull) return null;
+			if (raw is long) return (int)(long)raw;
+			return raw;
+		}
+
+		/// <summary>Applies what the browser posted: ticked rows, and the rows it asked to delete.</summary>
+		public void ApplyPost(IList<int> selected, bool delete)
+		{
+			SelectedRows.Clear();
+			DeletedKeys.Clear();
+			foreach (int i in selected)
+			{
+				if (i < 0 || i >= Rows.Count) continue;
+				SelectedRows.Add(Rows[i]);
+				if (delete) DeletedKeys.Add(Rows[i].Key);
+			}
+		}
+	}
+
+	/// <summary>The grid: a table of its GridState's rows with a selection box per row.</summary>
+	[ParseChildren(false)]
+	public class Grid : WebControl, IPostBackDataHandler
+	{
+		private List<GridColumn> m_Columns;
+
+		public Grid()
+		{
+			CanAdd = CanEdit = CanDelete = true;
+		}
+
+		public string Bind { get; set; }
+		public string KeyColumn { get; set; }
+		public bool UseBindForId { get; set; }
+		public bool MultiSelect { get; set; }
+		public string SortColumn { get; set; }
+		public int ViewAccessID { get; set; }
+		public int DeleteAccessID { get; set; }
+		public int AddAccessID { get; set; }
+		public bool CanAdd { get; set; }
+		public bool CanEdit { get; set; }
+		public bool CanDelete { get; set; }
+		/// <summary>Applet method run when a row is ticked and posted (for instance OnRowSelected).</summary>
+		public string SelectMethod { get; set; }
+		/// <summary>Applet method run with the key of a row whose edit link is used.</summary>
+		public string EditMethod { get; set; }
+		/// <summary>Applet method run by the grid's Add link.</summary>
+		public string AddMethod { get; set; }
+
+		public List<GridColumn> Columns
+		{
+			get
+			{
+				if (m_Columns == null)
+				{
+					m_Columns = new List<GridColumn>();
+					foreach (Control c in Controls)
+						if (c is GridColumn) m_Columns.Add((GridColumn)c);
+				}
+				return m_Columns;
+			}
+		}
+
+		private GridState m_State;
+
+		/// <summary>The state the grid shows; the page keeps it in the applet's control values.</summary>
+		public GridState State
+		{
+			get
+			{
+				if (m_State == null)
+				{
+					m_State = new GridState();
+					SyncColumns(m_State);
+				}
+				return m_State;
+			}
+			set
+			{
+				m_State = value;
+				if (m_State != null) SyncColumns(m_State);
+			}
+		}
+
+		/// <summary>Makes the state's columns those of the grid, keeping them when they already match.</summary>
+		public void SyncColumns(GridState state)
+		{
+			state.ID = ClientID;
+			state.KeyColumn = KeyColumn ?? state.KeyColumn;
+			state.Bind = Bind;
+			state.MultiSelect = MultiSelect;
+			List<GridState.GridColumnState> cols = Columns.Select(c => new GridState.GridColumnState
+			{
+				ID = UseBindForId && c.Bind != null ? c.Bind : c.ID,
+				Bind = c.Bind,
+				Caption = c.Caption,
+				DataColumn = c.DataColumn ?? c.ID,
+				Hidden = c.HideAlways,
+				Zoom = c.Zoom,
+				ZoomColumn = c.ZoomColumn
+			}).ToList();
+			bool same = cols.Count == state.Columns.Count && cols.Select(c => c.Bind + "|" + c.DataColumn).SequenceEqual(state.Columns.Select(c => c.Bind + "|" + c.DataColumn));
+			if (!same)
+			{
+				state.Columns.Clear();
+				state.Columns.AddRange(cols);
+			}
+			else
+			{
+				for (int i = 0; i < cols.Count; i++) state.Columns[i].Hidden = cols[i].Hidden;
+			}
+		}
+
+		public Result AddData(DataTable table)
+		{
+			return State.AddData(table, false);
+		}
+
+		public Result AddData(DataTable table, bool append)
+		{
+			return State.AddData(table, append);
+		}
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (Page != null) Page.RegisterRequiresPostBack(this);
+		}
+
+		private readonly List<int> m_PostedSelection = new List<int>();
+
+		public IList<int> PostedSelection
+		{
+			get { return m_PostedSelection; }
+		}
+
+		public bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+		{
+			m_PostedSelection.Clear();
+			string[] values = postCollection.GetValues(UniqueID + "$sel");
+			if (values != null)
+				foreach (string v in values)
+				{
+					int i;
+					if (int.TryParse(v, out i)) m_PostedSelection.Add(i);
+				}
+			return false;
+		}
+
+		public void RaisePostDataChangedEvent()
+		{
+		}
+
+		protected override void Render(HtmlTextWriter writer)
+		{
+			GridState gs = State;
+			if (!gs.Visible && ViewAccessID == -1) return;
+			writer.Write("<table class=\"grid\" id=\"" + ClientID + "\"><thead><tr><th></th>");
+			foreach (GridState.GridColumnState col in gs.Columns.Where(c => !c.Hidden))
+				writer.Write("<th>" + HttpUtility.HtmlEncode(col.Caption ?? col.ID) + "</th>");
+			if (!string.IsNullOrEmpty(EditMethod) && gs.CanEdit) writer.Write("<th></th>");
+			writer.Write("</tr></thead><tbody>");
+			for (int i = 0; i < gs.Rows.Count; i++)
+			{
+				GridState.GridRow row = gs.Rows[i];
+				bool selected = gs.SelectedRows.Contains(row);
+				writer.Write("<tr><td><input type=\"" + (MultiSelect ? "checkbox" : "checkbox") + "\" name=\"" + UniqueID + "$sel\" value=\"" + i + "\"" + (selected ? " checked=\"checked\"" : "") + "/></td>");
+				foreach (GridState.GridCell cell in row.Cells.Where(c => !c.Column.Hidden))
+					writer.Write("<td>" + HttpUtility.HtmlEncode(Converter.CastToString(cell.Value)) + "</td>");
+				if (!string.IsNullOrEmpty(EditMethod) && gs.CanEdit)
+					writer.Write("<td><button type=\"submit\" name=\"__cmd\" value=\"" + EditMethod + "|" + ClientID + "|" + HttpUtility.HtmlAttributeEncode(Converter.CastToString(row.Key)) + "\">Edit</button></td>");
+				writer.Write("</tr>");
+			}
+			writer.Write("</tbody></table>");
+			if (gs.Rows.Count == 0) writer.Write("<p class=\"empty\" id=\"" + ClientID + "_empty\">No rows.</p>");
+			if (!string.IsNullOrEmpty(AddMethod) && gs.CanAdd)
+				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"" + AddMethod + "|" + ClientID + "\">Add</button>");
+			if (gs.CanDelete && DeleteAccessID != -1 && !string.IsNullOrEmpty(Bind))
+				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"__DeleteGridRows|" + ClientID + "\">Delete ticked</button>");
+			ControlMessages.RenderAfter(this, writer);
+		}
+	}
+}

@@ -1,0 +1,396 @@
+// Stand-in for the maker's framework, written from its callers in the Use inspections module.
+// Page base classes. A page serves one applet (query string "inst"): it gathers the posted control
+// values, binds them to the applet's components, runs the posted command (an applet method), then
+// moves to whatever view is shown now, or renders its own view with the applet's commands applied.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using Welririx.Core;
+using Welririx.Core.Business;
+using AppletBase = Welririx.UI.Web.Applet;
+
+namespace Welririx.UI.Web.Controls
+{
+	public class Page : System.Web.UI.Page
+	{
+		private readonly Dictionary<string, string> m_ValidationMessages = new Dictionary<string, string>();
+		private bool m_Redirected;
+
+		public string HeaderTitle { get; set; }
+
+		/// <summary>The moniker of the applet that a page names as its own; opened directly, the page starts it.</summary>
+		public new string Applet { get; set; }
+
+		/// <summary>The applet instance this request serves.</summary>
+		public AppletBase ServedApplet { get; protected set; }
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (ServedApplet == null) ServedApplet = AppletHost.Get(Request.QueryString["inst"]);
+			if (ServedApplet == null && !string.IsNullOrEmpty(Applet) && !IsPostBack) StartOwnApplet();
+			if (ServedApplet != null)
+			{
+				ServedApplet.VContext.Page = this;
+				ServedApplet.VContext.Session = SessionValues.Current;
+				AppletHost.Activate(ServedApplet);
+			}
+		}
+
+		protected override void OnInitComplete(EventArgs e)
+		{
+			base.OnInitComplete(e);
+			if (ServedApplet == null) return;
+			foreach (KeyValuePair<string, string> view in ServedApplet.DynamicViews.ToList()) LoadDynamicView(view.Key, view.Value);
+			LoadContainedApplets(this);
+		}
+
+		/// <summary>Starts the applet the page names and goes to its view.</summary>
+		private void StartOwnApplet()
+		{
+			AppletBase started = AppletHost.Create(Applet, null);
+			if (started == null) return;
+			Result r = started.Start(new object[0]);
+			if (r.HasFailed) AppletHost.AddMessage(r.Description);
+			m_Redirected = true;
+			Response.Redirect(ResolveUrl(AppletHost.UrlOf(AppletHost.Active)), false);
+			Context.ApplicationInstance.CompleteRequest();
+		}
+
+		/// <summary>Loads a user control into the container with this ID.</summary>
+		public void LoadDynamicView(string containerId, string path)
+		{
+			Control container = AppletBase.FindIn(this, containerId);
+			if (container == null) return;
+			string id = (container.ID ?? "c") + "_v";
+			Control existing = container.FindControl(id);
+			if (existing != null && existing is UserControl && ((UserControl)existing).AppRelativeVirtualPath == path) return;
+			container.Controls.Clear();
+			Control view = LoadControl(path);
+			view.ID = id;
+			container.Controls.Add(view);
+			LoadContainedApplets(view);
+		}
+
+		/// <summary>A container naming an applet (its Moniker attribute) holds that applet's own view.</summary>
+		private void LoadContainedApplets(Control root)
+		{
+			foreach (UserControlContainer ucc in BindingPath.All<UserControlContainer>(root).ToList())
+			{
+				string moniker = ucc.Attributes["Moniker"];
+				if (string.IsNullOrEmpty(moniker)) continue;
+				ContainedVisualApplet child = ServedApplet.ChildDelegates.Select(d => d.Applet).OfType<ContainedVisualApplet>().FirstOrDefault(a => a.Moniker == moniker && !a.Closed);
+				bool created = child == null;
+				if (created)
+				{
+					child = (ContainedVisualApplet)AppletHost.Create(moniker, ServedApplet.CurrentUser);
+					child.ParentDelegate = new VisualDelegate { AppletID = ServedApplet.VContext.InstanceId, Moniker = ServedApplet.Moniker, Applet = ServedApplet };
+					ServedApplet.ChildDelegates.Add(new VisualDelegate { AppletID = child.VContext.InstanceId, Moniker = moniker, Applet = child });
+					child.DoSetDefaultValues();
+				}
+				child.VContext.Page = this;
+				object key = ContainedKey(ucc);
+				if (created || ucc.Controls.Count == 0)
+				{
+					child.InitViewEx(key, ucc);
+					child.NeedsInitialLoad = true;
+				}
+				m_Contained.Add(child);
+			}
+		}
+
+		private readonly List<AppletBase> m_Contained = new List<AppletBase>();
+
+		/// <summary>The key a contained applet starts with: the value its container's KeyBind names.</summary>
+		private object ContainedKey(UserControlContainer ucc)
+		{
+			string bind = ucc.Attributes["KeyBind"];
+			return bind == null ? null : BindingPath.GetValue(ServedApplet.CompList, bind);
+		}
+
+		private IEnumerable<AppletBase> Served
+		{
+			get
+			{
+				yield return ServedApplet;
+				foreach (AppletBase a in m_Contained) yield return a;
+			}
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			base.OnLoad(e);
+			if (ServedApplet == null)
+			{
+				AppletHost.AddMessage("This view has no open applet; start it from the index page.");
+				return;
+			}
+			try
+			{
+				Gather(IsPostBack);
+				foreach (AppletBase a in Served) a.DoRetrieveState();
+				foreach (AppletBase a in Served.ToList())
+					if (!IsPostBack && a.NeedsInitialLoad)
+					{
+						a.VContext.Page = this;
+						ReportFailure(a.DoInitialLoad());
+						LoadTabs(a);
+					}
+				if (IsPostBack) RunCommand();
+				foreach (AppletBase a in Served) a.DoSaveState();
+			}
+			catch (Exception ex)
+			{
+				ServedApplet.OpenErrorBox(ex.InnerException ?? ex);
+			}
+			AppletBase active = AppletHost.Active;
+			if (active != ServedApplet || ServedApplet.NeedsInitialLoad)
+			{
+				m_Redirected = true;
+				Response.Redirect(ResolveUrl(AppletHost.UrlOf(active)), false);
+				Context.ApplicationInstance.CompleteRequest();
+			}
+		}
+
+		private static void ReportFailure(Result r)
+		{
+			if (r != null && r.HasFailed && !string.IsNullOrEmpty(r.Description)) AppletHost.AddMessage(r.Description);
+		}
+
+		/// <summary>Tabs whose Moniker is the applet and that hold nothing yet get their content from its Method.</summary>
+		private void LoadTabs(AppletBase applet)
+		{
+			foreach (TabPage tab in BindingPath.All<TabPage>(this).ToList())
+			{
+				if (tab.Moniker != applet.Moniker || string.IsNullOrEmpty(tab.Method) || tab.Controls.OfType<UserControl>().Any()) continue;
+				if (applet.GetType().GetMethod(tab.Method) == null) continue;
+				applet.VContext.SourceID = tab.ClientID;
+				ReportFailure(applet.Invoke(tab.Method, new object[] { tab.ID }));
+			}
+		}
+
+		/// <summary>Control values by client ID: posted ones go to the bound components; else from the components.</summary>
+		private void Gather(bool posted)
+		{
+			foreach (AppletBase a in Served)
+			{
+				foreach (Grid grid in BindingPath.All<Grid>(this))
+				{
+					GridState gs = a.VContext.ControlValues[grid.ClientID] as GridState;
+					if (gs == null && a != ServedApplet) continue;
+					grid.State = gs ?? grid.State;
+					if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
+					if (posted) grid.State.ApplyPost(grid.PostedSelection, false);
+					a.VContext.ControlValues[grid.ClientID] = grid.State;
+				}
+				foreach (IValueControl c in BindingPath.All<IValueControl>(this))
+				{
+					if (!string.IsNullOrEmpty(c.Bind)) a.ControlBinds[c.ClientID] = c.Bind;
+					if (posted && ((WebControl)c).Enabled && ((Control)c).Visible)
+					{
+						a.VContext.ControlValues[c.ClientID] = c.Value;
+						if (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null) BindingPath.SetValue(a.CompList, c.Bind, c.Value);
+					}
+					else if (!posted)
+					{
+						a.VContext.ControlValues[c.ClientID] = ControlShows(a, c);
+					}
+				}
+			}
+		}
+
+		private static object ControlShows(AppletBase a, IValueControl c)
+		{
+			object pending;
+			if (a.PendingValues.TryGetValue(c.ClientID, out pending)) return pending;
+			if (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null)
+			{
+				object v = BindingPath.GetValue(a.CompList, c.Bind);
+				if (c is CheckBox) return Converter.CastToBool(v);
+				return Display(v);
+			}
+			return a.VContext.ControlValues.ContainsKey(c.ClientID) ? a.VContext.ControlValues[c.ClientID] : c.Value;
+		}
+
+		public static string Display(object v)
+		{
+			if (v is int && (int)v <= 0) return "";
+			return Converter.CastToString(v);
+		}
+
+		/// <summary>A grid bound to a collection shows the collection's items; ticks stay with their keys.</summary>
+		private static void RowsFromCollection(AppletBase a, Grid grid)
+		{
+			GridState gs = grid.State;
+			IEnumerable items = BindingPath.GetValue(a.CompList, grid.Bind) as IEnumerable;
+			List<object> selectedKeys = gs.SelectedRows.Select(r => r.Key).ToList();
+			gs.Rows.Clear();
+			gs.SelectedRows.Clear();
+			if (items == null) return;
+			foreach (object item in items)
+			{
+				GridState.GridRow row = new GridState.GridRow();
+				BusinessObject bo = item as BusinessObject;
+				row.Key = bo == null ? null : GridState.TypedKey(bo.KeyValue);
+				foreach (GridState.GridColumnState col in gs.Columns)
+					row.Cells.Add(new GridState.GridCell { Column = col, Value = col.Bind == null ? null : BindingPath.GetFrom(item, col.Bind.Split('.'), 0) });
+				gs.Rows.Add(row);
+				if (selectedKeys.Any(k => Equals(Convert.ToString(k), Convert.ToString(row.Key)))) gs.SelectedRows.Add(row);
+			}
+			gs.NeedsRefresh = false;
+		}
+
+		/// <summary>The posted command "Method|SourceID|argument" runs on the applet whose view holds the source.</summary>
+		private void RunCommand()
+		{
+			string cmd = Request.Form["__cmd"];
+			if (string.IsNullOrEmpty(cmd)) return;
+			string[] parts = cmd.Split(new[] { '|' }, 3);
+			string method = parts[0];
+			string source = parts.Length > 1 ? parts[1] : null;
+			AppletBase target = ServedApplet;
+			foreach (AppletBase a in m_Contained)
+				if (source != null && a.VContext.ControlValues.ContainsKey(source) && !ServedApplet.VContext.ControlValues.ContainsKey(source)) target = a;
+			if (source != null && m_Contained.Count > 0)
+			{
+				Control src = AppletBase.FindIn(this, source);
+				foreach (AppletBase a in m_Contained)
+					if (src != null && IsInsideView(src, a)) target = a;
+			}
+			target.VContext.SourceID = source;
+			if (method == "__DeleteGridRows")
+			{
+				GridState gs = target.VContext.ControlValues[source] as GridState;
+				if (gs != null)
+				{
+					gs.ApplyPost(gs.SelectedRows.Select(r => gs.Rows.IndexOf(r)).ToList(), true);
+					ReportFailure(target.DoDeleteGridRows(gs));
+				}
+				return;
+			}
+			object[] args = parts.Length > 2 ? new object[] { TypedArgument(parts[2]) } : new object[0];
+			ReportFailure(target.Invoke(method, args));
+		}
+
+		private static object TypedArgument(string text)
+		{
+			int n;
+			return int.TryParse(text, out n) ? (object)n : text;
+		}
+
+		private bool IsInsideView(Control c, AppletBase contained)
+		{
+			foreach (UserControlContainer ucc in BindingPath.All<UserControlContainer>(this))
+				if (ucc.Attributes["Moniker"] == contained.Moniker)
+					for (Control p = c; p != null; p = p.Parent)
+						if (p == ucc) return true;
+			return false;
+		}
+
+		public string ValidationMessageFor(Control control)
+		{
+			string msg;
+			if (m_ValidationMessages.TryGetValue(control.ClientID, out msg)) return msg;
+			if (control.ID != null && m_ValidationMessages.TryGetValue(control.ID, out msg)) return msg;
+			return null;
+		}
+
+		protected override void OnPreRender(EventArgs e)
+		{
+			base.OnPreRender(e);
+			if (ServedApplet == null || m_Redirected) return;
+			foreach (AppletBase a in Served)
+			{
+				foreach (Grid grid in BindingPath.All<Grid>(this))
+				{
+					if (!a.VContext.ControlValues.ContainsKey(grid.ClientID) && a != ServedApplet) continue;
+					if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
+					grid.State.Visible = true;
+				}
+				foreach (IValueControl c in BindingPath.All<IValueControl>(this))
+				{
+					object v = ControlShows(a, c);
+					c.Value = v;
+					a.VContext.ControlValues[c.ClientID] = v;
+				}
+				a.PendingValues.Clear();
+				foreach (Command cmd in a.LastingCommands.Concat(a.PendingCommands).ToList()) Apply(cmd);
+				a.PendingCommands.Clear();
+			}
+			Title = HeaderTitle ?? (ServedApplet.CurrentView == null ? null : ServedApplet.CurrentView.Title) ?? ServedApplet.DefaultTitle ?? Title;
+			List<string> messages = AppletHost.TakeMessages();
+			if (messages.Count > 0 && Form != null)
+			{
+				string html = "<div class=\"messages\" id=\"messages\">" + string.Join("", messages.Select(m => "<p class=\"message\">" + HttpUtility.HtmlEncode(m) + "</p>")) + "</div>";
+				Form.Controls.AddAt(0, new LiteralControl(html));
+			}
+		}
+
+		private Control Find(string id)
+		{
+			if (id == null) return null;
+			Control c = AppletBase.FindIn(this, id);
+			if (c == null && id.EndsWith("_Outer")) c = AppletBase.FindIn(this, id.Substring(0, id.Length - 6));
+			return c;
+		}
+
+		private void Apply(Command command)
+		{
+			if (command is CmdSetValidationMsg)
+			{
+				CmdSetValidationMsg m = (CmdSetValidationMsg)command;
+				if (m.ControlID != null) m_ValidationMessages[m.ControlID] = m.Message;
+			}
+			else if (command is CmdSetInternalButtonDisabled)
+			{
+				CmdSetInternalButtonDisabled d = (CmdSetInternalButtonDisabled)command;
+				Control container = d.ContainerID == null ? this : (Find(d.ContainerID) ?? this);
+				WebControl button = AppletBase.FindIn(container, d.ButtonID) as WebControl;
+				if (button != null) button.Enabled = !d.Disabled;
+			}
+			else if (command is CmdSetControlAttribute)
+			{
+				CmdSetControlAttribute a = (CmdSetControlAttribute)command;
+				Control c = Find(a.ControlID);
+				if (c == null) return;
+				if (a.Attribute == "Visible")
+				{
+					c.Visible = Converter.CastToBool(a.Value);
+					return;
+				}
+				PropertyInfo p = c.GetType().GetProperty(a.Attribute);
+				if (p != null && p.CanWrite) p.SetValue(c, BindingPath.ConvertTo(a.Value, p.PropertyType), null);
+				else if (c is WebControl) ((WebControl)c).Attributes[a.Attribute] = Converter.CastToString(a.Value);
+			}
+			else if (command is CmdShowTab)
+			{
+				CmdShowTab t = (CmdShowTab)command;
+				Control tab = Find(t.TabPageID);
+				if (tab != null) tab.Visible = t.Show;
+			}
+			else if (command is CmdInvokeMethod)
+			{
+				CmdInvokeMethod m = (CmdInvokeMethod)command;
+				Control c = Find(m.ControlID);
+				MethodInfo mi = c == null ? null : c.GetType().GetMethod(m.Method, Type.EmptyTypes);
+				if (mi != null) mi.Invoke(c, null);
+			}
+		}
+
+		protected override void Render(HtmlTextWriter writer)
+		{
+			if (m_Redirected) return;
+			base.Render(writer);
+		}
+	}
+
+	public class InfoViewerPage : Page
+	{
+	}
+}
