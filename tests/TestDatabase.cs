@@ -13,9 +13,13 @@ namespace Welririx.CDR.Use.Tests
 		public DataProvider Provider { get; private set; }
 
 		public TestDatabase()
+			: this(Path.Combine(Path.GetTempPath(), "welririx-test-" + Guid.NewGuid().ToString("N") + ".db"))
+		{
+		}
+
+		public TestDatabase(string path)
 		{
 			string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
-			string path = Path.Combine(Path.GetTempPath(), "welririx-test-" + Guid.NewGuid().ToString("N") + ".db");
 			Provider = new DataProvider(path);
 			Run(File.ReadAllText(Path.Combine(dir, "stubs.sql")));
 			Run(File.ReadAllText(Path.Combine(dir, "module.sql")));

@@ -87,6 +87,15 @@ namespace Welririx.UI.Web
 			return list;
 		}
 
+		/// <summary>The absolute URL of a "~/" path, its query string kept.</summary>
+		public static string Absolute(string url)
+		{
+			int q = url.IndexOf('?');
+			string path = q < 0 ? url : url.Substring(0, q);
+			string abs = path.StartsWith("~") ? VirtualPathUtility.ToAbsolute(path) : path;
+			return q < 0 ? abs : abs + url.Substring(q);
+		}
+
 		/// <summary>Where an applet's current view is served: a page by its own URL, a user control in the shell.</summary>
 		public static string UrlOf(Applet applet)
 		{

@@ -59,7 +59,7 @@ namespace Welririx.UI.Web.Controls
 			Result r = started.Start(new object[0]);
 			if (r.HasFailed) AppletHost.AddMessage(r.Description);
 			m_Redirected = true;
-			Response.Redirect(ResolveUrl(AppletHost.UrlOf(AppletHost.Active)), false);
+			Response.Redirect(AppletHost.Absolute(AppletHost.UrlOf(AppletHost.Active)), false);
 			Context.ApplicationInstance.CompleteRequest();
 		}
 
@@ -126,11 +126,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
-			if (ServedApplet == null)
-			{
-				AppletHost.AddMessage("This view has no open applet; start it from the index page.");
-				return;
-			}
+			if (ServedApplet == null) return;
 			try
 			{
 				Gather(IsPostBack);
@@ -153,7 +149,7 @@ namespace Welririx.UI.Web.Controls
 			if (active != ServedApplet || ServedApplet.NeedsInitialLoad)
 			{
 				m_Redirected = true;
-				Response.Redirect(ResolveUrl(AppletHost.UrlOf(active)), false);
+				Response.Redirect(AppletHost.Absolute(AppletHost.UrlOf(active)), false);
 				Context.ApplicationInstance.CompleteRequest();
 			}
 		}
@@ -199,7 +195,9 @@ namespace Welririx.UI.Web.Controls
 					}
 					else if (!posted)
 					{
-						a.VContext.ControlValues[c.ClientID] = ControlShows(a, c);
+						object v = ControlShows(a, c);
+						c.Value = v;
+						a.VContext.ControlValues[c.ClientID] = v;
 					}
 				}
 			}
@@ -304,7 +302,14 @@ namespace Welririx.UI.Web.Controls
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender(e);
-			if (ServedApplet == null || m_Redirected) return;
+			if (m_Redirected) return;
+			List<string> messages = AppletHost.TakeMessages();
+			if (messages.Count > 0 && Form != null)
+			{
+				string html = "<div class=\"messages\" id=\"messages\">" + string.Join("", messages.Select(m => "<p class=\"message\">" + HttpUtility.HtmlEncode(m) + "</p>")) + "</div>";
+				Form.Controls.AddAt(0, new LiteralControl(html));
+			}
+			if (ServedApplet == null) return;
 			foreach (AppletBase a in Served)
 			{
 				foreach (Grid grid in BindingPath.All<Grid>(this))
@@ -315,21 +320,15 @@ namespace Welririx.UI.Web.Controls
 				}
 				foreach (IValueControl c in BindingPath.All<IValueControl>(this))
 				{
-					object v = ControlShows(a, c);
-					c.Value = v;
-					a.VContext.ControlValues[c.ClientID] = v;
+					if (a.PendingValues.ContainsKey(c.ClientID) || (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null))
+						c.Value = ControlShows(a, c);
+					a.VContext.ControlValues[c.ClientID] = c.Value;
 				}
 				a.PendingValues.Clear();
 				foreach (Command cmd in a.LastingCommands.Concat(a.PendingCommands).ToList()) Apply(cmd);
 				a.PendingCommands.Clear();
 			}
-			Title = HeaderTitle ?? (ServedApplet.CurrentView == null ? null : ServedApplet.CurrentView.Title) ?? ServedApplet.DefaultTitle ?? Title;
-			List<string> messages = AppletHost.TakeMessages();
-			if (messages.Count > 0 && Form != null)
-			{
-				string html = "<div class=\"messages\" id=\"messages\">" + string.Join("", messages.Select(m => "<p class=\"message\">" + HttpUtility.HtmlEncode(m) + "</p>")) + "</div>";
-				Form.Controls.AddAt(0, new LiteralControl(html));
-			}
+			if (Header != null) Title = HeaderTitle ?? (ServedApplet.CurrentView == null ? null : ServedApplet.CurrentView.Title) ?? ServedApplet.DefaultTitle ?? Title;
 		}
 
 		private Control Find(string id)

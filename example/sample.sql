@@ -1,0 +1,61 @@
+-- The example's data. Keys start at 2 (0 and 1 mean "none").
+INSERT INTO EMPLOYEE (EMPLOYEEID, NAME, ISINSPECTOR) VALUES
+	('JSMITH', 'Jane Smith', 'Y'),
+	('MBROWN', 'Mark Brown', 'Y'),
+	('TCLERK', 'Tom Clerk', 'N');
+-- Jane holds every right of the product; Mark only the residential ones.
+INSERT INTO USERRIGHT (EMPLOYEEID, PATH) VALUES
+	('JSMITH', 'CDR'),
+	('MBROWN', 'CDR/Use/Application Types/RES'),
+	('MBROWN', 'CDR/Use/Status Codes');
+INSERT INTO ADDRESS (STREET, CITY) VALUES
+	('12 Elm Street', 'Springfield'),
+	('40 Harbour Road', 'Springfield');
+INSERT INTO TEMPLATESETUP (PRODUCTFAMILY, SHOWASSET, PROPERTYOPTION) VALUES (1, 'Y', 0);
+
+INSERT INTO USEAPPLTYPE (APTYPE, DESCRIPTION) VALUES
+	('RES', 'Residential use'),
+	('COM', 'Commercial use');
+INSERT INTO USEAPPLSTATUS (CODE, DESCRIPTION, NEXTSTATUS) VALUES
+	('OPEN', 'Open', 'INSP'),
+	('INSP', 'Under inspection', NULL),
+	('ISSUED', 'Issued', NULL);
+INSERT INTO USEAPPL (APNO, APTYPEKEY, USEAPPLSTATUS, ADDRKEY, EXPIREDTTM, DESCRIPTION) VALUES
+	('A-1001', 2, 'OPEN', 2, NULL, 'Home daycare'),
+	('A-1002', 3, 'ISSUED', 3, '2027-06-30 00:00:00', 'Corner shop'),
+	('A-1003', 2, 'INSP', 2, '2026-01-31 00:00:00', 'Garage workshop');
+INSERT INTO PROCESSSTATE (NAME) VALUES ('Intake'), ('Review');
+INSERT INTO USEINSPTYPE (INSPTYPE, DESCRIPTION, APTYPEKEY, PROCESSSTATEKEY, EFFDT, EXPDT) VALUES
+	('FIN', 'Final inspection', 2, 2, '2020-01-01 00:00:00', NULL),
+	('FRM', 'Framing inspection', 2, 3, NULL, NULL),
+	('FIRE', 'Fire safety inspection', 3, 2, NULL, NULL),
+	('OLD', 'Retired inspection', 2, NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00');
+INSERT INTO CVSTATUS (CODE, DESCRIPTION, ISOPEN) VALUES
+	('OPEN', 'Open', 'Y'),
+	('CORR', 'Corrected', 'N');
+INSERT INTO USEINSPRESULT (CODE, DESCRIPTION, RESULTACTION, CHECKFORPARTIAL, AUTOCOMPLSTATUS, EFFDT, EXPDT) VALUES
+	('PASS', 'Passed', 1, 'N', NULL, NULL, NULL),
+	('FAIL', 'Failed', 3, 'N', NULL, NULL, NULL),
+	('RESCH', 'Re-inspection needed', 4, 'N', NULL, NULL, NULL),
+	('PART', 'Partly done', 1, 'Y', NULL, NULL, NULL),
+	('COMP', 'Complied', 2, 'N', 'CORR', NULL, NULL),
+	('GONE', 'Retired code', 1, 'N', NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00');
+INSERT INTO USEINSP (APUSEKEY, INSPTYPEKEY, TYPENO, RESULT, ASSIGNEDTO, SCHEDDTTM, LOC, ISSCHEDULED, ISASSIGNED, COMMENTS) VALUES
+	(2, 2, 1, ' ', 'JSMITH', '2026-12-10 09:00:00', 'Rear yard', 'Y', 'Y', 'Gate code 1234'),
+	(2, 3, 1, ' ', 'JSMITH', '2026-12-15 10:00:00', 'Garage', 'Y', 'Y', ''),
+	(3, 4, 1, ' ', 'MBROWN', '2026-12-16 14:00:00', 'Shop floor', 'Y', 'Y', ''),
+	(2, 2, 2, 'PASS', 'JSMITH', '2026-11-20 09:00:00', 'Kitchen', 'Y', 'Y', ''),
+	(4, 2, 1, ' ', 'JSMITH', '2026-12-18 11:00:00', 'Workshop', 'Y', 'Y', ''),
+	(3, 4, 2, ' ', NULL, NULL, 'Storage', 'N', 'N', '');
+INSERT INTO CVTYPE (CODE, DESCRIPTION) VALUES
+	('EXIT', 'Blocked exit'),
+	('SMOKE', 'No smoke detector');
+INSERT INTO USEINSPCV (APUSEINSPKEY, CVTYPEKEY, STATUS, STATUSDTTM, VIOLATEDDTTM, LOC, COMMENTS) VALUES
+	(4, 2, 'OPEN', '2026-12-01 00:00:00', '2026-12-01 00:00:00', 'Back door', 'Boxes in front of the exit');
+
+-- Access items: every right the module asks for about a type or a status is defined.
+INSERT INTO ACCESSITEM (PATH)
+	SELECT 'CDR/Use/Application Types/' || a.APTYPE || '/Inspection/' || t.INSPTYPE || '/Create Inspection/Create Inspection'
+	FROM USEINSPTYPE t JOIN USEAPPLTYPE a ON a.APTYPEKEY = t.APTYPEKEY;
+INSERT INTO ACCESSITEM (PATH)
+	SELECT 'CDR/Use/Status Codes/Inspection/Create Inspection/Create/Status/' || CODE FROM USEAPPLSTATUS;

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Welririx.CDR.Use.Tests
+{
+	/// <summary>
+	/// Jobs 1 and 2: search use inspections, delete one, through the shell and the pages.
+	/// </summary>
+	public class SearchUseInspectionsTests : IDisposable
+	{
+		private const string m_Grid = "gUseInspections";
+		private readonly WebHost m_Web;
+
+		public SearchUseInspectionsTests()
+		{
+			m_Web = new WebHost(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "sample.sql")));
+		}
+
+		public void Dispose()
+		{
+			m_Web.Dispose();
+		}
+
+		private Browser OpenSearch()
+		{
+			return m_Web.NewBrowser().Get("/Applet.aspx?applet=Welririx.CDR.Use.SearchUseInspectionsApplet");
+		}
+
+		private static Dictionary<string, string> Criteria(string type = "", string assignee = "", string from = "", string to = "", bool noResult = false)
+		{
+			Dictionary<string, string> f = new Dictionary<string, string>
+			{
+				{ "view$ebInspType", type },
+				{ "view$ebAssignedTo", assignee },
+				{ "view$srScheduledDate$from", from },
+				{ "view$srScheduledDate$to", to },
+				{ "view$cbNoResultRecorded", noResult ? "on" : null }
+			};
+			return f;
+		}
+
+		private static List<string> Keys(Browser b)
+		{
+			return b.Rows(m_Grid).Select(r => r.Split('|')[0]).ToList();
+		}
+
+		[Fact]
+		public void SearchFindsExactlyTheMatchingInspectionsAndHidesTheAssetControl()
+		{
+			Browser b = OpenSearch();
+			Assert.DoesNotContain("Assets", b.Text);
+
+			Assert.Equal(new[] { "2", "5", "6" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(type: "FIN"))));
+			Assert.Equal(new[] { "2", "6" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(type: "FIN", noResult: true))));
+			Assert.Equal(new[] { "4" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(assignee: "MBROWN"))));
+			Assert.Equal(new[] { "3", "4" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(from: "2026-12-12", to: "2026-12-16"))));
+		}
+
+		[Fact]
+		public void DeleteAsksForConfirmationThenDeletesAndRefreshesTheList()
+		{
+			Browser b = OpenSearch().Post("PerformSearch|view_btnSearch", Criteria());
+			int row = Keys(b).IndexOf("3");
+
+			b.Post("OnDeleteInspection|view_btnDelete", null, "view$gUseInspections$sel=" + row);
+			Assert.Contains("UseInspectionDeleteConfirm.aspx", b.Url);
+			Assert.Contains("Delete Inspection # 3?", b.Text);
+
+			b.Post("OnDeleteConfirmOK|tbUseDeleteConfirm");
+			Assert.Contains("Inspection 3 deleted.", b.Text);
+			Assert.DoesNotContain("3", Keys(b));
+			Assert.Equal(0L, m_Web.Database.Scalar("SELECT COUNT(*) FROM USEINSP WHERE APUSEINSPKEY = 3"));
+		}
+
+		[Fact]
+		public void DeleteIsRefusedWithoutOneRowOrWhileCodeViolationsReferToTheInspection()
+		{
+			Browser b = OpenSearch().Post("PerformSearch|view_btnSearch", Criteria());
+			Assert.Contains("Select exactly one row", b.Post("OnDeleteInspection|view_btnDelete").Text);
+			Assert.Contains("Select exactly one row", b.Post("OnDeleteInspection|view_btnDelete", null, "view$gUseInspections$sel=0", "view$gUseInspections$sel=1").Text);
+
+			int row = Keys(b).IndexOf("4");
+			b.Post("OnDeleteInspection|view_btnDelete", null, "view$gUseInspections$sel=" + row).Post("OnDeleteConfirmCancel|tbUseDeleteCancel");
+			Assert.Contains("4", Keys(b));
+
+			b.Post("OnDeleteInspection|view_btnDelete", null, "view$gUseInspections$sel=" + row).Post("OnDeleteConfirmOK|tbUseDeleteConfirm");
+			Assert.Contains("cannot be deleted while records such as code violations", b.Text);
+			Assert.Contains("4", Keys(b));
+			Assert.Equal(1L, m_Web.Database.Scalar("SELECT COUNT(*) FROM USEINSP WHERE APUSEINSPKEY = 4"));
+		}
+	}
+}
