@@ -60,6 +60,38 @@ namespace Welririx.CDR.Use.Tests
 		}
 
 		[Fact]
+		public void InspectionTypePopupPutsThePickedCodeIntoTheSearch()
+		{
+			Browser b = OpenSearch().Post("ShowInspectionAppTypePopup|view_ebInspType", Criteria(type: "XX"));
+			Assert.Empty(b.Post("PerformSearch|view_btnSearch", new Dictionary<string, string> { { "view$Editbox1", "ZZ" } }).Rows("gdSearch"));
+			List<string> types = b.Post("PerformSearch|view_btnSearch", new Dictionary<string, string> { { "view$Editbox1", "F" } }).Rows("gdSearch");
+			Assert.Equal(new[] { "FIN", "FRM", "FIRE" }, types.Select(r => r.Split('|')[0]));
+
+			b.Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=2");
+			Assert.Contains("value=\"FIRE\"", b.Html);
+			Assert.Equal(new[] { "4", "7" }, Keys(b.Post("PerformSearch|view_btnSearch")));
+
+			b.Post("ShowInspectionAppTypePopup|view_ebInspType").Post("OnSearchClose|view_btnClose");
+			Assert.Contains("value=\"FIRE\"", b.Html);
+			Assert.DoesNotContain("Assets", b.Text);
+		}
+
+		[Fact]
+		public void ApplicationsPopupPutsThePickedNumberIntoTheBoxThatOpenedIt()
+		{
+			Browser b = OpenSearch().Post("UseApplicationsPopup|view_ebApNumber");
+			Assert.Equal(new[] { "A-1001|RES|OPEN|12 Elm Street|Springfield", "A-1002|COM|ISSUED|40 Harbour Road|Springfield", "A-1003|RES|INSP|12 Elm Street|Springfield" }, b.Rows("gdSearch"));
+			Assert.Equal(new[] { "A-1002|COM|ISSUED|40 Harbour Road|Springfield" }, b.Post("PerformSearch|view_btnSearch", new Dictionary<string, string> { { "view$ebApType", "COM" } }).Rows("gdSearch"));
+
+			b.Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=0");
+			Assert.Contains("value=\"A-1002\"", b.Html);
+			Assert.Equal(new[] { "4", "7" }, Keys(b.Post("PerformSearch|view_btnSearch")));
+
+			b.Post("UseApplicationsPopup|view_ebApNumber").Post("OnSearchClose|view_btnClose");
+			Assert.Contains("value=\"A-1002\"", b.Html);
+		}
+
+		[Fact]
 		public void DeleteAsksForConfirmationThenDeletesAndRefreshesTheList()
 		{
 			Browser b = OpenSearch().Post("PerformSearch|view_btnSearch", Criteria());

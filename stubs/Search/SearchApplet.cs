@@ -21,7 +21,12 @@ namespace Welririx.Search
 		/// <summary>The product part of the common IDs the grid's binds use.</summary>
 		protected virtual string CommonID
 		{
-			get { return BusinessObjectCommon(GetType().Namespace); }
+			get
+			{
+				// A plain search window searches the classes of the applet that opened it.
+				Type t = GetType() == typeof(SearchApplet) && ParentDelegate != null && ParentDelegate.Applet != null ? ParentDelegate.Applet.GetType() : GetType();
+				return BusinessObjectCommon(t.Namespace);
+			}
 		}
 
 		private static string BusinessObjectCommon(string ns)

@@ -58,6 +58,8 @@ namespace Welririx.UI.Web
 		internal readonly Dictionary<string, object> PendingValues = new Dictionary<string, object>();
 		/// <summary>User controls loaded into containers and tabs (container ID to view path).</summary>
 		internal readonly Dictionary<string, string> DynamicViews = new Dictionary<string, string>();
+		/// <summary>What each view looked like when last shown (controls hidden or disabled), so a return to it shows the same.</summary>
+		internal readonly Dictionary<string, Dictionary<string, bool[]>> ViewSnapshots = new Dictionary<string, Dictionary<string, bool[]>>();
 		/// <summary>The Bind path of each bound control of the view, by client ID.</summary>
 		public readonly Dictionary<string, string> ControlBinds = new Dictionary<string, string>();
 		private CommandQueue m_Page;

@@ -131,6 +131,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				Gather(IsPostBack);
 				foreach (AppletBase a in Served) a.DoRetrieveState();
+				if (!IsPostBack && !ServedApplet.NeedsInitialLoad) RestoreSnapshot();
 				foreach (AppletBase a in Served.ToList())
 					if (!IsPostBack && a.NeedsInitialLoad)
 					{
@@ -382,9 +383,43 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		private string SnapshotKey
+		{
+			get { return ServedApplet.CurrentView == null ? "" : ServedApplet.CurrentView.Path; }
+		}
+
+		/// <summary>Keeps which controls the applet hid or disabled, as a browser keeps an opener's page.</summary>
+		private void TakeSnapshot()
+		{
+			Dictionary<string, bool[]> snap = new Dictionary<string, bool[]>();
+			foreach (WebControl c in BindingPath.All<WebControl>(this))
+			{
+				if (c.ID == null) continue;
+				bool parentVisible = c.Parent == null || c.Parent.Visible;
+				if ((!c.Visible && parentVisible) || !c.Enabled) snap[c.ClientID] = new[] { c.Visible || !parentVisible, c.Enabled };
+			}
+			ServedApplet.ViewSnapshots[SnapshotKey] = snap;
+		}
+
+		private void RestoreSnapshot()
+		{
+			Dictionary<string, bool[]> snap;
+			if (!ServedApplet.ViewSnapshots.TryGetValue(SnapshotKey, out snap)) return;
+			foreach (WebControl c in BindingPath.All<WebControl>(this))
+			{
+				bool[] state;
+				if (c.ID != null && snap.TryGetValue(c.ClientID, out state))
+				{
+					c.Visible = state[0];
+					c.Enabled = state[1];
+				}
+			}
+		}
+
 		protected override void Render(HtmlTextWriter writer)
 		{
 			if (m_Redirected) return;
+			if (ServedApplet != null) TakeSnapshot();
 			base.Render(writer);
 		}
 	}
