@@ -23,13 +23,15 @@ INSERT INTO USEAPPLSTATUS (CODE, DESCRIPTION, NEXTSTATUS) VALUES
 INSERT INTO USEAPPL (APNO, APTYPEKEY, USEAPPLSTATUS, ADDRKEY, EXPIREDTTM, DESCRIPTION) VALUES
 	('A-1001', 2, 'OPEN', 2, NULL, 'Home daycare'),
 	('A-1002', 3, 'ISSUED', 3, '2027-06-30 00:00:00', 'Corner shop'),
-	('A-1003', 2, 'INSP', 2, '2026-01-31 00:00:00', 'Garage workshop');
+	('A-1003', 2, 'INSP', 2, '2026-01-31 00:00:00', 'Garage workshop'),
+	('A-1004', 3, 'OPEN', 3, NULL, 'Office fit-out');
 INSERT INTO PROCESSSTATE (NAME) VALUES ('Intake'), ('Review');
 INSERT INTO USEINSPTYPE (INSPTYPE, DESCRIPTION, APTYPEKEY, PROCESSSTATEKEY, EFFDT, EXPDT) VALUES
 	('FIN', 'Final inspection', 2, 2, '2020-01-01 00:00:00', NULL),
 	('FRM', 'Framing inspection', 2, 3, NULL, NULL),
 	('FIRE', 'Fire safety inspection', 3, 2, NULL, NULL),
-	('OLD', 'Retired inspection', 2, NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00');
+	('OLD', 'Retired inspection', 2, NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00'),
+	('NEW', 'Inspection from next year', 2, NULL, '2030-01-01 00:00:00', NULL);
 INSERT INTO CVSTATUS (CODE, DESCRIPTION, ISOPEN) VALUES
 	('OPEN', 'Open', 'Y'),
 	('CORR', 'Corrected', 'N');
@@ -39,7 +41,15 @@ INSERT INTO USEINSPRESULT (CODE, DESCRIPTION, RESULTACTION, CHECKFORPARTIAL, AUT
 	('RESCH', 'Re-inspection needed', 4, 'N', NULL, NULL, NULL),
 	('PART', 'Partly done', 1, 'Y', NULL, NULL, NULL),
 	('COMP', 'Complied', 2, 'N', 'CORR', NULL, NULL),
-	('GONE', 'Retired code', 1, 'N', NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00');
+	('GONE', 'Retired code', 1, 'N', NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00'),
+	('REINS', 'Re-inspect', 5, 'N', NULL, NULL, NULL);
+-- Final inspections allow only the final results; framing has no group (every code); fire shows all.
+INSERT INTO FILTERGROUP (NAME, GROUPTYPE, SHOWALLCODE) VALUES
+	('Final results', 1, 'N'),
+	('Fire results', 1, 'Y');
+INSERT INTO FILTERGROUPINSPTYPE (FILTERGROUPKEY, INSPTYPEKEY) VALUES (2, 2), (3, 4);
+INSERT INTO USEINSPRESULTGROUPLINK (FILTERGROUPKEY, RESULTCODE) VALUES
+	(2, 'PASS'), (2, 'FAIL'), (2, 'RESCH'), (2, 'PART'), (2, 'COMP');
 INSERT INTO USEINSP (APUSEKEY, INSPTYPEKEY, TYPENO, RESULT, ASSIGNEDTO, SCHEDDTTM, LOC, ISSCHEDULED, ISASSIGNED, COMMENTS) VALUES
 	(2, 2, 1, ' ', 'JSMITH', '2026-12-10 09:00:00', 'Rear yard', 'Y', 'Y', 'Gate code 1234'),
 	(2, 3, 1, ' ', 'JSMITH', '2026-12-15 10:00:00', 'Garage', 'Y', 'Y', ''),
@@ -53,9 +63,10 @@ INSERT INTO CVTYPE (CODE, DESCRIPTION) VALUES
 INSERT INTO USEINSPCV (APUSEINSPKEY, CVTYPEKEY, STATUS, STATUSDTTM, VIOLATEDDTTM, LOC, COMMENTS) VALUES
 	(4, 2, 'OPEN', '2026-12-01 00:00:00', '2026-12-01 00:00:00', 'Back door', 'Boxes in front of the exit');
 
--- Access items: every right the module asks for about a type or a status is defined.
+-- Access items: creating any type code on any application type is defined; creating on an issued
+-- application is not.
 INSERT INTO ACCESSITEM (PATH)
 	SELECT 'CDR/Use/Application Types/' || a.APTYPE || '/Inspection/' || t.INSPTYPE || '/Create Inspection/Create Inspection'
-	FROM USEINSPTYPE t JOIN USEAPPLTYPE a ON a.APTYPEKEY = t.APTYPEKEY;
+	FROM USEINSPTYPE t, USEAPPLTYPE a;
 INSERT INTO ACCESSITEM (PATH)
-	SELECT 'CDR/Use/Status Codes/Inspection/Create Inspection/Create/Status/' || CODE FROM USEAPPLSTATUS;
+	SELECT 'CDR/Use/Status Codes/Inspection/Create Inspection/Create/Status/' || CODE FROM USEAPPLSTATUS WHERE CODE <> 'ISSUED';

@@ -238,20 +238,20 @@ namespace Welririx.CDR.Use
         }
 
         string sControlName = GetDecoratedName("ckEffectiveOnly");
-        // Each nested OR group, with NotEqual "null" and a date test, keeps a row when its date is
-        // set or passes the date test. For example, with a date of today, an effective date of
+        // Each nested OR group, with Equal "null" and a date test, keeps a row when its date is
+        // not set or passes the date test. For example, with a date of today, an effective date of
         // today passes and an expire date of today fails.
         if ((sControlName == null) || ((bool)GetControlValue(sControlName) == true))
         {
           string sCommon = "CDR.Use";
           string sClass = "InspectionType";
           DBOperativeCollection oOpCol = new DBOperativeCollection();
-          oOpCol.Add(new IDOperativeByCommonID(sCommon, sClass + ".EffectiveDate", ComparisonOperator.NotEqual, "null"));
+          oOpCol.Add(new IDOperativeByCommonID(sCommon, sClass + ".EffectiveDate", ComparisonOperator.Equal, "null"));
           oOpCol.Add(new IDOperativeByCommonID(sCommon, sClass + ".EffectiveDate", ComparisonOperator.LessEqual, ServerApplication.GetDateToday()));
           wheres.Add(new IDOpNestCollection(oOpCol, Concatinator.Or, Concatinator.And));
 
           DBOperativeCollection oOpCol2 = new DBOperativeCollection();
-          oOpCol2.Add(new IDOperativeByCommonID(sCommon, sClass + ".ExpireDate", ComparisonOperator.NotEqual, "null"));
+          oOpCol2.Add(new IDOperativeByCommonID(sCommon, sClass + ".ExpireDate", ComparisonOperator.Equal, "null"));
           oOpCol2.Add(new IDOperativeByCommonID(sCommon, sClass + ".ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
           wheres.Add(new IDOpNestCollection(oOpCol2, Concatinator.Or, Concatinator.And));
         }

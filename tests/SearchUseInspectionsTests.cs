@@ -16,7 +16,7 @@ namespace Welririx.CDR.Use.Tests
 
 		public SearchUseInspectionsTests()
 		{
-			m_Web = new WebHost(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "sample.sql")));
+			m_Web = new WebHost(WebHost.Sample);
 		}
 
 		public void Dispose()
@@ -80,8 +80,8 @@ namespace Welririx.CDR.Use.Tests
 		public void ApplicationsPopupPutsThePickedNumberIntoTheBoxThatOpenedIt()
 		{
 			Browser b = OpenSearch().Post("UseApplicationsPopup|view_ebApNumber");
-			Assert.Equal(new[] { "A-1001|RES|OPEN|12 Elm Street|Springfield", "A-1002|COM|ISSUED|40 Harbour Road|Springfield", "A-1003|RES|INSP|12 Elm Street|Springfield" }, b.Rows("gdSearch"));
-			Assert.Equal(new[] { "A-1002|COM|ISSUED|40 Harbour Road|Springfield" }, b.Post("PerformSearch|view_btnSearch", new Dictionary<string, string> { { "view$ebApType", "COM" } }).Rows("gdSearch"));
+			Assert.Equal(new[] { "A-1001|RES|OPEN|12 Elm Street|Springfield", "A-1002|COM|ISSUED|40 Harbour Road|Springfield", "A-1003|RES|INSP|12 Elm Street|Springfield", "A-1004|COM|OPEN|40 Harbour Road|Springfield" }, b.Rows("gdSearch"));
+			Assert.Equal(new[] { "A-1002|COM|ISSUED|40 Harbour Road|Springfield" }, b.Post("PerformSearch|view_btnSearch", new Dictionary<string, string> { { "view$ebStatus", "ISS" } }).Rows("gdSearch"));
 
 			b.Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=0");
 			Assert.Contains("value=\"A-1002\"", b.Html);

@@ -3,6 +3,8 @@ using System.IO;
 using Welririx.Core;
 using Welririx.Core.Data;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
@@ -39,6 +41,13 @@ namespace Welririx.CDR.Use.Tests
 		public object Scalar(string sql, params object[] args)
 		{
 			return Provider.ExecuteScalar(sql, args);
+		}
+
+		/// <summary>The first row of a query, its values as the module shows them, joined by "|".</summary>
+		public string Row(string sql)
+		{
+			System.Data.DataRow row = Provider.Query(sql, null).Rows[0];
+			return string.Join("|", Array.ConvertAll(row.ItemArray, Converter.CastToString));
 		}
 
 		public void Dispose()

@@ -19,6 +19,12 @@ namespace Welririx.CDR.Use.Tests
 		private readonly string m_Root;
 		public TestDatabase Database { get; private set; }
 
+		/// <summary>The example's data, as the start loads it.</summary>
+		public static string Sample
+		{
+			get { return File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "sample.sql")); }
+		}
+
 		public WebHost(string data, string user = "JSMITH")
 		{
 			string src = FindSource();
@@ -220,6 +226,13 @@ namespace Welririx.CDR.Use.Tests
 		{
 			Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
 			return m.Success ? m.Groups[1].Value : null;
+		}
+
+		/// <summary>The value shown in a text box.</summary>
+		public string Value(string name)
+		{
+			Match m = Regex.Match(Html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
+			return m.Success ? HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "") : null;
 		}
 
 		/// <summary>The page as text, tags removed.</summary>

@@ -70,14 +70,13 @@ namespace Welririx.Search
 				string[] range = value as string[];
 				if (range != null)
 				{
-					DateTime from = Converter.CastToDateTime(range[0]);
-					DateTime to = Converter.CastToDateTime(range[1]);
 					if (range[0].Trim().Length > 0)
-						ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.GreaterEqual, from != NullDefault.DateTimeDefault ? (object)from : range[0].Trim()));
+						ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.GreaterEqual, Bound(range[0], false)));
 					if (range[1].Trim().Length > 0)
-						ops.Add(to != NullDefault.DateTimeDefault && to.TimeOfDay == TimeSpan.Zero
-							? new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.LessThan, to.AddDays(1))
-							: new IDOperativeByCommonID(CommonID, bound.Value, ComparisonOperator.LessEqual, to != NullDefault.DateTimeDefault ? (object)to : range[1].Trim()));
+					{
+						object to = Bound(range[1], true);
+						ops.Add(new IDOperativeByCommonID(CommonID, bound.Value, to is DateTime && ((DateTime)to).TimeOfDay == TimeSpan.Zero ? ComparisonOperator.LessThan : ComparisonOperator.LessEqual, to));
+					}
 				}
 				else if (value is bool)
 				{
@@ -90,6 +89,17 @@ namespace Welririx.Search
 				}
 			}
 			return ops;
+		}
+
+		/// <summary>A range bound typed as a number, a date (the upper one taken to the end of its day) or text.</summary>
+		private static object Bound(string text, bool upper)
+		{
+			text = text.Trim();
+			int n;
+			if (int.TryParse(text, out n)) return n;
+			DateTime d = Converter.CastToDateTime(text);
+			if (d == NullDefault.DateTimeDefault) return text;
+			return upper && d.TimeOfDay == TimeSpan.Zero ? d.AddDays(1) : d;
 		}
 
 		public virtual Result PerformSearch()

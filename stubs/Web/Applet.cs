@@ -88,6 +88,10 @@ namespace Welririx.UI.Web
 		public VisualDelegate ParentDelegate { get; set; }
 		public List<VisualDelegate> ChildDelegates { get; private set; }
 		internal bool NeedsInitialLoad { get; set; }
+		/// <summary>Counts the changes of view, so a page knows when it no longer shows the current one.</summary>
+		internal int ViewVersion { get; set; }
+		/// <summary>Callbacks and closing calls that run when this applet's view shows again.</summary>
+		internal readonly List<Func<Result>> PendingCalls = new List<Func<Result>>();
 		internal bool Closed { get; set; }
 
 		/// <summary>Views are found from the web root.</summary>
@@ -493,6 +497,7 @@ namespace Welririx.UI.Web
 			LastingCommands.Clear();
 			DynamicViews.Clear();
 			NeedsInitialLoad = true;
+			ViewVersion++;
 			AppletHost.Activate(this);
 			return Result.Success;
 		}
@@ -522,15 +527,15 @@ namespace Welririx.UI.Web
 			return SetView(path, false, DefaultTitle);
 		}
 
-		/// <summary>Closes the open modal view, or else the applet, handing the values to the opener's callback.</summary>
+		/// <summary>
+		/// Closes the open modal view, or else the applet: the opener's callback gets the values when the
+		/// opener's view shows again, as a browser posts the close to the opener's page.
+		/// </summary>
 		public Result CloseView(params object[] values)
 		{
 			if (Views.Count > 1)
 			{
-				Views.RemoveAt(Views.Count - 1);
-				LastingCommands.Clear();
-				NeedsInitialLoad = true;
-				AppletHost.Activate(this);
+				PopView();
 				return Result.Success;
 			}
 			Closed = true;
@@ -540,42 +545,40 @@ namespace Welririx.UI.Web
 			if (parent != null && parent.Applet != null && !parent.Applet.Closed)
 			{
 				AppletHost.Activate(parent.Applet);
-				if (parent.Callback != null) return parent.Applet.RunCallback(parent.Callback, values ?? new object[0]);
+				EventDelegate callback = parent.Callback;
+				object[] args = values ?? new object[0];
+				if (callback != null) parent.Applet.PendingCalls.Add(() => callback(args));
 				return Result.Success;
 			}
 			if (AppletHost.Active == this) AppletHost.Activate(null);
 			return Result.Success;
 		}
 
-		/// <summary>Closes the modal view and calls the named method of this applet with the rest of the values.</summary>
+		private void PopView()
+		{
+			Views.RemoveAt(Views.Count - 1);
+			LastingCommands.Clear();
+			ViewVersion++;
+			NeedsInitialLoad = false;
+			AppletHost.Activate(this);
+		}
+
+		/// <summary>Closes the modal view; the named method of this applet then runs with the rest of the values.</summary>
 		public Result CloseModalView(params object[] values)
 		{
 			values = values ?? new object[0];
 			if (Views.Count > 1)
 			{
-				Views.RemoveAt(Views.Count - 1);
-				LastingCommands.Clear();
-				NeedsInitialLoad = true;
-				AppletHost.Activate(this);
+				PopView();
 				if (values.Length > 0 && values[0] is string)
-					return Invoke((string)values[0], values.Skip(1).ToArray());
+				{
+					string method = (string)values[0];
+					object[] args = values.Skip(1).ToArray();
+					PendingCalls.Add(() => Invoke(method, args));
+				}
 				return Result.Success;
 			}
 			return CloseView(values);
-		}
-
-		internal Result RunCallback(EventDelegate callback, object[] values)
-		{
-			System.Web.UI.Page page = VContext.Page;
-			VContext.Page = null;
-			try
-			{
-				return callback(values);
-			}
-			finally
-			{
-				VContext.Page = page;
-			}
 		}
 
 		public void ReturnToHomePage()

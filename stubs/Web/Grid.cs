@@ -33,7 +33,13 @@ namespace Welririx.UI.Web.Controls
 		public string Bind { get; set; }
 		/// <summary>The result column this grid column shows; the Bind's physical column when empty.</summary>
 		public string DataColumn { get; set; }
-		public bool HideAlways { get; set; }
+		/// <summary>Kept over postbacks, as an applet may show a column that the markup hides.</summary>
+		public bool HideAlways
+		{
+			get { return ViewState["HideAlways"] is bool && (bool)ViewState["HideAlways"]; }
+			set { ViewState["HideAlways"] = value; }
+		}
+
 		public DataType DataType { get; set; }
 		public string ZoomColumn { get; set; }
 		public int DecimalPlaces { get; set; }
@@ -285,7 +291,7 @@ namespace Welririx.UI.Web.Controls
 				Zoom = c.Zoom,
 				ZoomColumn = c.ZoomColumn
 			}).ToList();
-			bool same = cols.Count == state.Columns.Count && cols.Select(c => c.Bind + "|" + c.DataColumn).SequenceEqual(state.Columns.Select(c => c.Bind + "|" + c.DataColumn));
+			bool same = cols.Count == state.Columns.Count && cols.Select(c => c.ID + "|" + c.Bind).SequenceEqual(state.Columns.Select(c => c.ID + "|" + c.Bind));
 			if (!same)
 			{
 				state.Columns.Clear();
@@ -340,6 +346,7 @@ namespace Welririx.UI.Web.Controls
 		protected override void Render(HtmlTextWriter writer)
 		{
 			GridState gs = State;
+			SyncColumns(gs);
 			if (!gs.Visible && ViewAccessID == -1) return;
 			writer.Write("<table class=\"grid\" id=\"" + ClientID + "\"><thead><tr><th></th>");
 			foreach (GridState.GridColumnState col in gs.Columns.Where(c => !c.Hidden))

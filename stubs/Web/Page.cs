@@ -21,6 +21,7 @@ namespace Welririx.UI.Web.Controls
 	{
 		private readonly Dictionary<string, string> m_ValidationMessages = new Dictionary<string, string>();
 		private bool m_Redirected;
+		private int m_ViewVersion;
 
 		public string HeaderTitle { get; set; }
 
@@ -40,6 +41,9 @@ namespace Welririx.UI.Web.Controls
 				ServedApplet.VContext.Page = this;
 				ServedApplet.VContext.Session = SessionValues.Current;
 				AppletHost.Activate(ServedApplet);
+				m_ViewVersion = ServedApplet.ViewVersion;
+				// A page that no longer shows the applet's current view moves on to it.
+				if (!(this is ShellPage) && ServedApplet.CurrentView != null && !string.Equals(ServedApplet.CurrentView.Path, AppRelativeVirtualPath, StringComparison.OrdinalIgnoreCase)) m_ViewVersion = -1;
 			}
 		}
 
@@ -139,6 +143,7 @@ namespace Welririx.UI.Web.Controls
 						ReportFailure(a.DoInitialLoad());
 						LoadTabs(a);
 					}
+				foreach (AppletBase a in Served.ToList()) RunPendingCalls(a);
 				if (IsPostBack) RunCommand();
 				foreach (AppletBase a in Served) a.DoSaveState();
 			}
@@ -147,11 +152,23 @@ namespace Welririx.UI.Web.Controls
 				ServedApplet.OpenErrorBox(ex.InnerException ?? ex);
 			}
 			AppletBase active = AppletHost.Active;
-			if (active != ServedApplet || ServedApplet.NeedsInitialLoad)
+			if (active != ServedApplet || ServedApplet.ViewVersion != m_ViewVersion)
 			{
 				m_Redirected = true;
 				Response.Redirect(AppletHost.Absolute(AppletHost.UrlOf(active)), false);
 				Context.ApplicationInstance.CompleteRequest();
+			}
+		}
+
+		/// <summary>Runs the callbacks that wait for this view: closed children's and closed modal views'.</summary>
+		private void RunPendingCalls(AppletBase a)
+		{
+			while (a.PendingCalls.Count > 0)
+			{
+				Func<Result> call = a.PendingCalls[0];
+				a.PendingCalls.RemoveAt(0);
+				a.VContext.Page = this;
+				ReportFailure(call());
 			}
 		}
 
@@ -219,7 +236,7 @@ namespace Welririx.UI.Web.Controls
 
 		public static string Display(object v)
 		{
-			if (v is int && (int)v <= 0) return "";
+			if ((v is int && (int)v <= 0) || (v is double && (double)v == 0)) return "";
 			return Converter.CastToString(v);
 		}
 
