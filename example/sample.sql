@@ -52,7 +52,7 @@ INSERT INTO USEINSPRESULTGROUPLINK (FILTERGROUPKEY, RESULTCODE) VALUES
 	(2, 'PASS'), (2, 'FAIL'), (2, 'RESCH'), (2, 'PART'), (2, 'COMP');
 INSERT INTO USEINSP (APUSEKEY, INSPTYPEKEY, TYPENO, RESULT, ASSIGNEDTO, SCHEDDTTM, LOC, ISSCHEDULED, ISASSIGNED, COMMENTS) VALUES
 	(2, 2, 1, ' ', 'JSMITH', '2026-12-10 09:00:00', 'Rear yard', 'Y', 'Y', 'Gate code 1234'),
-	(2, 3, 1, ' ', 'JSMITH', '2026-12-15 10:00:00', 'Garage', 'Y', 'Y', ''),
+	(2, 3, 1, ' ', 'JSMITH', NULL, 'Garage', 'N', 'Y', ''),
 	(3, 4, 1, ' ', 'MBROWN', '2026-12-16 14:00:00', 'Shop floor', 'Y', 'Y', ''),
 	(2, 2, 2, 'PASS', 'JSMITH', '2026-11-20 09:00:00', 'Kitchen', 'Y', 'Y', ''),
 	(4, 2, 1, ' ', 'JSMITH', '2026-12-18 11:00:00', 'Workshop', 'Y', 'Y', ''),

@@ -119,6 +119,16 @@ namespace Welririx.CDR.Use
 		public IInspectionDetailCollection InspectionDetails { get { return Children<IInspectionDetailCollection>(); } }
 
 		/// <summary>
+		/// Saves the inspection; the scheduled and assigned flags follow the date and the assignee.
+		/// </summary>
+		public override Result Update()
+		{
+			IsScheduled = ScheduledDateTime != NullDefault.DateTimeDefault;
+			IsAssigned = AssignedTo.EmployeeID.Trim().Length > 0;
+			return base.Update();
+		}
+
+		/// <summary>
 		/// Runs the inspection type's schedule condition formula; a reply of false refuses the schedule.
 		/// </summary>
 		public Result CheckScheduleCondition()

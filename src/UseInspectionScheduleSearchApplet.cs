@@ -137,9 +137,9 @@ namespace Welririx.CDR.Use
 
       DBOperativeCollection inspResultOps = new DBOperativeCollection();
       // The four conditions are ORed into one nested group and ANDed with the rest, so a row
-      // passes when its result code is missing, the literal "null", empty or a single space.
+      // passes when its result code is missing (Equal "null"), empty or a single space.
       inspResultOps.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.InspectionResult.Code", (object)Welririx.Core.Data.ComparisonOperator.NotEqual));
-      inspResultOps.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.InspectionResult.Code", Welririx.Core.Data.ComparisonOperator.NotEqual, "null"));
+      inspResultOps.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.InspectionResult.Code", Welririx.Core.Data.ComparisonOperator.Equal, "null"));
       inspResultOps.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.InspectionResult.Code", ComparisonOperator.Equal, ""));
       inspResultOps.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.InspectionResult.Code", ComparisonOperator.Equal, " "));
 

@@ -56,7 +56,7 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal(new[] { "2", "5", "6" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(type: "FIN"))));
 			Assert.Equal(new[] { "2", "6" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(type: "FIN", noResult: true))));
 			Assert.Equal(new[] { "4" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(assignee: "MBROWN"))));
-			Assert.Equal(new[] { "3", "4" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(from: "2026-12-12", to: "2026-12-16"))));
+			Assert.Equal(new[] { "4", "6" }, Keys(b.Post("PerformSearch|view_btnSearch", Criteria(from: "2026-12-16", to: "2026-12-18"))));
 		}
 
 		[Fact]

@@ -167,6 +167,16 @@ namespace Welririx.CDR
 			if (fields.Count == 0) return OpenMessageBox("Tick the fields to apply.");
 			Result r = Result.Success;
 			List<object> chosen = GetStateValue(m_Chosen) as List<object> ?? new List<object>();
+			foreach (KeyValuePair<string, object> f in fields)
+			{
+				// An employee assigned by the dialog must be an inspector.
+				if (f.Key.EndsWith(".EmployeeID") && Converter.CastToString(f.Value).Trim().Length > 0)
+				{
+					Welririx.Resources.IEmployee employee = ServerApplication.NewComponent<Welririx.Resources.IEmployee>(CurrentUser);
+					employee.EmployeeID = Converter.CastToString(f.Value).Trim();
+					if (!employee.LoadByKey().IsSuccess || !employee.IsInspector) return OpenMessageBox("The assigned employee is not an inspector.");
+				}
+			}
 			foreach (BusinessObject bo in chosen)
 			{
 				foreach (KeyValuePair<string, object> f in fields)

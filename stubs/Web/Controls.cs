@@ -250,10 +250,38 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	/// <summary>Plain stand-in for the map drawer: it lists what was drawn on it.</summary>
-	public class MapDrawer : Panel
+	/// <summary>
+	/// Plain stand-in for the map drawer (and a GIS selection): the keys typed in it stand for the
+	/// components drawn on the map; its button hands them, loaded by Moniker, to the applet's Method.
+	/// </summary>
+	public class MapDrawer : Panel, IPostBackDataHandler
 	{
 		public string Method { get; set; }
+		public string Moniker { get; set; }
+		public string Text { get; set; }
+		public string Keys { get; set; }
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+			if (Page != null) Page.RegisterRequiresPostBack(this);
+		}
+
+		public bool LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
+		{
+			Keys = postCollection[UniqueID + "$keys"] ?? "";
+			return false;
+		}
+
+		public void RaisePostDataChangedEvent()
+		{
+		}
+
+		protected override void RenderContents(HtmlTextWriter writer)
+		{
+			writer.Write(System.Web.HttpUtility.HtmlEncode(Text ?? "Map") + " <input type=\"text\" name=\"" + UniqueID + "$keys\" id=\"" + ClientID + "_keys\" value=\"\"/>");
+			writer.Write(" <button type=\"submit\" name=\"__cmd\" value=\"__MapDrawer|" + ClientID + "\">" + System.Web.HttpUtility.HtmlEncode(Method) + "</button>");
+		}
 	}
 
 	/// <summary>Plain stand-in for the asset control; it is shown only where the asset licence is held.</summary>

@@ -13,6 +13,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 using AppletBase = Welririx.UI.Web.Applet;
 
 namespace Welririx.UI.Web.Controls
@@ -290,8 +291,29 @@ namespace Welririx.UI.Web.Controls
 				}
 				return;
 			}
+			if (method == "__MapDrawer")
+			{
+				MapDrawer map = AppletBase.FindIn(this, source) as MapDrawer;
+				if (map != null) ReportFailure(target.Invoke(map.Method, new object[] { Drawn(map, target) }));
+				return;
+			}
 			object[] args = parts.Length > 2 ? new object[] { TypedArgument(parts[2]) } : new object[0];
 			ReportFailure(target.Invoke(method, args));
+		}
+
+		/// <summary>The components the map drawer stand-in stands for: those whose keys were typed in it.</summary>
+		private static ComponentList Drawn(MapDrawer map, AppletBase applet)
+		{
+			ComponentList drawn = new ComponentList();
+			foreach (string key in (map.Keys ?? "").Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				BusinessObject bo = applet.NewComponent(map.Moniker) as BusinessObject;
+				EntityInfo info = EntityInfo.Of(bo.GetType());
+				info.Key.Property.SetValue(bo, BindingPath.ConvertTo(key, info.Key.Property.PropertyType), null);
+				Result r = bo.LoadByKey();
+				if (r.IsSuccess && !r.IsNoDataFound) drawn.Add(bo, key);
+			}
+			return drawn;
 		}
 
 		private static object TypedArgument(string text)
