@@ -42,7 +42,9 @@ INSERT INTO USEINSPRESULT (CODE, DESCRIPTION, RESULTACTION, CHECKFORPARTIAL, AUT
 	('PART', 'Partly done', 1, 'Y', NULL, NULL, NULL),
 	('COMP', 'Complied', 2, 'N', 'CORR', NULL, NULL),
 	('GONE', 'Retired code', 1, 'N', NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00'),
-	('REINS', 'Re-inspect', 5, 'N', NULL, NULL, NULL);
+	('REINS', 'Re-inspect', 5, 'N', NULL, NULL, NULL),
+	('CMPL', 'Complied, status to give', 2, 'N', NULL, NULL, NULL),
+	('CPART', 'Partly complied', 2, 'Y', NULL, NULL, NULL);
 -- Final inspections allow only the final results; framing has no group (every code); fire shows all.
 INSERT INTO FILTERGROUP (NAME, GROUPTYPE, SHOWALLCODE) VALUES
 	('Final results', 1, 'N'),

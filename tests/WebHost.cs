@@ -247,7 +247,7 @@ namespace Welririx.CDR.Use.Tests
 			Match table = Regex.Match(Html, "<table class=\"grid\" id=\"[^\"]*" + gridId + "\">(.*?)</table>", RegexOptions.Singleline);
 			List<string> rows = new List<string>();
 			foreach (Match tr in Regex.Matches(table.Groups[1].Value, "<tr><td><input[^>]*/></td>(.*?)</tr>", RegexOptions.Singleline))
-				rows.Add(string.Join("|", Regex.Matches(tr.Groups[1].Value, "<td>(.*?)</td>").Cast<Match>().Select(c => HttpUtility.HtmlDecode(c.Groups[1].Value))));
+				rows.Add(string.Join("|", Regex.Matches(tr.Groups[1].Value, "<td>(.*?)</td>").Cast<Match>().Select(c => HttpUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<[^>]+>", "")))));
 			return rows;
 		}
 	}

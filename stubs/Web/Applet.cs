@@ -121,7 +121,7 @@ namespace Welririx.UI.Web
 			get
 			{
 				Controls.Page page = VContext.Page as Controls.Page;
-				return page != null && page.ServedApplet == this;
+				return page != null && page.ServedApplet == this && !(page is ToDoPage);
 			}
 		}
 		#endregion
@@ -345,15 +345,28 @@ namespace Welririx.UI.Web
 			return null;
 		}
 
+		/// <summary>An applet that shows a record of its opener's list also reads the opener's control values.</summary>
+		protected virtual bool SeesOpenerValues
+		{
+			get { return false; }
+		}
+
+		private Applet Opener
+		{
+			get { return SeesOpenerValues && ParentDelegate != null ? ParentDelegate.Applet : null; }
+		}
+
 		public object GetControlValue(string name)
 		{
 			string key = FindKey(name, false);
+			if (key == null && Opener != null) return Opener.GetControlValue(name);
 			return key == null ? null : VContext.ControlValues[key];
 		}
 
 		public object GetControlValueContaining(string name)
 		{
 			string key = FindKey(name, true);
+			if (key == null && Opener != null) return Opener.GetControlValueContaining(name);
 			return key == null ? null : VContext.ControlValues[key];
 		}
 
@@ -385,6 +398,7 @@ namespace Welririx.UI.Web
 			string key = FindKey(id, false);
 			if (key != null) return key;
 			Control c = FindControl(id);
+			if (c == null && Opener != null) return Opener.GetDecoratedName(id);
 			return c == null ? null : c.ClientID;
 		}
 
@@ -493,9 +507,9 @@ namespace Welririx.UI.Web
 			{
 				Views.Clear();
 				Views.Add(new ViewInfo { Path = path, Modal = modal, Title = title ?? DefaultTitle });
+				DynamicViews.Clear();
 			}
 			LastingCommands.Clear();
-			DynamicViews.Clear();
 			NeedsInitialLoad = true;
 			ViewVersion++;
 			AppletHost.Activate(this);
@@ -707,21 +721,57 @@ namespace Welririx.UI.Web
 	/// <summary>An applet that shows one record of its opener's grid, with previous and next.</summary>
 	public class InfoViewerApplet : VisualApplet
 	{
+		private const string m_GridName = "InfoViewerGridName";
+		private const string m_Current = "InfoViewerCurrentKey";
+
+		protected override bool SeesOpenerValues
+		{
+			get { return true; }
+		}
+
 		public virtual Result InitInfoViewer(object key, string componentName)
 		{
 			return Result.Success;
 		}
 
+		/// <summary>Shows another record: its view loads again.</summary>
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed)
 		{
+			SaveStateValue(m_Current, val);
 			NeedsInitialLoad = true;
+			ViewVersion++;
 			return Result.Success;
 		}
 
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed)
 		{
+			SaveStateValue(m_Current, val);
 			NeedsInitialLoad = true;
+			ViewVersion++;
 			return Result.Success;
+		}
+
+		/// <summary>Next: the key of the row after the current one in the opener's grid.</summary>
+		public Result OnInfoNext()
+		{
+			object key = Neighbour(1);
+			return key == null ? OpenMessageBox("This is the last record of the list.") : InfoNextButtonClicked(key, false);
+		}
+
+		public Result OnInfoPrevious()
+		{
+			object key = Neighbour(-1);
+			return key == null ? OpenMessageBox("This is the first record of the list.") : InfoPreviousButtonClicked(key, false);
+		}
+
+		private object Neighbour(int step)
+		{
+			GridState gs = GetControlValue(GetStateValue(m_GridName) as string) as GridState;
+			object current = GetStateValue(m_Current) ?? GetStateValue("InfoViewerInitVal");
+			if (gs == null || current == null) return null;
+			int at = gs.Rows.FindIndex(r => Convert.ToString(r.Key) == Convert.ToString(current));
+			if (at < 0 || at + step < 0 || at + step >= gs.Rows.Count) return null;
+			return gs.Rows[at + step].Key;
 		}
 
 		/// <summary>Lets the contained applets reload from the components that changed.</summary>

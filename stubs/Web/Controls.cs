@@ -114,13 +114,15 @@ namespace Welririx.UI.Web.Controls
 	public class Button : WebControls.Button
 	{
 		public string Method { get; set; }
+		/// <summary>A value posted with the command, handed to the method.</summary>
+		public string Argument { get; set; }
 
 		protected override void AddAttributesToRender(HtmlTextWriter writer)
 		{
 			if (!string.IsNullOrEmpty(Method))
 			{
 				writer.AddAttribute("name", "__cmd");
-				writer.AddAttribute("value", Method + "|" + ClientID);
+				writer.AddAttribute("value", Method + "|" + ClientID + (Argument == null ? "" : "|" + Argument));
 				writer.AddAttribute("type", "submit");
 				writer.AddAttribute("id", ClientID);
 				if (!Enabled) writer.AddAttribute("disabled", "disabled");
@@ -297,6 +299,16 @@ namespace Welririx.UI.Web.Controls
 		public int AddAccessId { get; set; }
 	}
 
+	/// <summary>Drops the white space between child tags, so a container holds only its controls.</summary>
+	public class NoWhitespaceBuilder : ControlBuilder
+	{
+		public override bool AllowWhitespaceLiterals()
+		{
+			return false;
+		}
+	}
+
+	[ControlBuilder(typeof(NoWhitespaceBuilder))]
 	public class TabPane : Panel
 	{
 	}
@@ -304,17 +316,23 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>A tab whose content an applet method (Moniker, Method) loads.</summary>
 	public class TabPage : Panel
 	{
-		public string Text { get; set; }
+		public string Text
+		{
+			get { return GroupingText; }
+			set { GroupingText = value; }
+		}
+
 		public string Moniker { get; set; }
 		public string Method { get; set; }
 		public string AppletId { get; set; }
 
+		/// <summary>Loads the tab's content; the page loads it again on each request of the view.</summary>
 		public global::Welririx.Core.Result LoadContent(string path)
 		{
-			Controls.Clear();
-			Control view = Page.LoadControl(path);
-			view.ID = ID + "_content";
-			Controls.Add(view);
+			Page page = Page as Page;
+			if (page == null || page.ServedApplet == null) return global::Welririx.Core.Result.NoDataFound;
+			page.ServedApplet.DynamicViews[ID] = path;
+			page.LoadDynamicView(ID, path);
 			return global::Welririx.Core.Result.Success;
 		}
 	}

@@ -71,6 +71,8 @@ namespace Welririx.UI.Web.Controls
 			public bool Hidden { get; set; }
 			public string Zoom { get; set; }
 			public string ZoomColumn { get; set; }
+			public string SourceMoniker { get; set; }
+			public string SourceMode { get; set; }
 		}
 
 		public class GridCell
@@ -92,9 +94,12 @@ namespace Welririx.UI.Web.Controls
 			public GridRow()
 			{
 				Cells = new GridCellCollection();
+				Data = new Dictionary<string, object>();
 			}
 
 			public object Key { get; set; }
+			/// <summary>Every value of the row's result record, by column name (zoom columns read it).</summary>
+			public Dictionary<string, object> Data { get; private set; }
 			public GridCellCollection Cells { get; private set; }
 		}
 
@@ -116,6 +121,7 @@ namespace Welririx.UI.Web.Controls
 
 		public string ID { get; set; }
 		public string KeyColumn { get; set; }
+		public string SortColumn { get; set; }
 		public string Bind { get; set; }
 		public bool MultiSelect { get; set; }
 		public List<GridColumnState> Columns { get; private set; }
@@ -171,10 +177,13 @@ namespace Welririx.UI.Web.Controls
 				SelectedRows.Clear();
 			}
 			if (table == null) return Result.NoDataFound;
-			foreach (DataRow dr in table.Rows)
+			IEnumerable<DataRow> rows = table.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted);
+			if (SortColumn != null && table.Columns.Contains(SortColumn))
+				rows = rows.OrderBy(r => r[SortColumn] is DBNull ? 1 : 0).ThenBy(r => r[SortColumn] as IComparable);
+			foreach (DataRow dr in rows.ToList())
 			{
-				if (dr.RowState == DataRowState.Deleted) continue;
 				GridRow row = new GridRow();
+				foreach (DataColumn dc in table.Columns) row.Data[dc.ColumnName] = dr[dc] is DBNull ? null : dr[dc];
 				foreach (GridColumnState col in Columns)
 				{
 					string name = col.DataColumn ?? col.ID;
@@ -279,8 +288,11 @@ namespace Welririx.UI.Web.Controls
 		{
 			state.ID = ClientID;
 			state.KeyColumn = KeyColumn ?? state.KeyColumn;
+			state.SortColumn = SortColumn ?? state.SortColumn;
 			state.Bind = Bind;
 			state.MultiSelect = MultiSelect;
+			// Columns that code adds live in the state; a grid without declared columns keeps them.
+			if (Columns.Count == 0) return;
 			List<GridState.GridColumnState> cols = Columns.Select(c => new GridState.GridColumnState
 			{
 				ID = UseBindForId && c.Bind != null ? c.Bind : c.ID,
@@ -289,7 +301,9 @@ namespace Welririx.UI.Web.Controls
 				DataColumn = c.DataColumn ?? c.ID,
 				Hidden = c.HideAlways,
 				Zoom = c.Zoom,
-				ZoomColumn = c.ZoomColumn
+				ZoomColumn = c.ZoomColumn,
+				SourceMoniker = c.SourceMoniker,
+				SourceMode = c.SourceMode
 			}).ToList();
 			bool same = cols.Count == state.Columns.Count && cols.Select(c => c.ID + "|" + c.Bind).SequenceEqual(state.Columns.Select(c => c.ID + "|" + c.Bind));
 			if (!same)
@@ -305,12 +319,25 @@ namespace Welririx.UI.Web.Controls
 
 		public Result AddData(DataTable table)
 		{
-			return State.AddData(table, false);
+			return AddData(table, false);
 		}
 
 		public Result AddData(DataTable table, bool append)
 		{
+			SyncColumns(State);
 			return State.AddData(table, append);
+		}
+
+		/// <summary>A cell's text: a column with a source applet (an address column) asks it for the text.</summary>
+		private static string CellText(GridState.GridColumnState col, object value)
+		{
+			if (!string.IsNullOrEmpty(col.SourceMoniker) && value != null)
+			{
+				Type source = ServerApplication.FindType(col.SourceMoniker);
+				System.Reflection.MethodInfo m = source == null ? null : source.GetMethod("ColumnText");
+				if (m != null) return Converter.CastToString(m.Invoke(null, new object[] { value, col.SourceMode }));
+			}
+			return Converter.CastToString(value);
 		}
 
 		protected override void OnInit(EventArgs e)
@@ -359,7 +386,12 @@ namespace Welririx.UI.Web.Controls
 				bool selected = gs.SelectedRows.Contains(row);
 				writer.Write("<tr><td><input type=\"" + (MultiSelect ? "checkbox" : "checkbox") + "\" name=\"" + UniqueID + "$sel\" value=\"" + i + "\"" + (selected ? " checked=\"checked\"" : "") + "/></td>");
 				foreach (GridState.GridCell cell in row.Cells.Where(c => !c.Column.Hidden))
-					writer.Write("<td>" + HttpUtility.HtmlEncode(Converter.CastToString(cell.Value)) + "</td>");
+				{
+					string text = HttpUtility.HtmlEncode(CellText(cell.Column, cell.Value));
+					if (!string.IsNullOrEmpty(cell.Column.Zoom) && cell.Value != null)
+						text = "<button type=\"submit\" class=\"zoom\" name=\"__cmd\" value=\"__Zoom|" + ClientID + "|" + gs.Columns.IndexOf(cell.Column) + ":" + i + "\">" + text + "</button>";
+					writer.Write("<td>" + text + "</td>");
+				}
 				if (!string.IsNullOrEmpty(EditMethod) && gs.CanEdit)
 					writer.Write("<td><button type=\"submit\" name=\"__cmd\" value=\"" + EditMethod + "|" + ClientID + "|" + HttpUtility.HtmlAttributeEncode(Converter.CastToString(row.Key)) + "\">Edit</button></td>");
 				writer.Write("</tr>");

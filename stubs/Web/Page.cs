@@ -1,7 +1,8 @@
 // Stand-in for the maker's framework, written from its callers in the Use inspections module.
-// Page base classes. A page serves one applet (query string "inst"): it gathers the posted control
-// values, binds them to the applet's components, runs the posted command (an applet method), then
-// moves to whatever view is shown now, or renders its own view with the applet's commands applied.
+// Page base classes. A page serves one applet (query string "inst") and the applets contained in its
+// view: it gathers the posted control values, binds them to each owner applet's components, runs the
+// waiting callbacks and the posted command (an applet method), then moves to whatever view is shown
+// now, or renders its own view with the applets' commands applied.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace Welririx.UI.Web.Controls
 	public class Page : System.Web.UI.Page
 	{
 		private readonly Dictionary<string, string> m_ValidationMessages = new Dictionary<string, string>();
+		private readonly List<AppletBase> m_Contained = new List<AppletBase>();
 		private bool m_Redirected;
 		private int m_ViewVersion;
 
@@ -44,7 +46,7 @@ namespace Welririx.UI.Web.Controls
 				AppletHost.Activate(ServedApplet);
 				m_ViewVersion = ServedApplet.ViewVersion;
 				// A page that no longer shows the applet's current view moves on to it.
-				if (!(this is ShellPage) && ServedApplet.CurrentView != null && !string.Equals(ServedApplet.CurrentView.Path, AppRelativeVirtualPath, StringComparison.OrdinalIgnoreCase)) m_ViewVersion = -1;
+				if (!string.IsNullOrEmpty(AppRelativeVirtualPath) && ServedApplet.CurrentView != null && !string.Equals(ServedApplet.CurrentView.Path, AppRelativeVirtualPath, StringComparison.OrdinalIgnoreCase)) m_ViewVersion = -1;
 			}
 		}
 
@@ -52,17 +54,18 @@ namespace Welririx.UI.Web.Controls
 		{
 			base.OnInitComplete(e);
 			if (ServedApplet == null) return;
-			foreach (KeyValuePair<string, string> view in ServedApplet.DynamicViews.ToList()) LoadDynamicView(view.Key, view.Value);
 			LoadContainedApplets(this);
+			foreach (KeyValuePair<string, string> view in ServedApplet.DynamicViews.ToList()) LoadDynamicView(view.Key, view.Value);
 		}
 
-		/// <summary>Starts the applet the page names and goes to its view.</summary>
+		/// <summary>Starts the applet the page names; one that opens no view of its own is shown in this page.</summary>
 		private void StartOwnApplet()
 		{
 			AppletBase started = AppletHost.Create(Applet, null);
 			if (started == null) return;
 			Result r = started.Start(new object[0]);
 			if (r.HasFailed) AppletHost.AddMessage(r.Description);
+			if (started.CurrentView == null && !started.Closed) started.SetViewPage(AppRelativeVirtualPath);
 			m_Redirected = true;
 			Response.Redirect(AppletHost.Absolute(AppletHost.UrlOf(AppletHost.Active)), false);
 			Context.ApplicationInstance.CompleteRequest();
@@ -74,8 +77,8 @@ namespace Welririx.UI.Web.Controls
 			Control container = AppletBase.FindIn(this, containerId);
 			if (container == null) return;
 			string id = (container.ID ?? "c") + "_v";
-			Control existing = container.FindControl(id);
-			if (existing != null && existing is UserControl && ((UserControl)existing).AppRelativeVirtualPath == path) return;
+			UserControl existing = container.FindControl(id) as UserControl;
+			if (existing != null && string.Equals(existing.AppRelativeVirtualPath, path, StringComparison.OrdinalIgnoreCase)) return;
 			container.Controls.Clear();
 			Control view = LoadControl(path);
 			view.ID = id;
@@ -91,26 +94,25 @@ namespace Welririx.UI.Web.Controls
 				string moniker = ucc.Attributes["Moniker"];
 				if (string.IsNullOrEmpty(moniker)) continue;
 				ContainedVisualApplet child = ServedApplet.ChildDelegates.Select(d => d.Applet).OfType<ContainedVisualApplet>().FirstOrDefault(a => a.Moniker == moniker && !a.Closed);
-				bool created = child == null;
-				if (created)
+				if (child == null)
 				{
 					child = (ContainedVisualApplet)AppletHost.Create(moniker, ServedApplet.CurrentUser);
 					child.ParentDelegate = new VisualDelegate { AppletID = ServedApplet.VContext.InstanceId, Moniker = ServedApplet.Moniker, Applet = ServedApplet };
 					ServedApplet.ChildDelegates.Add(new VisualDelegate { AppletID = child.VContext.InstanceId, Moniker = moniker, Applet = child });
 					child.DoSetDefaultValues();
-				}
-				child.VContext.Page = this;
-				object key = ContainedKey(ucc);
-				if (created || ucc.Controls.Count == 0)
-				{
-					child.InitViewEx(key, ucc);
+					child.VContext.Page = this;
+					child.InitViewEx(ContainedKey(ucc), ucc);
 					child.NeedsInitialLoad = true;
 				}
-				m_Contained.Add(child);
+				else
+				{
+					child.VContext.Page = this;
+					if (child.CurrentView != null && ucc.Controls.Count == 0) ucc.LoadView(child.CurrentView.Path);
+				}
+				child.VContext.Session = SessionValues.Current;
+				if (!m_Contained.Contains(child)) m_Contained.Add(child);
 			}
 		}
-
-		private readonly List<AppletBase> m_Contained = new List<AppletBase>();
 
 		/// <summary>The key a contained applet starts with: the value its container's KeyBind names.</summary>
 		private object ContainedKey(UserControlContainer ucc)
@@ -128,6 +130,21 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		/// <summary>The applet whose view holds the control: a contained applet's container, else the page's applet.</summary>
+		private AppletBase Owner(Control c)
+		{
+			for (Control p = c; p != null; p = p.Parent)
+			{
+				UserControlContainer ucc = p as UserControlContainer;
+				if (ucc != null && !string.IsNullOrEmpty(ucc.Attributes["Moniker"]))
+				{
+					AppletBase owner = m_Contained.FirstOrDefault(a => a.Moniker == ucc.Attributes["Moniker"]);
+					if (owner != null) return owner;
+				}
+			}
+			return ServedApplet;
+		}
+
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -137,16 +154,21 @@ namespace Welririx.UI.Web.Controls
 				Gather(IsPostBack);
 				foreach (AppletBase a in Served) a.DoRetrieveState();
 				if (!IsPostBack && !ServedApplet.NeedsInitialLoad) RestoreSnapshot();
-				foreach (AppletBase a in Served.ToList())
-					if (!IsPostBack && a.NeedsInitialLoad)
+				if (!IsPostBack)
+				{
+					AppletBase next;
+					while ((next = Served.FirstOrDefault(a => a.NeedsInitialLoad)) != null)
 					{
-						a.VContext.Page = this;
-						ReportFailure(a.DoInitialLoad());
-						LoadTabs(a);
+						next.VContext.Page = this;
+						ReportFailure(next.DoInitialLoad());
+						LoadTabs(next);
+						Grid toDoGrid = AppletBase.FindIn(this, ToDoPage.GridId) as Grid;
+						if (next is IToDoList && next == ServedApplet && toDoGrid != null) ToDoPage.Prepare((IToDoList)next, toDoGrid);
 					}
+				}
 				foreach (AppletBase a in Served.ToList()) RunPendingCalls(a);
 				if (IsPostBack) RunCommand();
-				foreach (AppletBase a in Served) a.DoSaveState();
+				foreach (AppletBase a in Served.ToList()) a.DoSaveState();
 			}
 			catch (Exception ex)
 			{
@@ -193,40 +215,43 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Control values by client ID: posted ones go to the bound components; else from the components.</summary>
 		private void Gather(bool posted)
 		{
-			foreach (AppletBase a in Served)
+			foreach (Grid grid in BindingPath.All<Grid>(this))
 			{
-				foreach (Grid grid in BindingPath.All<Grid>(this))
+				AppletBase a = Owner(grid);
+				GridState gs = a.VContext.ControlValues[grid.ClientID] as GridState;
+				grid.State = gs ?? grid.State;
+				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
+				if (posted) grid.State.ApplyPost(grid.PostedSelection, false);
+				a.VContext.ControlValues[grid.ClientID] = grid.State;
+			}
+			foreach (IValueControl c in BindingPath.All<IValueControl>(this))
+			{
+				AppletBase a = Owner((Control)c);
+				if (!string.IsNullOrEmpty(c.Bind)) a.ControlBinds[c.ClientID] = c.Bind;
+				if (posted && ((WebControl)c).Enabled && ((Control)c).Visible)
 				{
-					GridState gs = a.VContext.ControlValues[grid.ClientID] as GridState;
-					if (gs == null && a != ServedApplet) continue;
-					grid.State = gs ?? grid.State;
-					if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
-					if (posted) grid.State.ApplyPost(grid.PostedSelection, false);
-					a.VContext.ControlValues[grid.ClientID] = grid.State;
+					a.VContext.ControlValues[c.ClientID] = c.Value;
+					if (IsBound(a, c)) BindingPath.SetValue(a.CompList, c.Bind, c.Value);
 				}
-				foreach (IValueControl c in BindingPath.All<IValueControl>(this))
+				else if (!posted)
 				{
-					if (!string.IsNullOrEmpty(c.Bind)) a.ControlBinds[c.ClientID] = c.Bind;
-					if (posted && ((WebControl)c).Enabled && ((Control)c).Visible)
-					{
-						a.VContext.ControlValues[c.ClientID] = c.Value;
-						if (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null) BindingPath.SetValue(a.CompList, c.Bind, c.Value);
-					}
-					else if (!posted)
-					{
-						object v = ControlShows(a, c);
-						c.Value = v;
-						a.VContext.ControlValues[c.ClientID] = v;
-					}
+					object v = ControlShows(a, c);
+					c.Value = v;
+					a.VContext.ControlValues[c.ClientID] = v;
 				}
 			}
+		}
+
+		private static bool IsBound(AppletBase a, IValueControl c)
+		{
+			return !string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null;
 		}
 
 		private static object ControlShows(AppletBase a, IValueControl c)
 		{
 			object pending;
 			if (a.PendingValues.TryGetValue(c.ClientID, out pending)) return pending;
-			if (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null)
+			if (IsBound(a, c))
 			{
 				object v = BindingPath.GetValue(a.CompList, c.Bind);
 				if (c is CheckBox) return Converter.CastToBool(v);
@@ -237,7 +262,7 @@ namespace Welririx.UI.Web.Controls
 
 		public static string Display(object v)
 		{
-			if ((v is int && (int)v <= 0) || (v is double && (double)v == 0)) return "";
+			if ((v is int && (int)v <= 0) || (v is double && (double)v == 0) || (v is string && ((string)v).Trim().Length == 0)) return "";
 			return Converter.CastToString(v);
 		}
 
@@ -271,15 +296,8 @@ namespace Welririx.UI.Web.Controls
 			string[] parts = cmd.Split(new[] { '|' }, 3);
 			string method = parts[0];
 			string source = parts.Length > 1 ? parts[1] : null;
-			AppletBase target = ServedApplet;
-			foreach (AppletBase a in m_Contained)
-				if (source != null && a.VContext.ControlValues.ContainsKey(source) && !ServedApplet.VContext.ControlValues.ContainsKey(source)) target = a;
-			if (source != null && m_Contained.Count > 0)
-			{
-				Control src = AppletBase.FindIn(this, source);
-				foreach (AppletBase a in m_Contained)
-					if (src != null && IsInsideView(src, a)) target = a;
-			}
+			Control src = source == null ? null : AppletBase.FindIn(this, source);
+			AppletBase target = src == null ? ServedApplet : Owner(src);
 			target.VContext.SourceID = source;
 			if (method == "__DeleteGridRows")
 			{
@@ -293,12 +311,30 @@ namespace Welririx.UI.Web.Controls
 			}
 			if (method == "__MapDrawer")
 			{
-				MapDrawer map = AppletBase.FindIn(this, source) as MapDrawer;
+				MapDrawer map = src as MapDrawer;
 				if (map != null) ReportFailure(target.Invoke(map.Method, new object[] { Drawn(map, target) }));
+				return;
+			}
+			if (method == "__Zoom")
+			{
+				ReportFailure(Zoom(target, source, parts.Length > 2 ? parts[2] : ""));
 				return;
 			}
 			object[] args = parts.Length > 2 ? new object[] { TypedArgument(parts[2]) } : new object[0];
 			ReportFailure(target.Invoke(method, args));
+		}
+
+		/// <summary>A zoom link of a grid cell opens the column's zoom applet on the row's zoom column value.</summary>
+		private static Result Zoom(AppletBase target, string gridId, string cell)
+		{
+			GridState gs = target.VContext.ControlValues[gridId] as GridState;
+			string[] at = cell.Split(':');
+			if (gs == null || at.Length != 2) return Result.NoDataFound;
+			GridState.GridColumnState col = gs.Columns[int.Parse(at[0])];
+			GridState.GridRow row = gs.Rows[int.Parse(at[1])];
+			object value;
+			if (col.ZoomColumn == null || !row.Data.TryGetValue(col.ZoomColumn, out value)) value = row.Cells.First(c => c.Column == col).Value;
+			return target.CallChildApplet(col.Zoom, null, GridState.TypedKey(value));
 		}
 
 		/// <summary>The components the map drawer stand-in stands for: those whose keys were typed in it.</summary>
@@ -322,15 +358,6 @@ namespace Welririx.UI.Web.Controls
 			return int.TryParse(text, out n) ? (object)n : text;
 		}
 
-		private bool IsInsideView(Control c, AppletBase contained)
-		{
-			foreach (UserControlContainer ucc in BindingPath.All<UserControlContainer>(this))
-				if (ucc.Attributes["Moniker"] == contained.Moniker)
-					for (Control p = c; p != null; p = p.Parent)
-						if (p == ucc) return true;
-			return false;
-		}
-
 		public string ValidationMessageFor(Control control)
 		{
 			string msg;
@@ -350,20 +377,23 @@ namespace Welririx.UI.Web.Controls
 				Form.Controls.AddAt(0, new LiteralControl(html));
 			}
 			if (ServedApplet == null) return;
+			Grid actionsGrid = AppletBase.FindIn(this, ToDoPage.GridId) as Grid;
+			if (ServedApplet is IToDoList && actionsGrid != null) ToDoPage.AddActions((IToDoList)ServedApplet, actionsGrid);
+			foreach (Grid grid in BindingPath.All<Grid>(this))
+			{
+				AppletBase a = Owner(grid);
+				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
+				grid.State.Visible = true;
+				a.VContext.ControlValues[grid.ClientID] = grid.State;
+			}
+			foreach (IValueControl c in BindingPath.All<IValueControl>(this))
+			{
+				AppletBase a = Owner((Control)c);
+				if (a.PendingValues.ContainsKey(c.ClientID) || IsBound(a, c)) c.Value = ControlShows(a, c);
+				a.VContext.ControlValues[c.ClientID] = c.Value;
+			}
 			foreach (AppletBase a in Served)
 			{
-				foreach (Grid grid in BindingPath.All<Grid>(this))
-				{
-					if (!a.VContext.ControlValues.ContainsKey(grid.ClientID) && a != ServedApplet) continue;
-					if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
-					grid.State.Visible = true;
-				}
-				foreach (IValueControl c in BindingPath.All<IValueControl>(this))
-				{
-					if (a.PendingValues.ContainsKey(c.ClientID) || (!string.IsNullOrEmpty(c.Bind) && a.CompList.GetByID(c.Bind.Split('.')[0]) != null))
-						c.Value = ControlShows(a, c);
-					a.VContext.ControlValues[c.ClientID] = c.Value;
-				}
 				a.PendingValues.Clear();
 				foreach (Command cmd in a.LastingCommands.Concat(a.PendingCommands).ToList()) Apply(cmd);
 				a.PendingCommands.Clear();

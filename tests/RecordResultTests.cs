@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Welririx.CDR.Use.Tests
+{
+	/// <summary>
+	/// Jobs 12 and 13: the inspector's to-do list and recording a result.
+	/// </summary>
+	public class RecordResultTests : IDisposable
+	{
+		private const string m_ToDo = "/ToDo.aspx?applet=Welririx.CDR.Use.UseInspectionCheckToDoListApplet";
+		private const string m_Result = "tpgResults_v$ebInspectionResult";
+		private readonly WebHost m_Web = new WebHost(WebHost.Sample);
+
+		public void Dispose()
+		{
+			m_Web.Dispose();
+		}
+
+		private static List<string> Keys(Browser b)
+		{
+			return b.Rows("gUseInspections").Select(r => r.Split('|')[0].Trim()).ToList();
+		}
+
+		/// <summary>Opens the result page on a row of the listed inspector's to-do list.</summary>
+		private Browser Record(string inspector, int row, WebHost web = null)
+		{
+			Browser b = (web ?? m_Web).NewBrowser().Get(m_ToDo);
+			if (inspector != null) b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", inspector } });
+			return b.Post("OnRecordResult|btnOnRecordResult|gUseInspections", null, "gUseInspections$sel=" + row);
+		}
+
+		[Fact]
+		public void ToDoListShowsTheInspectorsOpenInspectionsAndReloadsAfterRecording()
+		{
+			Browser b = m_Web.NewBrowser().Get(m_ToDo);
+			Assert.Equal(new[] { "2|12 Elm Street, Springfield|Rear yard|FIN|1|2026-12-10 09:00|A-1001|RES", "3|12 Elm Street, Springfield|Garage|FRM|1||A-1001|RES" },
+				b.Rows("gUseInspections").Select(r => string.Join("|", r.Split('|').Select(c => c.Trim()))));
+			Assert.Equal(new[] { "2", "3" }, Keys(m_Web.NewBrowser().Get("/UseInspectionCheckToDoList.aspx")));
+
+			b.Post("OnRecordResult|btnOnRecordResult|gUseInspections", null, "gUseInspections$sel=0");
+			Assert.Contains("UseInspectionRecordResult.aspx", b.Url);
+			b.Post("OnClickRecordCodeViolationSaveAndClose|btnSaveClose", new Dictionary<string, string> { { m_Result, "PASS" } });
+			Assert.Contains("ToDo.aspx", b.Url);
+			Assert.Equal(new[] { "3" }, Keys(b));
+			Assert.Equal("PASS|JSMITH", m_Web.Database.Row("SELECT RESULT, RESULTBY FROM USEINSP WHERE APUSEINSPKEY = 2"));
+
+			b.Post("InspectorPopupSearch|ebInspector").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=1");
+			Assert.Equal("MBROWN", b.Value("ebInspector"));
+			Assert.Equal(new[] { "4" }, Keys(b.Post("ReloadInspection|btnReload")));
+
+			b.Post("__Zoom|gUseInspections|0:0");
+			Assert.Contains("UseInspectionViewer.aspx", b.Url);
+			Assert.Contains("Fire safety inspection", b.Text);
+		}
+
+		[Fact]
+		public void RecordsAPlainResultRefusesBadEntriesAndStepsThroughTheList()
+		{
+			Browser b = Record(null, 0);
+			Assert.Contains("Invalid Inspection Result", b.Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "REINS" } }).Text);
+			Assert.Contains("Invalid Inspector", b.Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "PASS" }, { "tpgResults_v$ebInspBy", "TCLERK" } }).Text);
+			Assert.Equal(" ", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 2"));
+
+			b.Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "PASS" }, { "tpgResults_v$ebInspBy", "JSMITH" } });
+			Assert.Contains("The result was recorded.", b.Text);
+			Assert.Equal("PASS|JSMITH", m_Web.Database.Row("SELECT RESULT, INSPECTEDBY FROM USEINSP WHERE APUSEINSPKEY = 2"));
+
+			Assert.Equal("3", b.Post("OnInfoNext|button2").Value("ebInspectionNo"));
+			Assert.Contains("This is the last record of the list.", b.Post("OnInfoNext|button2").Text);
+			Assert.Equal("2", b.Post("OnInfoPrevious|button1").Value("ebInspectionNo"));
+
+			b.Post("OnCancelClick|btnCancel");
+			Assert.Contains("ToDo.aspx", b.Url);
+		}
+
+		[Fact]
+		public void ResultActionsOpenTheirDialogsBeforeTheSave()
+		{
+			Browser b = Record(null, 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "RESCH" } });
+			Assert.Contains("UseReInspection.aspx", b.Url);
+			Assert.Equal("JSMITH", b.Value("ebReAssignedTo"));
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-02-01 10:00" } });
+			Assert.Contains("UseInspectionRecordResult.aspx", b.Url);
+			Assert.Equal("RESCH", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 2"));
+			Assert.Equal("2027-02-01 10:00|JSMITH| ", m_Web.Database.Row("SELECT SCHEDDTTM, ASSIGNEDTO, RESULT FROM USEINSP WHERE APUSEINSPKEY = 8"));
+
+			Assert.Contains("UseComplianceInfoReInspection.aspx", Record("MBROWN", 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "CPART" }, { "tpgResults_v$cbPartial", "on" } }).Url);
+
+			b = Record("MBROWN", 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "CMPL" } });
+			Assert.Contains("UseComplianceInfo.aspx", b.Url);
+			b.Post("OnComplyOkay|btnOk", new Dictionary<string, string> { { "EBViolationStatus", "CORR" }, { "EBStatusDateTime", "2026-12-14" } });
+			Assert.Equal("CMPL|CORR", m_Web.Database.Row("SELECT i.RESULT, v.STATUS FROM USEINSP i JOIN USEINSPCV v ON v.APUSEINSPKEY = i.APUSEINSPKEY WHERE i.APUSEINSPKEY = 4"));
+
+			m_Web.Database.Run("UPDATE USEINSPCV SET STATUS = 'OPEN';\nUPDATE USEINSP SET RESULT = ' ' WHERE APUSEINSPKEY = 4;\n");
+			b = Record("MBROWN", 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "COMP" } });
+			Assert.Contains("The result was recorded.", b.Text);
+			Assert.Equal("COMP|CORR", m_Web.Database.Row("SELECT i.RESULT, v.STATUS FROM USEINSP i JOIN USEINSPCV v ON v.APUSEINSPKEY = i.APUSEINSPKEY WHERE i.APUSEINSPKEY = 4"));
+		}
+
+		[Fact]
+		public void SaveButtonsFollowTheRecordRight()
+		{
+			Assert.DoesNotContain("disabled", Record(null, 0).Html.Substring(Record(null, 0).Html.IndexOf("btnAssignInspection") - 200, 400));
+			using (WebHost web = new WebHost(WebHost.Sample, "MBROWN"))
+			{
+				Browser b = Record(null, 0, web);
+				Assert.Equal("4", b.Value("ebInspectionNo"));
+				Assert.Matches("<button[^>]*id=\"btnAssignInspection\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnAssignInspection\"", b.Html);
+				Assert.Matches("<button[^>]*id=\"btnSaveClose\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnSaveClose\"", b.Html);
+			}
+		}
+	}
+}
