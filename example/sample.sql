@@ -3,11 +3,11 @@ INSERT INTO EMPLOYEE (EMPLOYEEID, NAME, ISINSPECTOR) VALUES
 	('JSMITH', 'Jane Smith', 'Y'),
 	('MBROWN', 'Mark Brown', 'Y'),
 	('TCLERK', 'Tom Clerk', 'N');
--- Jane holds every right of the product; Mark only the residential ones.
+-- Jane holds every right of the product; Mark only the residential ones and the inspection statuses.
 INSERT INTO USERRIGHT (EMPLOYEEID, PATH) VALUES
 	('JSMITH', 'CDR'),
 	('MBROWN', 'CDR/Use/Application Types/RES'),
-	('MBROWN', 'CDR/Use/Status Codes');
+	('MBROWN', 'CDR/Use/Status Codes/Inspection');
 INSERT INTO ADDRESS (STREET, CITY) VALUES
 	('12 Elm Street', 'Springfield'),
 	('40 Harbour Road', 'Springfield');
@@ -72,3 +72,21 @@ INSERT INTO ACCESSITEM (PATH)
 	FROM USEINSPTYPE t, USEAPPLTYPE a;
 INSERT INTO ACCESSITEM (PATH)
 	SELECT 'CDR/Use/Status Codes/Inspection/Create Inspection/Create/Status/' || CODE FROM USEAPPLSTATUS WHERE CODE <> 'ISSUED';
+
+-- Details: the parking and smoke detector types are guarded by access items; the others have none.
+INSERT INTO ACCESSITEM (PATH) VALUES
+	('CDR/Use/Application Types/RES/Application Detail/Parking spaces/View'),
+	('CDR/Use/Application Types/RES/Inspection/FIN/Inspection Detail/Smoke detectors/View');
+INSERT INTO USEAPPLDTLTYPE (APTYPEKEY, DESCRIPTION, ACCESSID) VALUES
+	(2, 'Parking spaces', (SELECT ACCESSID FROM ACCESSITEM WHERE PATH LIKE '%/Parking spaces/View')),
+	(2, 'Opening hours', NULL),
+	(3, 'Floor area', NULL);
+INSERT INTO USEAPPLDTL (APUSEKEY, APDTLTYPEKEY, VALUE) VALUES (2, 2, '2'), (2, 3, '8-18');
+INSERT INTO USEINSPDTLTYPE (DESCRIPTION, INSPTYPEKEY, DISPLAYORDER, PAGEPATH, CLASSNAME, ACCESSID) VALUES
+	('Smoke detectors', 2, 1, 'SmokeDetectors.ascx', 'Welririx.CDR.Use.Details.SmokeDetectors', (SELECT ACCESSID FROM ACCESSITEM WHERE PATH LIKE '%/Smoke detectors/View')),
+	('Occupancy count', 2, 2, 'Occupancy.ascx', 'Welririx.CDR.Use.Details.Occupancy', NULL),
+	('Sprinklers', 4, 1, 'Sprinklers.ascx', 'Welririx.CDR.Use.Details.Sprinklers', NULL);
+INSERT INTO USEINSPDTL (APUSEINSPKEY, APUSEINSPDTLTYPEKEY, VALUE) VALUES (2, 2, '3 working');
+INSERT INTO USEINSPDTLLOG (APUSEINSPDTLKEY, LOGDTTM, EMPLOYEEID, TEXT) VALUES
+	(2, '2026-12-01 09:30:00', 'JSMITH', 'Counted 3 detectors'),
+	(2, '2026-12-02 10:00:00', 'MBROWN', 'Battery replaced in the hall');

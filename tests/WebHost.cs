@@ -193,6 +193,8 @@ namespace Welririx.CDR.Use.Tests
 		public Browser Post(string command, IDictionary<string, string> fields = null, params string[] ticked)
 		{
 			Dictionary<string, string> data = new Dictionary<string, string>();
+			// Ticked rows stay ticked, as in a browser, unless the call ticks rows of that grid itself.
+			List<string> rowTicks = new List<string>();
 			foreach (Match m in Regex.Matches(Html, "<input[^>]*>"))
 			{
 				string tag = m.Value;
@@ -201,6 +203,7 @@ namespace Welririx.CDR.Use.Tests
 				string type = Attr(tag, "type") ?? "text";
 				if (type == "text" || type == "hidden") data[name] = HttpUtility.HtmlDecode(Attr(tag, "value") ?? "");
 				if (type == "checkbox" && tag.Contains("checked") && !name.EndsWith("$sel")) data[name] = Attr(tag, "value") ?? "on";
+				if (type == "checkbox" && tag.Contains("checked") && name.EndsWith("$sel") && !ticked.Any(t => t.StartsWith(name + "="))) rowTicks.Add(name + "=" + Attr(tag, "value"));
 			}
 			foreach (Match m in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))
 				data[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value.TrimStart('\r', '\n'));
@@ -212,7 +215,7 @@ namespace Welririx.CDR.Use.Tests
 				}
 			StringBuilder body = new StringBuilder();
 			foreach (KeyValuePair<string, string> f in data) body.Append(HttpUtility.UrlEncode(f.Key)).Append('=').Append(HttpUtility.UrlEncode(f.Value)).Append('&');
-			foreach (string t in ticked)
+			foreach (string t in ticked.Concat(rowTicks))
 			{
 				int eq = t.LastIndexOf('=');
 				body.Append(HttpUtility.UrlEncode(t.Substring(0, eq))).Append('=').Append(HttpUtility.UrlEncode(t.Substring(eq + 1))).Append('&');

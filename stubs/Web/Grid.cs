@@ -133,6 +133,10 @@ namespace Welririx.UI.Web.Controls
 		public bool CanAdd { get; set; }
 		public bool CanEdit { get; set; }
 		public bool CanDelete { get; set; }
+		/// <summary>-1 hides the grid, or its add link, or its delete button.</summary>
+		public int ViewAccessID { get; set; }
+		public int AddAccessID { get; set; }
+		public int DeleteAccessID { get; set; }
 		public bool Visible { get; set; }
 		public GridCommandState GridCommand { get; private set; }
 		/// <summary>Set by Refresh: the grid reloads its rows from its bound collection before it renders.</summary>
@@ -227,7 +231,6 @@ namespace Welririx.UI.Web.Controls
 
 		public Grid()
 		{
-			CanAdd = CanEdit = CanDelete = true;
 		}
 
 		public string Bind { get; set; }
@@ -235,12 +238,13 @@ namespace Welririx.UI.Web.Controls
 		public bool UseBindForId { get; set; }
 		public bool MultiSelect { get; set; }
 		public string SortColumn { get; set; }
-		public int ViewAccessID { get; set; }
-		public int DeleteAccessID { get; set; }
-		public int AddAccessID { get; set; }
-		public bool CanAdd { get; set; }
-		public bool CanEdit { get; set; }
-		public bool CanDelete { get; set; }
+		// The rights the applet gives the grid live in its state, which stays with the applet.
+		public int ViewAccessID { get { return State.ViewAccessID; } set { State.ViewAccessID = value; } }
+		public int DeleteAccessID { get { return State.DeleteAccessID; } set { State.DeleteAccessID = value; } }
+		public int AddAccessID { get { return State.AddAccessID; } set { State.AddAccessID = value; } }
+		public bool CanAdd { get { return State.CanAdd; } set { State.CanAdd = value; } }
+		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
+		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
 		/// <summary>Applet method run when a row is ticked and posted (for instance OnRowSelected).</summary>
 		public string SelectMethod { get; set; }
 		/// <summary>Applet method run with the key of a row whose edit link is used.</summary>
@@ -252,7 +256,8 @@ namespace Welririx.UI.Web.Controls
 		{
 			get
 			{
-				if (m_Columns == null)
+				// Declared columns are read once the markup has added them; until then the list stays open.
+				if (m_Columns == null || (m_Columns.Count == 0 && Controls.OfType<GridColumn>().Any()))
 				{
 					m_Columns = new List<GridColumn>();
 					foreach (Control c in Controls)
@@ -374,7 +379,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			GridState gs = State;
 			SyncColumns(gs);
-			if (!gs.Visible && ViewAccessID == -1) return;
+			if (gs.ViewAccessID == -1) return;
 			writer.Write("<table class=\"grid\" id=\"" + ClientID + "\"><thead><tr><th></th>");
 			foreach (GridState.GridColumnState col in gs.Columns.Where(c => !c.Hidden))
 				writer.Write("<th>" + HttpUtility.HtmlEncode(col.Caption ?? col.ID) + "</th>");
@@ -398,9 +403,11 @@ namespace Welririx.UI.Web.Controls
 			}
 			writer.Write("</tbody></table>");
 			if (gs.Rows.Count == 0) writer.Write("<p class=\"empty\" id=\"" + ClientID + "_empty\">No rows.</p>");
-			if (!string.IsNullOrEmpty(AddMethod) && gs.CanAdd)
+			if (!string.IsNullOrEmpty(SelectMethod))
+				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"" + SelectMethod + "|" + ClientID + "\">Use ticked row</button>");
+			if (!string.IsNullOrEmpty(AddMethod) && gs.CanAdd && gs.AddAccessID != -1)
 				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"" + AddMethod + "|" + ClientID + "\">Add</button>");
-			if (gs.CanDelete && DeleteAccessID != -1 && !string.IsNullOrEmpty(Bind))
+			if (gs.CanDelete && gs.DeleteAccessID != -1 && !string.IsNullOrEmpty(Bind))
 				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"__DeleteGridRows|" + ClientID + "\">Delete ticked</button>");
 			ControlMessages.RenderAfter(this, writer);
 		}

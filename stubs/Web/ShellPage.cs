@@ -18,7 +18,7 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Arguments as the shell passes them: whole numbers and true or false are typed.</summary>
 		public static object[] ParseArgs(string text)
 		{
-			if (string.IsNullOrEmpty(text)) return new object[0];
+			if (text == null) return new object[0];
 			return text.Split(',').Select(a =>
 			{
 				int n;
