@@ -44,7 +44,8 @@ INSERT INTO USEINSPRESULT (CODE, DESCRIPTION, RESULTACTION, CHECKFORPARTIAL, AUT
 	('GONE', 'Retired code', 1, 'N', NULL, '2019-01-01 00:00:00', '2025-01-01 00:00:00'),
 	('REINS', 'Re-inspect', 5, 'N', NULL, NULL, NULL),
 	('CMPL', 'Complied, status to give', 2, 'N', NULL, NULL, NULL),
-	('CPART', 'Partly complied', 2, 'Y', NULL, NULL, NULL);
+	('CPART', 'Partly complied', 2, 'Y', NULL, NULL, NULL),
+	('REQ', 'Re-inspection required', 6, 'N', NULL, NULL, NULL);
 -- Final inspections allow only the final results; framing has no group (every code); fire shows all.
 INSERT INTO FILTERGROUP (NAME, GROUPTYPE, SHOWALLCODE) VALUES
 	('Final results', 1, 'N'),
@@ -63,7 +64,12 @@ INSERT INTO CVTYPE (CODE, DESCRIPTION) VALUES
 	('EXIT', 'Blocked exit'),
 	('SMOKE', 'No smoke detector');
 INSERT INTO USEINSPCV (APUSEINSPKEY, CVTYPEKEY, STATUS, STATUSDTTM, VIOLATEDDTTM, LOC, COMMENTS) VALUES
-	(4, 2, 'OPEN', '2026-12-01 00:00:00', '2026-12-01 00:00:00', 'Back door', 'Boxes in front of the exit');
+	(4, 2, 'OPEN', '2026-12-01 00:00:00', '2026-12-01 00:00:00', 'Back door', 'Boxes in front of the exit'),
+	(7, 3, ' ', NULL, '2026-12-05 00:00:00', 'Store room', 'No detector fitted');
+-- Formula handlers that result codes can name (the module ships no handler classes).
+INSERT INTO FORMULAHANDLER (HANDLERDISPLAYNAME, CLASSNAME) VALUES
+	('Next working day', 'Welririx.CDR.Formulas.NextWorkingDay'),
+	('Within thirty days', 'Welririx.CDR.Formulas.WithinThirtyDays');
 
 -- Access items: creating any type code on any application type is defined; creating on an issued
 -- application is not.

@@ -16,7 +16,8 @@ namespace Welririx.CDR.Use
 		Comply = 2,
 		Fail = 3,
 		Reschedule = 4,
-		Reinspect = 5
+		Reinspect = 5,
+		ReInspectionIsRequired = 6
 	}
 
 	public interface IInspection : IBusinessObject
@@ -148,7 +149,7 @@ namespace Welririx.CDR.Use
 		}
 
 		/// <summary>
-		/// The inspection's code violations whose status is an open one.
+		/// The inspection's code violations whose status is an open one, or not given yet.
 		/// </summary>
 		public int GetOpenCodeViolationCount()
 		{
@@ -156,12 +157,15 @@ namespace Welririx.CDR.Use
 			{
 				return 0;
 			}
-			IInspectionCodeViolationCollection open = ServerApplication.NewComponent<IInspectionCodeViolationCollection>(UserInfo);
+			IInspectionCodeViolationCollection violations = ServerApplication.NewComponent<IInspectionCodeViolationCollection>(UserInfo);
 			DBOperativeCollection ops = new DBOperativeCollection();
 			ops.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.Inspection", ComparisonOperator.Equal, InspectionKey));
-			ops.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.ViolationStatus.IsOpen", ComparisonOperator.Equal, true));
-			open.Load(ops);
-			return open.Count;
+			DBOperativeCollection open = new DBOperativeCollection();
+			open.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.ViolationStatus.IsOpen", ComparisonOperator.Equal, true));
+			open.Add(new IDOperativeByCommonID("CDR.Use", "InspectionCodeViolation.ViolationStatus", ComparisonOperator.Equal, " "));
+			ops.Add(new IDOpNestCollection(open, Concatinator.Or, Concatinator.And));
+			violations.Load(ops);
+			return violations.Count;
 		}
 
 		public Result RecordInspectionResult()
@@ -216,7 +220,7 @@ namespace Welririx.CDR.Use
 			DateTime when = complianceInfo.StatusDateTime == NullDefault.DateTimeDefault ? ServerApplication.GetDateNow() : complianceInfo.StatusDateTime;
 			foreach (IInspectionCodeViolation violation in InspectionCodeViolations)
 			{
-				if (!violation.ViolationStatus.IsOpen)
+				if (!violation.ViolationStatus.IsOpen && violation.ViolationStatus.Code.Trim().Length > 0)
 				{
 					continue;
 				}

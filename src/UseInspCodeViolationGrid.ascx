@@ -1,5 +1,5 @@
 <%@ Control Language="C#" Inherits="Welririx.CDR.Use.UseInspCodeViolationGrid" %>
-<w:Grid ID="gInspCodeViols" runat="server" Bind="Inspection.InspectionCodeViolations" MultiSelect="true" AddMethod="OnCodeViolationAdd" EditMethod="OnCodeViolationChange">
+<w:Grid ID="gInspCodeViols" runat="server" Bind="InspectionCodeViolationCollection|Inspection.InspectionCodeViolations" MultiSelect="true" AddMethod="OnCodeViolationAdd" EditMethod="OnCodeViolationChange">
   <w:GridColumn ID="gcKey" runat="server" Caption="#" Bind="InspectionCodeViolationKey" />
   <w:GridColumn ID="gcType" runat="server" Caption="Violation" Bind="CodeViolationType.Code" />
   <w:GridColumn ID="gcTypeDescription" runat="server" Caption="Description" Bind="CodeViolationType.Description" />

@@ -239,7 +239,7 @@ namespace Welririx.CDR.Use
                     if (DisplayViolations)
                     {
                         CmdSwapView swap;
-                        SwapView("uccSwap", PagePath + "/UseInspectionCodeViolationGrid.ascx", out swap);     
+                        SwapView("uccSwap", PagePath + "/UseInspCodeViolationGrid.ascx", out swap);     
                     }
                     else
                     {

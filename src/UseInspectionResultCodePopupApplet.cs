@@ -388,7 +388,7 @@ namespace Welririx.CDR.Use
               childWhere.Add(new IDOperativeByCommonID("CDR.Use", linkName + ".FilterGroup.Name", ComparisonOperator.Equals, filtGroup.Name));
             }
 
-            whHead.Add(new IDOpNestCollection(childWhere, Concatinator.AND, Concatinator.OR));
+            whHead.Add(new IDOpNestCollection(childWhere, Concatinator.OR, Concatinator.AND));
             // A single space counts as empty and does not filter.
             if (objInsResult != null && objInsResult.Code.Length > 0 && !(String.Compare(objInsResult.Code, " ") == 0))
             {
@@ -406,15 +406,15 @@ namespace Welririx.CDR.Use
             if (cbEffectiveOnly == null || (Boolean)GetControlValue(cbEffectiveOnly))
             {
               DBOperativeCollection childCol = new DBOperativeCollection();
-              childCol.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".EffectiveDate", ComparisonOperator.IsNotNull, "null"));
+              childCol.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".EffectiveDate", ComparisonOperator.IsNull, "null"));
               // The grouped branch compares against today's date, while the direct branch below
               // uses the current time.
               childCol.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateToday()));
-              whHead.Add(new IDOpNestCollection(childCol, Concatinator.AND, Concatinator.OR));
+              whHead.Add(new IDOpNestCollection(childCol, Concatinator.OR, Concatinator.AND));
               DBOperativeCollection childCol2 = new DBOperativeCollection();
-              childCol2.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".ExpireDate", ComparisonOperator.IsNotNull, "null"));
+              childCol2.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".ExpireDate", ComparisonOperator.IsNull, "null"));
               childCol2.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
-              whHead.Add(new IDOpNestCollection(childCol2, Concatinator.AND, Concatinator.OR));
+              whHead.Add(new IDOpNestCollection(childCol2, Concatinator.OR, Concatinator.AND));
             }
             r = inspectionResultGroupLink.Load(whHead);
             foreach (IInspectionResultGroupLink link in inspectionResultGroupLink)
@@ -425,7 +425,7 @@ namespace Welririx.CDR.Use
               r += iInspResult.LoadByKey();
               if (r.IsSuccess && !r.IsNoDataFound)
               {
-                IFilterGroup insResultCode = null;
+                IInspectionResult insResultCode = null;
                 objCol.FindByKey(iInspResult.Code, ref insResultCode);
                 if (insResultCode == null)
                 {
@@ -454,13 +454,13 @@ namespace Welririx.CDR.Use
           if (ckEffectiveOnly == null || (Boolean)GetControlValue(ckEffectiveOnly))
           {
             DBOperativeCollection childCol = new DBOperativeCollection();
-            childCol.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.EffectiveDate", ComparisonOperator.IsNotNull, "null"));
+            childCol.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.EffectiveDate", ComparisonOperator.IsNull, "null"));
             childCol.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateNow()));
-            whHead.Add(new IDOpNestCollection(childCol, Concatinator.AND, Concatinator.OR));
+            whHead.Add(new IDOpNestCollection(childCol, Concatinator.OR, Concatinator.AND));
             DBOperativeCollection childCol2 = new DBOperativeCollection();
-            childCol2.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.ExpireDate", ComparisonOperator.IsNotNull, "null"));
+            childCol2.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.ExpireDate", ComparisonOperator.IsNull, "null"));
             childCol2.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateNow()));
-            whHead.Add(new IDOpNestCollection(childCol2, Concatinator.AND, Concatinator.OR));
+            whHead.Add(new IDOpNestCollection(childCol2, Concatinator.OR, Concatinator.AND));
           }
 
           DBOperativeCollection orderByCol = new DBOperativeCollection();

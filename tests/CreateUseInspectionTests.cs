@@ -145,7 +145,7 @@ namespace Welririx.CDR.Use.Tests
 		public void ResultCodeLookupListsTheCodesTheTypeAllows()
 		{
 			Browser b = OpenCreate().Post("OnResultCodePopup|ebInspectionResult", Form(result: ""));
-			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART", "COMP", "GONE", "REINS", "CMPL", "CPART" }, b.Rows("gdSearch").Select(r => r.Split('|')[0]));
+			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART", "COMP", "GONE", "REINS", "CMPL", "CPART", "REQ" }, b.Rows("gdSearch").Select(r => r.Split('|')[0]));
 			b.Post("OnSearchClose|view_btnClose").Post("UseInspectionTypePopup|ebInspectionType").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=0");
 
 			b.Post("OnResultCodePopup|ebInspectionResult", new Dictionary<string, string> { { "ebInspectionResult", "P" } });

@@ -99,7 +99,9 @@ namespace Welririx.UI.Web
 		/// <summary>Where an applet's current view is served: a page by its own URL, a user control in the shell.</summary>
 		public static string UrlOf(Applet applet)
 		{
-			if (applet == null || applet.CurrentView == null) return HomeUrl;
+			// With no applet to show, messages still waiting are shown by the shell before the home page.
+			if (applet == null || applet.CurrentView == null)
+				return SessionValues.Current[m_Messages] is List<string> ? "~/Applet.aspx" : HomeUrl;
 			string path = applet.CurrentView.Path;
 			string page = path.EndsWith(".ascx", StringComparison.OrdinalIgnoreCase) ? "~/Applet.aspx" : path;
 			return page + "?inst=" + applet.VContext.InstanceId;

@@ -36,9 +36,16 @@ namespace Welririx.UI.Web
 			return target;
 		}
 
+		/// <summary>The value at the path; "A|B" names alternatives, the first whose component the list holds.</summary>
 		public static object GetValue(ComponentList list, string path)
 		{
 			if (list == null || string.IsNullOrEmpty(path)) return null;
+			if (path.IndexOf('|') >= 0)
+			{
+				foreach (string alternative in path.Split('|'))
+					if (list.GetByID(alternative.Split('.')[0]) != null) return GetValue(list, alternative);
+				return null;
+			}
 			string[] parts = path.Split('.');
 			return GetFrom(list.GetByID(parts[0]), parts, 1);
 		}

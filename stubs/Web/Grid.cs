@@ -142,6 +142,33 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>Set by Refresh: the grid reloads its rows from its bound collection before it renders.</summary>
 		public bool NeedsRefresh { get; set; }
 
+		/// <summary>The row being edited: an updated row, or a new one.</summary>
+		public GridRow EditorRow
+		{
+			get { return UpdatedRows.Count > 0 ? UpdatedRows[0] : (AddedRows.Count > 0 ? AddedRows[0] : null); }
+		}
+
+		/// <summary>Starts editing a row (null for a new row): the editor holds a copy of its cells.</summary>
+		public void Edit(GridRow row)
+		{
+			UpdatedRows.Clear();
+			AddedRows.Clear();
+			GridRow editor = new GridRow { Key = row == null ? null : row.Key };
+			foreach (GridColumnState col in Columns)
+			{
+				GridCell cell = row == null ? null : row.Cells.FirstOrDefault(c => c.Column == col);
+				editor.Cells.Add(new GridCell { Column = col, Value = cell == null ? null : cell.Value });
+			}
+			if (row == null) AddedRows.Add(editor);
+			else UpdatedRows.Add(editor);
+		}
+
+		public void EndEdit()
+		{
+			UpdatedRows.Clear();
+			AddedRows.Clear();
+		}
+
 		public object SelectedKey
 		{
 			get { return SelectedRows.Count > 0 ? SelectedRows[0].Key : null; }
@@ -251,6 +278,14 @@ namespace Welririx.UI.Web.Controls
 		public string EditMethod { get; set; }
 		/// <summary>Applet method run by the grid's Add link.</summary>
 		public string AddMethod { get; set; }
+		/// <summary>Rows are edited in the grid: an edit link per row, a new-row link, one editor row at a time.</summary>
+		public bool Editable { get; set; }
+
+		/// <summary>The name under which an editor field posts: the grid's ID, "!", the column's bind.</summary>
+		public string EditorName(GridState.GridColumnState col)
+		{
+			return ClientID + "!" + col.Bind;
+		}
 
 		public List<GridColumn> Columns
 		{
@@ -375,6 +410,36 @@ namespace Welririx.UI.Web.Controls
 		{
 		}
 
+		/// <summary>The row being edited: a text box per bound column, with save and cancel.</summary>
+		private void RenderEditor(HtmlTextWriter writer, GridState gs, GridState.GridRow editor)
+		{
+			writer.Write("<tr class=\"editor\"><td></td>");
+			foreach (GridState.GridColumnState col in gs.Columns.Where(c => !c.Hidden))
+			{
+				GridState.GridCell cell = editor.Cells.FirstOrDefault(c => c.Column == col);
+				string value = Converter.CastToString(cell == null ? null : cell.Value);
+				writer.Write("<td><input type=\"text\" name=\"" + EditorName(col) + "\" value=\"" + HttpUtility.HtmlAttributeEncode(value) + "\"/></td>");
+			}
+			writer.Write("<td><button type=\"submit\" name=\"__cmd\" value=\"__SaveRow|" + ClientID + "\">Save row</button>");
+			writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"__CancelRow|" + ClientID + "\">Cancel</button></td></tr>");
+		}
+
+		/// <summary>Takes what was typed in the editor row into its cells, and into the control values.</summary>
+		public void ReadEditor(System.Collections.Specialized.NameValueCollection form, Hashtable values)
+		{
+			GridState.GridRow editor = State.EditorRow;
+			if (editor == null) return;
+			foreach (GridState.GridColumnState col in State.Columns.Where(c => c.Bind != null))
+			{
+				string posted = form[EditorName(col)];
+				if (posted == null) continue;
+				GridState.GridCell cell = editor.Cells.FirstOrDefault(c => c.Column == col);
+				if (cell == null) editor.Cells.Add(cell = new GridState.GridCell { Column = col });
+				cell.Value = posted;
+				values[EditorName(col)] = posted;
+			}
+		}
+
 		protected override void Render(HtmlTextWriter writer)
 		{
 			GridState gs = State;
@@ -385,9 +450,16 @@ namespace Welririx.UI.Web.Controls
 				writer.Write("<th>" + HttpUtility.HtmlEncode(col.Caption ?? col.ID) + "</th>");
 			if (!string.IsNullOrEmpty(EditMethod) && gs.CanEdit) writer.Write("<th></th>");
 			writer.Write("</tr></thead><tbody>");
+			GridState.GridRow editor = gs.EditorRow;
+			if (editor != null && gs.AddedRows.Contains(editor)) RenderEditor(writer, gs, editor);
 			for (int i = 0; i < gs.Rows.Count; i++)
 			{
 				GridState.GridRow row = gs.Rows[i];
+				if (editor != null && Equals(Convert.ToString(row.Key), Convert.ToString(editor.Key)) && gs.UpdatedRows.Contains(editor))
+				{
+					RenderEditor(writer, gs, editor);
+					continue;
+				}
 				bool selected = gs.SelectedRows.Contains(row);
 				writer.Write("<tr><td><input type=\"" + (MultiSelect ? "checkbox" : "checkbox") + "\" name=\"" + UniqueID + "$sel\" value=\"" + i + "\"" + (selected ? " checked=\"checked\"" : "") + "/></td>");
 				foreach (GridState.GridCell cell in row.Cells.Where(c => !c.Column.Hidden))
@@ -399,12 +471,16 @@ namespace Welririx.UI.Web.Controls
 				}
 				if (!string.IsNullOrEmpty(EditMethod) && gs.CanEdit)
 					writer.Write("<td><button type=\"submit\" name=\"__cmd\" value=\"" + EditMethod + "|" + ClientID + "|" + HttpUtility.HtmlAttributeEncode(Converter.CastToString(row.Key)) + "\">Edit</button></td>");
+				else if (Editable && gs.CanEdit)
+					writer.Write("<td><button type=\"submit\" name=\"__cmd\" value=\"__EditRow|" + ClientID + "|" + i + "\">Edit</button></td>");
 				writer.Write("</tr>");
 			}
 			writer.Write("</tbody></table>");
 			if (gs.Rows.Count == 0) writer.Write("<p class=\"empty\" id=\"" + ClientID + "_empty\">No rows.</p>");
 			if (!string.IsNullOrEmpty(SelectMethod))
 				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"" + SelectMethod + "|" + ClientID + "\">Use ticked row</button>");
+			if (Editable && gs.CanAdd && gs.AddAccessID != -1 && editor == null)
+				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"__NewRow|" + ClientID + "\">New row</button>");
 			if (!string.IsNullOrEmpty(AddMethod) && gs.CanAdd && gs.AddAccessID != -1)
 				writer.Write("<button type=\"submit\" name=\"__cmd\" value=\"" + AddMethod + "|" + ClientID + "\">Add</button>");
 			if (gs.CanDelete && gs.DeleteAccessID != -1 && !string.IsNullOrEmpty(Bind))

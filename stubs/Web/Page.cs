@@ -222,6 +222,7 @@ namespace Welririx.UI.Web.Controls
 				grid.State = gs ?? grid.State;
 				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
 				if (posted) grid.State.ApplyPost(grid.PostedSelection, false);
+				if (posted && grid.Editable) grid.ReadEditor(Request.Form, a.VContext.ControlValues);
 				a.VContext.ControlValues[grid.ClientID] = grid.State;
 			}
 			foreach (IValueControl c in BindingPath.All<IValueControl>(this))
@@ -315,6 +316,16 @@ namespace Welririx.UI.Web.Controls
 				if (map != null) ReportFailure(target.Invoke(map.Method, new object[] { Drawn(map, target) }));
 				return;
 			}
+			if (method == "__EditRow" || method == "__NewRow" || method == "__CancelRow" || method == "__SaveRow")
+			{
+				GridState gs = target.VContext.ControlValues[source] as GridState;
+				if (gs == null) return;
+				if (method == "__EditRow") gs.Edit(gs.Rows[int.Parse(parts[2])]);
+				else if (method == "__NewRow") gs.Edit(null);
+				else if (method == "__CancelRow") gs.EndEdit();
+				else ReportFailure(SaveEditor(target, gs));
+				return;
+			}
 			if (method == "__Zoom")
 			{
 				ReportFailure(Zoom(target, source, parts.Length > 2 ? parts[2] : ""));
@@ -322,6 +333,35 @@ namespace Welririx.UI.Web.Controls
 			}
 			object[] args = parts.Length > 2 ? new object[] { TypedArgument(parts[2]) } : new object[0];
 			ReportFailure(target.Invoke(method, args));
+		}
+
+		/// <summary>Saves the editor row into the item of the grid's collection with its key, or a new item.</summary>
+		private static Result SaveEditor(AppletBase target, GridState gs)
+		{
+			GridState.GridRow editor = gs.EditorRow;
+			IBusinessObjectCollection items = BindingPath.GetValue(target.CompList, gs.Bind) as IBusinessObjectCollection;
+			if (editor == null || items == null) return Result.NoDataFound;
+			BusinessObject item = items.Cast<object>().OfType<BusinessObject>().FirstOrDefault(i => editor.Key != null && Convert.ToString(i.KeyValue) == Convert.ToString(editor.Key));
+			bool added = item == null;
+			if (added) item = (BusinessObject)ServerApplication.NewComponent(EntityInfo.ItemTypeOf(items.GetType()), target.CurrentUser);
+			EntityInfo info = EntityInfo.Of(item.GetType());
+			foreach (GridState.GridCell cell in editor.Cells)
+			{
+				string bind = cell.Column.Bind;
+				if (string.IsNullOrEmpty(bind) || (!added && bind == info.Key.Name)) continue;
+				PropertyMap map = info.Map(bind.Split('.')[0]);
+				if (map == null || (map.Kind == MapKind.Reference && bind.Split('.').Length > 1 && EntityInfo.Of(map.Target).Key.Name != bind.Split('.')[1])) continue;
+				BindingPath.SetOn(item, bind.Split('.'), 0, cell.Value);
+			}
+			Result r = added ? item.Insert() : item.Update();
+			if (!r.IsSuccess) return r;
+			if (added)
+			{
+				MethodInfo add = items.GetType().GetMethod("Add");
+				if (add != null) add.Invoke(items, new object[] { item });
+			}
+			gs.EndEdit();
+			return r;
 		}
 
 		/// <summary>A zoom link of a grid cell opens the column's zoom applet on the row's zoom column value.</summary>
@@ -384,6 +424,16 @@ namespace Welririx.UI.Web.Controls
 				AppletBase a = Owner(grid);
 				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
 				grid.State.Visible = true;
+				// Links for commands the owner applet has no method for are not offered.
+				if (!string.IsNullOrEmpty(grid.AddMethod) && a.GetType().GetMethod(grid.AddMethod) == null) grid.State.CanAdd = false;
+				if (!string.IsNullOrEmpty(grid.EditMethod) && a.GetType().GetMethod(grid.EditMethod) == null) grid.State.CanEdit = false;
+				GridState.GridRow editor = grid.State.EditorRow;
+				if (editor != null)
+					foreach (GridState.GridCell cell in editor.Cells)
+					{
+						object pending;
+						if (cell.Column.Bind != null && a.PendingValues.TryGetValue(grid.EditorName(cell.Column), out pending)) cell.Value = pending;
+					}
 				a.VContext.ControlValues[grid.ClientID] = grid.State;
 			}
 			foreach (IValueControl c in BindingPath.All<IValueControl>(this))

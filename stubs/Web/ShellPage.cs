@@ -34,7 +34,10 @@ namespace Welririx.UI.Web.Controls
 		{
 			AppletBase applet = AppletHost.Create(moniker, null);
 			if (applet == null) return new Result(3102, ResultSeverity.Error, "No applet " + moniker);
-			Result r = applet.Start(args);
+			System.Reflection.BindingFlags own = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly;
+			bool takesKeys = applet.GetType().GetMethod("InitView", own, null, new[] { typeof(object[]) }, null) != null
+				&& applet.GetType().GetMethod("InitView", own, null, new[] { typeof(object) }, null) == null;
+			Result r = applet.Start(takesKeys && args.Length > 0 ? new object[] { args } : args);
 			if (r.HasFailed && r.Code == 3101 && args.Length > 1)
 				r = applet.Invoke("InitView", new object[] { args });
 			return r;
