@@ -2,12 +2,18 @@
 INSERT INTO EMPLOYEE (EMPLOYEEID, NAME, ISINSPECTOR) VALUES
 	('JSMITH', 'Jane Smith', 'Y'),
 	('MBROWN', 'Mark Brown', 'Y'),
-	('TCLERK', 'Tom Clerk', 'N');
--- Jane holds every right of the product; Mark only the residential ones and the inspection statuses.
+	('TCLERK', 'Tom Clerk', 'N'),
+	('AGREEN', 'Ann Green', 'N');
+-- Jane holds every right of the product; Mark only the residential ones and the inspection statuses;
+-- Ann may record final inspections and see and add their code violations, not change them.
 INSERT INTO USERRIGHT (EMPLOYEEID, PATH) VALUES
 	('JSMITH', 'CDR'),
 	('MBROWN', 'CDR/Use/Application Types/RES'),
-	('MBROWN', 'CDR/Use/Status Codes/Inspection');
+	('MBROWN', 'CDR/Use/Status Codes/Inspection'),
+	('AGREEN', 'CDR/Use/Status Codes'),
+	('AGREEN', 'CDR/Use/Application Types/RES/Inspection/FIN/Record Inspection Results/Record Inspection Results'),
+	('AGREEN', 'CDR/Use/Application Types/RES/Inspection/FIN/Record Inspection Results/View Code Violations/View Code Violations/View Code Violations'),
+	('AGREEN', 'CDR/Use/Application Types/RES/Inspection/FIN/Record Inspection Results/View Code Violations/View Code Violations/Add');
 INSERT INTO ADDRESS (STREET, CITY) VALUES
 	('12 Elm Street', 'Springfield'),
 	('40 Harbour Road', 'Springfield');
@@ -60,12 +66,15 @@ INSERT INTO USEINSP (APUSEKEY, INSPTYPEKEY, TYPENO, RESULT, ASSIGNEDTO, SCHEDDTT
 	(2, 2, 2, 'PASS', 'JSMITH', '2026-11-20 09:00:00', 'Kitchen', 'Y', 'Y', ''),
 	(4, 2, 1, ' ', 'JSMITH', '2026-12-18 11:00:00', 'Workshop', 'Y', 'Y', ''),
 	(3, 4, 2, ' ', NULL, NULL, 'Storage', 'N', 'N', '');
-INSERT INTO CVTYPE (CODE, DESCRIPTION) VALUES
-	('EXIT', 'Blocked exit'),
-	('SMOKE', 'No smoke detector');
+INSERT INTO CVTYPE (CODE, GROUPNAME, DESCRIPTION, VIOLTEXT, EFFDT, EXPDT) VALUES
+	('EXIT', 'Fire', 'Blocked exit', 'Exits shall be kept clear', '2020-01-01 00:00:00', NULL),
+	('SMOKE', 'Fire', 'No smoke detector', 'A smoke detector is required in each room', NULL, NULL),
+	('STAIR', 'Building', 'Loose stair rail', 'Stair rails shall be firm', NULL, '2025-01-01 00:00:00');
 INSERT INTO USEINSPCV (APUSEINSPKEY, CVTYPEKEY, STATUS, STATUSDTTM, VIOLATEDDTTM, LOC, COMMENTS) VALUES
 	(4, 2, 'OPEN', '2026-12-01 00:00:00', '2026-12-01 00:00:00', 'Back door', 'Boxes in front of the exit'),
-	(7, 3, ' ', NULL, '2026-12-05 00:00:00', 'Store room', 'No detector fitted');
+	(7, 3, ' ', NULL, '2026-12-05 00:00:00', 'Store room', 'No detector fitted'),
+	(2, 3, 'OPEN', '2026-12-08 00:00:00', '2026-12-08 00:00:00', 'Bedroom', 'Detector missing'),
+	(2, 2, 'CORR', '2026-12-09 00:00:00', '2026-11-30 00:00:00', 'Hall', 'Pram moved');
 -- Formula handlers that result codes can name (the module ships no handler classes).
 INSERT INTO FORMULAHANDLER (HANDLERDISPLAYNAME, CLASSNAME) VALUES
 	('Next working day', 'Welririx.CDR.Formulas.NextWorkingDay'),

@@ -32,7 +32,11 @@ namespace Welririx.CDR.Use
 	{
 		int CodeViolationTypeKey { get; set; }
 		string Code { get; set; }
+		string GroupName { get; set; }
 		string Description { get; set; }
+		string ViolationText { get; set; }
+		DateTime EffectiveDate { get; set; }
+		DateTime ExpireDate { get; set; }
 	}
 
 	/// <summary>
@@ -47,8 +51,20 @@ namespace Welririx.CDR.Use
 		[Column("CODE")]
 		public string Code { get { return Get<string>(); } set { Set(value); } }
 
+		[Column("GROUPNAME")]
+		public string GroupName { get { return Get<string>(); } set { Set(value); } }
+
 		[Column("DESCRIPTION")]
 		public string Description { get { return Get<string>(); } set { Set(value); } }
+
+		[Column("VIOLTEXT")]
+		public string ViolationText { get { return Get<string>(); } set { Set(value); } }
+
+		[Column("EFFDT")]
+		public DateTime EffectiveDate { get { return Get<DateTime>(); } set { Set(value); } }
+
+		[Column("EXPDT")]
+		public DateTime ExpireDate { get { return Get<DateTime>(); } set { Set(value); } }
 	}
 
 	public interface IInspectionCodeViolation : IBusinessObject

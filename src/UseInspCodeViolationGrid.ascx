@@ -8,5 +8,6 @@
   <w:GridColumn ID="gcLocation" runat="server" Caption="Location" Bind="Location" />
   <w:GridColumn ID="gcComments" runat="server" Caption="Comments" Bind="Comments" />
 </w:Grid>
+<w:EditBox ID="ebCVType" runat="server" Caption="Look up a violation type" PopupMethod="UseCVTypePopup" /><br />
 <w:Label ID="lblUpdateStatus" runat="server" Text="Update the status of the ticked violations:" />
 <w:Button ID="btnUpdateStatus" runat="server" Text="Update status" Method="OnClickUpdateStatus" />

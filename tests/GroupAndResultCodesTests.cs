@@ -63,7 +63,7 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Contains("UseComplianceInfo.aspx", b.Url);
 			b.Post("OnComplyOkay|btnOk", new Dictionary<string, string> { { "EBViolationStatus", "CORR" }, { "EBStatusDateTime", "2026-12-14" } });
 			Assert.Equal("FAIL,FAIL", Results("4, 7"));
-			Assert.Equal("CORR,CORR", m_Web.Database.Row("SELECT group_concat(STATUS, ',') FROM USEINSPCV"));
+			Assert.Equal("CORR,CORR", m_Web.Database.Row("SELECT group_concat(STATUS, ',') FROM USEINSPCV WHERE APUSEINSPKEY IN (4, 7)"));
 
 			b = Group(m_Web, "3,7").Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "REINS" } });
 			Assert.Contains("UseReInspection.aspx", b.Url);

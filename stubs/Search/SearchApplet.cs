@@ -66,6 +66,8 @@ namespace Welririx.Search
 			DBOperativeCollection ops = new DBOperativeCollection();
 			foreach (KeyValuePair<string, string> bound in ControlBinds)
 			{
+				// A box bound to one of the applet's components is part of a form, not a criterion.
+				if (CompList.GetByID(bound.Value.Split('.')[0]) != null) continue;
 				object value = VContext.ControlValues[bound.Key];
 				string[] range = value as string[];
 				if (range != null)

@@ -62,8 +62,10 @@ namespace Welririx.UI.Web
 			get { return Get(SessionValues.Current[m_Active] as string); }
 		}
 
+		/// <summary>Shows the applet's view next; a contained applet is shown in the view that contains it.</summary>
 		public static void Activate(Applet applet)
 		{
+			while (applet is ContainedVisualApplet && applet.ParentDelegate != null && applet.ParentDelegate.Applet != null) applet = applet.ParentDelegate.Applet;
 			SessionValues.Current[m_Active] = applet == null ? null : applet.VContext.InstanceId;
 		}
 

@@ -74,6 +74,16 @@ namespace Welririx.UI.Web.Controls
 		{
 			TextMode = TextBoxMode.MultiLine;
 		}
+
+		/// <summary>Writes the text area itself: the text goes in as it is, with no indentation around it.</summary>
+		protected override void Render(HtmlTextWriter writer)
+		{
+			if (!string.IsNullOrEmpty(Caption)) writer.Write("<label for=\"" + ClientID + "\">" + System.Web.HttpUtility.HtmlEncode(Caption) + "</label> ");
+			writer.Write("<textarea rows=\"3\" cols=\"60\" name=\"" + UniqueID + "\" id=\"" + ClientID + "\"" + (Enabled ? "" : " disabled=\"disabled\"") + ">");
+			writer.Write(System.Web.HttpUtility.HtmlEncode(Text));
+			writer.Write("</textarea>");
+			ControlMessages.RenderAfter(this, writer);
+		}
 	}
 
 	public class CheckBox : WebControls.CheckBox, IValueControl
