@@ -60,7 +60,9 @@ namespace Welririx.CDR.Use.Tests
 		public void SaveRefusesWhatItsChecksFind()
 		{
 			Assert.Contains("A value is required.", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "")).Text);
-			Assert.Contains("The assigned employee is not an inspector.", OpenCreate().Post("SaveUseInspection|btnSave", Form(assignee: "TCLERK")).Text);
+			Browser refused = OpenCreate().Post("SaveUseInspection|btnSave", Form(assignee: "TCLERK"));
+			Assert.Contains("The assigned employee is not an inspector.", refused.Text);
+			Assert.Equal("Final inspection", refused.Value("ebInspectionDescription"));
 			Assert.Contains("The inspection type is not valid for the application's type.", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1004")).Text);
 			Assert.Contains("No access is defined for this inspection type", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1002", type: "FIRE")).Text);
 			Assert.Equal(7L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));

@@ -101,6 +101,18 @@ namespace Welririx.CDR.Use.Tests
 		}
 
 		[Fact]
+		public void ScheduleConditionFormulaThatRefusesLeavesTheReInspectionUnscheduled()
+		{
+			m_Web.Database.Run("INSERT INTO FORMULAHANDLER (HANDLERDISPLAYNAME, CLASSNAME) VALUES ('Never', '" + typeof(RefusingFormula).FullName + "');\n" +
+				"UPDATE USEINSPTYPE SET SCHEDCONDFORMULA = (SELECT MAX(HANDLERKEY) FROM FORMULAHANDLER) WHERE INSPTYPE = 'FIN';\n");
+			Browser b = Record(null, 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "RESCH" } });
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-02-01 10:00" } });
+			Assert.Contains("The re-inspection was not scheduled: its schedule condition is not met.", b.Text);
+			Assert.Equal("RESCH", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 2"));
+			Assert.Equal(7L, m_Web.Database.Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
+		}
+
+		[Fact]
 		public void SaveButtonsFollowTheRecordRight()
 		{
 			Assert.DoesNotContain("disabled", Record(null, 0).Html.Substring(Record(null, 0).Html.IndexOf("btnAssignInspection") - 200, 400));
@@ -111,6 +123,16 @@ namespace Welririx.CDR.Use.Tests
 				Assert.Matches("<button[^>]*id=\"btnAssignInspection\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnAssignInspection\"", b.Html);
 				Assert.Matches("<button[^>]*id=\"btnSaveClose\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnSaveClose\"", b.Html);
 			}
+		}
+	}
+
+	/// <summary>A schedule condition formula that never lets a re-inspection be scheduled.</summary>
+	public class RefusingFormula : Welririx.Core.IFormulaHandler
+	{
+		public Welririx.Core.Result Evaluate(Welririx.Core.UserInfo user, object[] args, out object result)
+		{
+			result = false;
+			return Welririx.Core.Result.Success;
 		}
 	}
 }
