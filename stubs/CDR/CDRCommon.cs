@@ -137,6 +137,7 @@ namespace Welririx.CDR
 			}
 			SaveStateValue(m_Chosen, chosen);
 			if (chosen.Count == 0) return r;
+			DefaultTitle = Title;
 			return OpenWindow(ViewPage, Width, Height);
 		}
 
