@@ -59,7 +59,7 @@ namespace Welririx.CDR.Use.Tests
 
 		public void Dispose()
 		{
-			try { m_Host.Stop(); } catch (Exception) { }
+			try { HttpRuntime.Close(); } catch (Exception) { }
 			Database.Dispose();
 			try { Directory.Delete(m_Root, true); } catch (IOException) { }
 		}
@@ -71,12 +71,6 @@ namespace Welririx.CDR.Use.Tests
 		public override object InitializeLifetimeService()
 		{
 			return null;
-		}
-
-		/// <summary>Ends the web application and its domain.</summary>
-		public void Stop()
-		{
-			HttpRuntime.UnloadAppDomain();
 		}
 
 		/// <summary>Status, Location, Set-Cookie and body of one request.</summary>

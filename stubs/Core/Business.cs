@@ -70,11 +70,6 @@ namespace Welririx.Core.Business
 			get { return (UserInfo != null && UserInfo.UsersDefaultProvider != null) ? UserInfo.UsersDefaultProvider : DataProvider.Default; }
 		}
 
-		public bool IsLoaded
-		{
-			get { return m_Loaded; }
-		}
-
 		#region Property values
 		protected T Get<T>([CallerMemberName] string name = null)
 		{
@@ -409,12 +404,6 @@ namespace Welririx.Core.Business
 		public virtual Result Add(T item)
 		{
 			m_Items.Add(item);
-			return Result.Success;
-		}
-
-		public Result Remove(T item)
-		{
-			m_Items.Remove(item);
 			return Result.Success;
 		}
 

@@ -37,21 +37,10 @@ namespace Welririx.Core
 			return id == null ? null : m_Items[id];
 		}
 
-		public Result Remove(string id)
-		{
-			m_Items.Remove(id);
-			return Result.Success;
-		}
-
 		public Result Clear()
 		{
 			m_Items.Clear();
 			return Result.Success;
-		}
-
-		public IEnumerable IDs
-		{
-			get { return m_Items.Keys; }
 		}
 
 		public IEnumerator GetEnumerator()

@@ -46,11 +46,6 @@ namespace Welririx.Core
 			get { return new Result(1, ResultSeverity.NoDataFound, "No data found"); }
 		}
 
-		public static Result Failure(long code, string description)
-		{
-			return new Result(code, ResultSeverity.Error, description);
-		}
-
 		/// <summary>Anything below Error succeeds; NoDataFound is a success that found nothing.</summary>
 		public bool IsSuccess
 		{

@@ -68,11 +68,6 @@ namespace Welririx.Core.Data
 			m_Wheres = null;
 		}
 
-		public EntityInfo Root
-		{
-			get { return m_Root; }
-		}
-
 		public void SetRoot(EntityInfo root)
 		{
 			if (m_Root != null) return;

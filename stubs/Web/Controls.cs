@@ -205,12 +205,9 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>Holds a user control that the applet loads or swaps in.</summary>
 	public class UserControlContainer : Panel
 	{
-		public string ViewPath { get; private set; }
-
 		public Control LoadView(string path)
 		{
 			Controls.Clear();
-			ViewPath = path;
 			Control view = Page.LoadControl(path);
 			view.ID = ID + "_view";
 			Controls.Add(view);

@@ -137,10 +137,7 @@ namespace Welririx.UI.Web.Controls
 		public int ViewAccessID { get; set; }
 		public int AddAccessID { get; set; }
 		public int DeleteAccessID { get; set; }
-		public bool Visible { get; set; }
 		public GridCommandState GridCommand { get; private set; }
-		/// <summary>Set by Refresh: the grid reloads its rows from its bound collection before it renders.</summary>
-		public bool NeedsRefresh { get; set; }
 
 		/// <summary>The row being edited: an updated row, or a new one.</summary>
 		public GridRow EditorRow
@@ -179,9 +176,9 @@ namespace Welririx.UI.Web.Controls
 			SelectedRows.Clear();
 		}
 
+		/// <summary>A grid bound to a collection shows the collection's items each time it renders.</summary>
 		public Result Refresh(bool reload)
 		{
-			NeedsRefresh = reload;
 			return Result.Success;
 		}
 

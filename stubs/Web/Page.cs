@@ -286,7 +286,6 @@ namespace Welririx.UI.Web.Controls
 				gs.Rows.Add(row);
 				if (selectedKeys.Any(k => Equals(Convert.ToString(k), Convert.ToString(row.Key)))) gs.SelectedRows.Add(row);
 			}
-			gs.NeedsRefresh = false;
 		}
 
 		/// <summary>The posted command "Method|SourceID|argument" runs on the applet whose view holds the source.</summary>
@@ -423,7 +422,6 @@ namespace Welririx.UI.Web.Controls
 			{
 				AppletBase a = Owner(grid);
 				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
-				grid.State.Visible = true;
 				// Links for commands the owner applet has no method for are not offered.
 				if (!string.IsNullOrEmpty(grid.AddMethod) && a.GetType().GetMethod(grid.AddMethod) == null) grid.State.CanAdd = false;
 				if (!string.IsNullOrEmpty(grid.EditMethod) && a.GetType().GetMethod(grid.EditMethod) == null) grid.State.CanEdit = false;
