@@ -19,14 +19,6 @@ namespace Welririx.CDR.Use.Tests
 			m_Web.Dispose();
 		}
 
-		/// <summary>The result page of inspection 2, which has an open and a corrected violation.</summary>
-		private static Browser ResultPage(WebHost web)
-		{
-			Browser b = web.NewBrowser().Get("/ToDo.aspx?applet=Welririx.CDR.Use.UseInspectionCheckToDoListApplet");
-			b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "JSMITH" } });
-			return b.Post("OnRecordResult|btnOnRecordResult|gUseInspections", null, "gUseInspections$sel=0");
-		}
-
 		private string Violation(int key)
 		{
 			return m_Web.Database.Row("SELECT CVTYPEKEY, STATUS, STATUSDTTM, LOC, COMMENTS FROM USEINSPCV WHERE APUSEINSPCVKEY = " + key);
@@ -35,7 +27,7 @@ namespace Welririx.CDR.Use.Tests
 		[Fact]
 		public void ViolationsAreAddedChangedAndTheirStatusUpdated()
 		{
-			Browser b = ResultPage(m_Web);
+			Browser b = m_Web.ResultPageOfInspection2();
 			Assert.Equal(new[] { "4|SMOKE|OPEN", "5|EXIT|CORR" }, b.Rows("gInspCodeViols").Select(r => string.Join("|", r.Split('|').Where((c, i) => i == 0 || i == 1 || i == 3).Select(c => c.Trim()))));
 
 			b.Post("OnCodeViolationAdd|" + m_Grid);
@@ -68,10 +60,10 @@ namespace Welririx.CDR.Use.Tests
 		[Fact]
 		public void WithoutTheUpdateRightThereIsNoStatusUpdateNorEdit()
 		{
-			Assert.Contains("Update the status of the ticked violations", ResultPage(m_Web).Text);
+			Assert.Contains("Update the status of the ticked violations", m_Web.ResultPageOfInspection2().Text);
 			using (WebHost web = new WebHost(WebHost.Sample, "AGREEN"))
 			{
-				Browser b = ResultPage(web);
+				Browser b = web.ResultPageOfInspection2();
 				Assert.Equal(2, b.Rows("gInspCodeViols").Count);
 				Assert.DoesNotContain("Update the status of the ticked violations", b.Text);
 				Assert.DoesNotContain("OnCodeViolationChange|", b.Html);

@@ -19,14 +19,6 @@ namespace Welririx.CDR.Use.Tests
 			m_Web.Dispose();
 		}
 
-		/// <summary>The result page of inspection 2 (A-1001), from Jane's to-do list.</summary>
-		private static Browser ResultPage(WebHost web)
-		{
-			Browser b = web.NewBrowser().Get("/ToDo.aspx?applet=Welririx.CDR.Use.UseInspectionCheckToDoListApplet");
-			b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "JSMITH" } });
-			return b.Post("OnRecordResult|btnOnRecordResult|gUseInspections", null, "gUseInspections$sel=0");
-		}
-
 		private static List<string> Details(Browser b, string grid)
 		{
 			return b.Rows(grid).Select(r => string.Join("|", r.Split('|').Skip(1).Select(c => c.Trim()))).ToList();
@@ -40,7 +32,7 @@ namespace Welririx.CDR.Use.Tests
 		[Fact]
 		public void ApplicationDetailsAreAddedEditedAndDeletedWithinTheRights()
 		{
-			Browser b = ResultPage(m_Web);
+			Browser b = m_Web.ResultPageOfInspection2();
 			Assert.Equal(new[] { "Parking spaces|2", "Opening hours|8-18" }, Details(b, "gridApplicationDetails"));
 
 			b.Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 1));
@@ -66,7 +58,7 @@ namespace Welririx.CDR.Use.Tests
 
 			using (WebHost web = new WebHost(WebHost.Sample, "MBROWN"))
 			{
-				b = ResultPage(web).Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 0));
+				b = web.ResultPageOfInspection2().Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 0));
 				Assert.Contains("User does not have access to delete Parking spaces application details.", b.Text);
 				Assert.Equal(2L, web.Database.Scalar("SELECT COUNT(*) FROM USEAPPLDTL"));
 			}
@@ -75,7 +67,7 @@ namespace Welririx.CDR.Use.Tests
 		[Fact]
 		public void InspectionDetailsAreAddedFromTheRestrictedPopupAndDeleted()
 		{
-			Browser b = ResultPage(m_Web);
+			Browser b = m_Web.ResultPageOfInspection2();
 			Assert.Equal(new[] { "Smoke detectors|3 working" }, Details(b, "gridInspectionDetails"));
 			b.Post("__DeleteGridRows|" + m_InspGrid, null, Tick(m_InspGrid, 0));
 			Assert.Empty(b.Rows("gridInspectionDetails"));
@@ -104,7 +96,7 @@ namespace Welririx.CDR.Use.Tests
 		[Fact]
 		public void DetailLogShowsTheDetailWithItsEntries()
 		{
-			Browser b = ResultPage(m_Web).Post("__Zoom|" + m_InspGrid + "|0:0");
+			Browser b = m_Web.ResultPageOfInspection2().Post("__Zoom|" + m_InspGrid + "|0:0");
 			Assert.Contains("UseInspectionDetailLog.aspx", b.Url);
 			Assert.Equal("Smoke detectors", b.Value("ebDescription"));
 			Assert.Equal(new[] { "2026-12-01 09:30|JSMITH|Counted 3 detectors", "2026-12-02 10:00|MBROWN|Battery replaced in the hall" }, b.Rows("gDetailsLog"));

@@ -57,6 +57,14 @@ namespace Welririx.CDR.Use.Tests
 			return new Browser(m_Host);
 		}
 
+		/// <summary>The result page of inspection 2 (A-1001), opened from Jane's to-do list.</summary>
+		public Browser ResultPageOfInspection2()
+		{
+			Browser b = NewBrowser().Get("/ToDo.aspx?applet=Welririx.CDR.Use.UseInspectionCheckToDoListApplet");
+			b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "JSMITH" } });
+			return b.Post("OnRecordResult|btnOnRecordResult|gUseInspections", null, "gUseInspections$sel=0");
+		}
+
 		public void Dispose()
 		{
 			try { HttpRuntime.Close(); } catch (Exception) { }

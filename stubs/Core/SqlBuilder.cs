@@ -224,6 +224,15 @@ namespace Welririx.Core.Data
 			return alias;
 		}
 
+		/// <summary>Joins the class a reference or collection property leads to.</summary>
+		private string JoinStep(string pathKey, string alias, EntityInfo info, PropertyMap map)
+		{
+			EntityInfo target = EntityInfo.Of(map.Target);
+			return map.Kind == MapKind.Reference
+				? Join(pathKey, alias, map.Column, target, target.Key.Column)
+				: Join(pathKey, alias, info.Key.Column, target, map.Column);
+		}
+
 		/// <summary>Joins every class along the path.</summary>
 		public string ResolveTable(string common, string path)
 		{
@@ -235,12 +244,9 @@ namespace Welririx.Core.Data
 			{
 				PropertyMap map = info.Map(parts[i]);
 				if (map == null || map.Kind == MapKind.Value) throw new ArgumentException("No class at " + parts[i] + " in " + path);
-				EntityInfo target = EntityInfo.Of(map.Target);
-				alias = map.Kind == MapKind.Reference
-					? Join(prefix + "." + parts[i], alias, map.Column, target, target.Key.Column)
-					: Join(prefix + "." + parts[i], alias, info.Key.Column, target, map.Column);
+				alias = JoinStep(prefix + "." + parts[i], alias, info, map);
 				prefix += "." + parts[i];
-				info = target;
+				info = EntityInfo.Of(map.Target);
 			}
 			return alias;
 		}
@@ -266,12 +272,8 @@ namespace Welririx.Core.Data
 					if (i == parts.Length - 1) return alias + "." + map.Column;
 					if (i == parts.Length - 2 && string.Equals(target.Key.Name, parts[i + 1], StringComparison.OrdinalIgnoreCase))
 						return alias + "." + map.Column;
-					alias = Join(prefix + "." + parts[i], alias, map.Column, target, target.Key.Column);
 				}
-				else
-				{
-					alias = Join(prefix + "." + parts[i], alias, info.Key.Column, target, map.Column);
-				}
+				alias = JoinStep(prefix + "." + parts[i], alias, info, map);
 				prefix += "." + parts[i];
 				info = target;
 			}
