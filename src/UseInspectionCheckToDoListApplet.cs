@@ -352,7 +352,7 @@ namespace Welririx.CDR.Use
 				// a to-do list host, only its saved GridState is.
 				bool isInAppletView = this.InViewPage;
 				DataTablePager aDataTable = null;
-				if(sEmployeeID == null)
+				if(sEmployeeID == null || sEmployeeID.Trim().Length == 0)
 				{
 					sEmployeeID = this.CurrentUser.Employee.EmployeeID ;
 				}

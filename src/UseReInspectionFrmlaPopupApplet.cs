@@ -6,7 +6,7 @@ namespace Welririx.CDR.Use
 {
 	/// <summary>
 	/// Pick of a formula handler for a re-inspection formula; the pick closes it with the grid state,
-	/// whose first column is the handler's display name.
+	/// whose first column is the handler's display name, and Close with no values.
 	/// </summary>
 	public class UseReInspectionFrmlaPopupApplet : SearchApplet
 	{
@@ -19,6 +19,12 @@ namespace Welririx.CDR.Use
 		{
 			DefaultTitle = title;
 			return InitView(modal, true, PagePath + "/UseReInspectionFrmlaPopup.ascx");
+		}
+
+		/// <summary>Close hands no values: the formula callbacks read a missing pick as nothing set.</summary>
+		public override Result OnSearchClose()
+		{
+			return CloseView(null);
 		}
 	}
 }

@@ -63,9 +63,14 @@ namespace Welririx.CDR.Use.Tests
 			Browser refused = OpenCreate().Post("SaveUseInspection|btnSave", Form(assignee: "TCLERK"));
 			Assert.Contains("The assigned employee is not an inspector.", refused.Text);
 			Assert.Equal("Final inspection", refused.Value("ebInspectionDescription"));
-			Assert.Contains("The inspection type is not valid for the application's type.", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1004")).Text);
+			refused = OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1004"));
+			Assert.Contains("The inspection type is not valid for the application's type.", refused.Text);
 			Assert.Contains("No access is defined for this inspection type", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1002", type: "FIRE")).Text);
 			Assert.Equal(7L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
+			// After a message the corrected page saves.
+			refused.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspectionType", "FIRE" }, { "ebInspectionDescription", "" } });
+			Assert.Equal("A-1004|FIRE", Row("SELECT a.APNO, t.INSPTYPE FROM USEINSP i JOIN USEAPPL a ON a.APUSEKEY = i.APUSEKEY JOIN USEINSPTYPE t ON t.INSPTYPEKEY = i.INSPTYPEKEY WHERE i.APUSEINSPKEY = 8"));
+			m_Web.Database.Run("DELETE FROM USEINSP WHERE APUSEINSPKEY = 8;\n");
 
 			Browser b = OpenCreate().Post("SaveUseInspection|btnSave", Form(type: "F"));
 			Assert.Equal(new[] { "Final inspection|FIN|2020-01-01||Intake", "Framing inspection|FRM|||Review" }, b.Rows("gdSearch"));

@@ -51,6 +51,9 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal("8-18", b.Value("ebValue"));
 			b.Post("OnSaveAndClose|btnSaveClose", new Dictionary<string, string> { { "ebValue", "9-17" } });
 			Assert.Equal(new[] { "Opening hours|9-17", "Parking spaces|" }, Details(b, "gridApplicationDetails"));
+			b.Post("OnEditDetail|tpgApplViewer8_v_btnEditDetails").Post("OnEditValue|gDetails|3");
+			b.Post("CloseView|btnClose", new Dictionary<string, string> { { "ebValue", "XX" } });
+			Assert.Equal(new[] { "Opening hours|9-17", "Parking spaces|" }, Details(b, "gridApplicationDetails"));
 
 			b.Post("OnApplicationViewer|btnApplication");
 			Assert.Contains("UseApplicationViewer.aspx", b.Url);

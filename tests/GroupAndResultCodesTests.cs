@@ -105,6 +105,9 @@ namespace Welririx.CDR.Use.Tests
 			b.Post("__CancelRow|gInspResult").Post("__EditRow|gInspResult|" + Codes(b).IndexOf("PASS"));
 			b.Post("OnAddConditionFormula|btnCondition").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=1");
 			Assert.Equal("Within thirty days", b.Value("gInspResult!AddReInspectionFormula.HandlerDisplayName"));
+			b.Post("OnAddScheduleFormula|btnSchedule").Post("OnSearchClose|view_btnClose");
+			Assert.Equal("", b.Value("gInspResult!InspScheduleDateFormula.HandlerDisplayName"));
+			Assert.DoesNotContain("Error", b.Text);
 			b.Post("OnAddScheduleFormula|btnSchedule").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=0");
 			b.Post("__SaveRow|gInspResult");
 			Assert.Equal("3|2", m_Web.Database.Row("SELECT REINSPFORMULA, SCHEDDTFORMULA FROM USEINSPRESULT WHERE CODE = 'PASS'"));

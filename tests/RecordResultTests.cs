@@ -47,6 +47,11 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal(new[] { "3" }, Keys(b));
 			Assert.Equal("PASS|JSMITH", m_Web.Database.Row("SELECT RESULT, RESULTBY FROM USEINSP WHERE APUSEINSPKEY = 2"));
 
+			b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "MBROWN" } });
+			Assert.Equal(new[] { "3" }, Keys(b.Post("__ToDoRefresh|btnRefresh")));
+			b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "MBROWN" } });
+			Assert.Equal(new[] { "3" }, Keys(b.Post("ReloadInspection|btnReload", new Dictionary<string, string> { { "ebInspector", "" } })));
+
 			b.Post("InspectorPopupSearch|ebInspector").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=1");
 			Assert.Equal("MBROWN", b.Value("ebInspector"));
 			Assert.Equal(new[] { "4" }, Keys(b.Post("ReloadInspection|btnReload")));
@@ -68,7 +73,11 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Contains("The result was recorded.", b.Text);
 			Assert.Equal("PASS|JSMITH", m_Web.Database.Row("SELECT RESULT, INSPECTEDBY FROM USEINSP WHERE APUSEINSPKEY = 2"));
 
+			Assert.Equal(2, b.Rows("gInspCodeViols").Count);
 			Assert.Equal("3", b.Post("OnInfoNext|button2").Value("ebInspectionNo"));
+			Assert.Empty(b.Rows("gInspCodeViols"));
+			Assert.Contains("Invalid Inspection Result", b.Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "XYZ" } }).Text);
+			Assert.Equal(" ", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 3"));
 			Assert.Contains("This is the last record of the list.", b.Post("OnInfoNext|button2").Text);
 			Assert.Equal("2", b.Post("OnInfoPrevious|button1").Value("ebInspectionNo"));
 

@@ -68,7 +68,10 @@ namespace Welririx.CDR.Use.Tests
 				{ "ebScheduledDateTime", "2026-12-30 08:00" }, { "cbScheduleDate", "on" }, { "ebAssignedTo", "TCLERK" }, { "cbAssignedTo", "on" }, { "ebTimePreference", "PM" }
 			};
 			Assert.Contains("The assigned employee is not an inspector.", b.Post("OnScheduleOkay|btnOk", fields).Text);
-			fields["ebAssignedTo"] = "MBROWN";
+			fields["ebAssignedTo"] = " MBROWN ";
+			fields["ebScheduledDateTime"] = "tomorrow";
+			Assert.Contains("A date is expected.", b.Post("OnScheduleOkay|btnOk", fields).Text);
+			fields["ebScheduledDateTime"] = "2026-12-30 08:00";
 			b.Post("OnScheduleOkay|btnOk", fields);
 			Assert.Contains("Applet.aspx", b.Url);
 			Assert.Equal(5, b.Rows("gUseInspections").Count);

@@ -63,13 +63,26 @@ namespace Welririx.CDR
 	public static class CDRUtils
 	{
 		/// <summary>
-		/// A code is valid for an inspection type when the type has no filter group of the group type, when
-		/// one of its groups shows all codes, or when the code is linked to one of its groups.
+		/// A code is valid for an inspection type when it is a code of the group type's table and the type
+		/// has no filter group of the group type, or one of its groups shows all codes, or the code is
+		/// linked to one of its groups.
 		/// </summary>
 		public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType groupType, int inspectionTypeKey, string code, IAccessUser user)
 		{
 			string common = "CDR." + family;
 			DataProvider provider = user == null ? DataProvider.Default : user.GetProvider();
+			DataSetPager dsp;
+			if ((code ?? "").Trim().Length > 0)
+			{
+				SqlBuilder codes = new SqlBuilder(provider);
+				codes.InitializeQuery();
+				codes.AddSelectColumnNamed(common, "InspectionResult.Code");
+				DBOperativeCollection codeOps = new DBOperativeCollection();
+				codeOps.Add(new IDOperativeByCommonID(common, "InspectionResult.Code", ComparisonOperator.Equal, code.Trim()));
+				codes.SetAllWhereOperatives(codeOps);
+				Result held = codes.ExecuteSql(out dsp);
+				if (!held.IsSuccess || held.IsNoDataFound) return false;
+			}
 			SqlBuilder groups = new SqlBuilder(provider);
 			groups.InitializeQuery();
 			string keyName = groups.AddSelectColumnNamed(common, "FilterGroup.FilterGroupKey");
@@ -78,7 +91,6 @@ namespace Welririx.CDR
 			ops.Add(new IDOperativeByCommonID(common, "FilterGroup.GroupType", ComparisonOperator.Equal, groupType));
 			ops.Add(new IDOperativeByCommonID(common, "FilterGroup.InspectionTypeLinks.InspectionType", ComparisonOperator.Equal, inspectionTypeKey));
 			groups.SetAllWhereOperatives(ops);
-			DataSetPager dsp;
 			Result r = groups.ExecuteSql(out dsp);
 			if (r.IsNoDataFound) return true;
 			if (!r.IsSuccess) return false;
@@ -164,18 +176,21 @@ namespace Welririx.CDR
 		/// <summary>OK: applies the ticked fields to every chosen component and saves each one.</summary>
 		public virtual Result OnScheduleOkay()
 		{
+			if (!ValidatePageControls()) return Result.Success;
 			List<KeyValuePair<string, object>> fields = TickedFields();
 			if (fields.Count == 0) return OpenMessageBox("Tick the fields to apply.");
 			Result r = Result.Success;
 			List<object> chosen = GetStateValue(m_Chosen) as List<object> ?? new List<object>();
-			foreach (KeyValuePair<string, object> f in fields)
+			for (int i = 0; i < fields.Count; i++)
 			{
-				// An employee assigned by the dialog must be an inspector.
-				if (f.Key.EndsWith(".EmployeeID") && Converter.CastToString(f.Value).Trim().Length > 0)
+				// An employee assigned by the dialog must be an inspector; the ID is stored as checked.
+				string id = Converter.CastToString(fields[i].Value).Trim();
+				if (fields[i].Key.EndsWith(".EmployeeID") && id.Length > 0)
 				{
 					Welririx.Resources.IEmployee employee = ServerApplication.NewComponent<Welririx.Resources.IEmployee>(CurrentUser);
-					employee.EmployeeID = Converter.CastToString(f.Value).Trim();
+					employee.EmployeeID = id;
 					if (!employee.LoadByKey().IsSuccess || !employee.IsInspector) return OpenMessageBox("The assigned employee is not an inspector.");
+					fields[i] = new KeyValuePair<string, object>(fields[i].Key, id);
 				}
 			}
 			foreach (BusinessObject bo in chosen)

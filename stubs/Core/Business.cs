@@ -371,12 +371,15 @@ namespace Welririx.Core.Business
 		object ParentKey { get; }
 		void SetParent(string column, object key);
 		Result LoadChildren();
+		/// <summary>Runs the collection's last load again, so it holds what is stored.</summary>
+		Result Reload();
 	}
 
 	public class BusinessObjectCollection<T> : IBusinessObjectCollection<T>, IChildCollection where T : class
 	{
 		private readonly List<T> m_Items = new List<T>();
 		private string m_ParentColumn;
+		private DBOperativeCollection[] m_LastLoad;
 
 		public UserInfo UserInfo { get; set; }
 		public object ParentKey { get; private set; }
@@ -427,6 +430,11 @@ namespace Welririx.Core.Business
 		public Result LoadChildren()
 		{
 			return Load();
+		}
+
+		public Result Reload()
+		{
+			return m_LastLoad == null ? Result.Success : Load(m_LastLoad[0], m_LastLoad[1], m_LastLoad[2]);
 		}
 
 		/// <summary>Finds the item with this key; the item is set only when it is of the asked type.</summary>
@@ -480,6 +488,7 @@ namespace Welririx.Core.Business
 		public virtual Result Load(DBOperativeCollection tables, DBOperativeCollection wheres, DBOperativeCollection orderBy)
 		{
 			m_Items.Clear();
+			m_LastLoad = new[] { tables, wheres, orderBy };
 			SqlBuilder sb = new SqlBuilder(Provider);
 			sb.SetRoot(ItemInfo);
 			sb.Distinct = true;

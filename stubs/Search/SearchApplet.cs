@@ -160,9 +160,12 @@ namespace Welririx.Search
 			return CloseView(gs);
 		}
 
-		public Result OnSearchClose()
+		/// <summary>The popup's Close: closes with the grid's state and no row picked.</summary>
+		public virtual Result OnSearchClose()
 		{
-			return CloseView();
+			GridState gs = SearchGrid;
+			if (gs != null) gs.ClearSelections();
+			return CloseView(gs);
 		}
 	}
 }

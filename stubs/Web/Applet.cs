@@ -560,8 +560,7 @@ namespace Welririx.UI.Web
 			{
 				AppletHost.Activate(parent.Applet);
 				EventDelegate callback = parent.Callback;
-				object[] args = values ?? new object[0];
-				if (callback != null) parent.Applet.PendingCalls.Add(() => callback(args));
+				if (callback != null) parent.Applet.PendingCalls.Add(() => callback(values));
 				return Result.Success;
 			}
 			if (AppletHost.Active == this) AppletHost.Activate(null);
@@ -699,6 +698,9 @@ namespace Welririx.UI.Web
 	/// <summary>An applet contained in a container of another applet's view.</summary>
 	public class ContainedVisualApplet : VisualApplet
 	{
+		/// <summary>The key of its container that the applet was started on.</summary>
+		internal object StartKey { get; set; }
+
 		public override Result InitView(object key)
 		{
 			return Result.Success;

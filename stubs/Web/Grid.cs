@@ -176,10 +176,15 @@ namespace Welririx.UI.Web.Controls
 			SelectedRows.Clear();
 		}
 
-		/// <summary>A grid bound to a collection shows the collection's items each time it renders.</summary>
+		/// <summary>The components a bound grid's collection is read from; the page sets them.</summary>
+		[NonSerialized]
+		internal ComponentList Components;
+
+		/// <summary>A grid bound to a collection shows the collection's items each time it renders; a reload reads them again as stored.</summary>
 		public Result Refresh(bool reload)
 		{
-			return Result.Success;
+			Welririx.Core.Business.IChildCollection items = Components == null ? null : BindingPath.GetValue(Components, Bind) as Welririx.Core.Business.IChildCollection;
+			return reload && items != null ? items.Reload() : Result.Success;
 		}
 
 		public void SetCellValue(string rowId, GridColumnState column, object value)

@@ -25,6 +25,7 @@ namespace Welririx.UI.Web.Controls
 		private readonly List<AppletBase> m_Contained = new List<AppletBase>();
 		private bool m_Redirected;
 		private int m_ViewVersion;
+		private string m_Messages;
 
 		public string HeaderTitle { get; set; }
 
@@ -101,13 +102,22 @@ namespace Welririx.UI.Web.Controls
 					ServedApplet.ChildDelegates.Add(new VisualDelegate { AppletID = child.VContext.InstanceId, Moniker = moniker, Applet = child });
 					child.DoSetDefaultValues();
 					child.VContext.Page = this;
-					child.InitViewEx(ContainedKey(ucc), ucc);
+					child.StartKey = ContainedKey(ucc);
+					child.InitViewEx(child.StartKey, ucc);
 					child.NeedsInitialLoad = true;
 				}
 				else
 				{
 					child.VContext.Page = this;
 					if (child.CurrentView != null && ucc.Controls.Count == 0) ucc.LoadView(child.CurrentView.Path);
+					// The container's key changed (the applet shows another record): the child starts again on it.
+					object key = ContainedKey(ucc);
+					if (Convert.ToString(key) != Convert.ToString(child.StartKey))
+					{
+						child.StartKey = key;
+						child.InitView(key);
+						child.NeedsInitialLoad = true;
+					}
 				}
 				child.VContext.Session = SessionValues.Current;
 				if (!m_Contained.Contains(child)) m_Contained.Add(child);
@@ -220,6 +230,7 @@ namespace Welririx.UI.Web.Controls
 				AppletBase a = Owner(grid);
 				GridState gs = a.VContext.ControlValues[grid.ClientID] as GridState;
 				grid.State = gs ?? grid.State;
+				grid.State.Components = a.CompList;
 				if (!string.IsNullOrEmpty(grid.Bind)) RowsFromCollection(a, grid);
 				if (posted) grid.State.ApplyPost(grid.PostedSelection, false);
 				if (posted && grid.Editable) grid.ReadEditor(Request.Form, a.VContext.ControlValues);
@@ -307,6 +318,12 @@ namespace Welririx.UI.Web.Controls
 					gs.ApplyPost(gs.SelectedRows.Select(r => gs.Rows.IndexOf(r)).ToList(), true);
 					ReportFailure(target.DoDeleteGridRows(gs));
 				}
+				return;
+			}
+			if (method == ToDoPage.RefreshCommand)
+			{
+				Grid toDoGrid = AppletBase.FindIn(this, ToDoPage.GridId) as Grid;
+				if (target is IToDoList && toDoGrid != null) ReportFailure(ToDoPage.Refresh((IToDoList)target, toDoGrid));
 				return;
 			}
 			if (method == "__MapDrawer")
@@ -410,11 +427,9 @@ namespace Welririx.UI.Web.Controls
 			base.OnPreRender(e);
 			if (m_Redirected) return;
 			List<string> messages = AppletHost.TakeMessages();
+			// The messages block is added when the page renders, after the controls' state is saved.
 			if (messages.Count > 0 && Form != null)
-			{
-				string html = "<div class=\"messages\" id=\"messages\">" + string.Join("", messages.Select(m => "<p class=\"message\">" + HttpUtility.HtmlEncode(m) + "</p>")) + "</div>";
-				Form.Controls.AddAt(0, new LiteralControl(html));
-			}
+				m_Messages = "<div class=\"messages\" id=\"messages\">" + string.Join("", messages.Select(m => "<p class=\"message\">" + HttpUtility.HtmlEncode(m) + "</p>")) + "</div>";
 			if (ServedApplet == null) return;
 			Grid actionsGrid = AppletBase.FindIn(this, ToDoPage.GridId) as Grid;
 			if (ServedApplet is IToDoList && actionsGrid != null) ToDoPage.AddActions((IToDoList)ServedApplet, actionsGrid);
@@ -537,6 +552,7 @@ namespace Welririx.UI.Web.Controls
 		{
 			if (m_Redirected) return;
 			if (ServedApplet != null) TakeSnapshot();
+			if (m_Messages != null) Form.Controls.AddAt(0, new LiteralControl(m_Messages));
 			base.Render(writer);
 		}
 	}

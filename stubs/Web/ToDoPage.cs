@@ -1,12 +1,14 @@
 // Stand-in for the host's part of the maker's framework, written from the module's callers.
 // The to-do page: ToDo.aspx?applet=Moniker hosts an IToDoList applet as a to-do host does: it lets the
-// applet set up the grid, tells it the grid's ID, lists the inspector's items and shows its actions.
+// applet set up the grid, tells it the grid's ID, lists the inspector's items, shows its actions and
+// offers Refresh, which has the applet fill the grid again.
 using System;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using Welririx.Core;
 using AppletBase = Welririx.UI.Web.Applet;
 
 namespace Welririx.UI.Web.Controls
@@ -38,6 +40,7 @@ namespace Welririx.UI.Web.Controls
 			Controls.Add(new LiteralControl("</body></html>"));
 			form.Controls.Add(new EditBox { ID = "ebInspector", Caption = "Inspector", PopupMethod = "InspectorPopupSearch" });
 			form.Controls.Add(new Button { ID = "btnReload", Text = "List", Method = "ReloadInspection" });
+			form.Controls.Add(new Button { ID = "btnRefresh", Text = "Refresh", Method = RefreshCommand });
 			form.Controls.Add(new Grid { ID = GridId });
 			base.OnInit(e);
 		}
@@ -56,6 +59,14 @@ namespace Welririx.UI.Web.Controls
 			applet.SetToDoListGridId(grid.ClientID);
 			// The inspector box names whose list is shown: the current user's at first.
 			a.SetControlValueContaining("ebInspector", a.CurrentUser.Employee.EmployeeID);
+		}
+
+		/// <summary>The host's Refresh command: the applet fills the grid's state again.</summary>
+		public const string RefreshCommand = "__ToDoRefresh";
+
+		public static Result Refresh(IToDoList applet, Grid grid)
+		{
+			return applet.UpdateToDoListGrid(grid.ClientID, grid.State, ((AppletBase)applet).CurrentUser, new StringDictionary());
 		}
 
 		/// <summary>The applet's actions, as buttons after the grid that post the grid's ID.</summary>
