@@ -130,9 +130,22 @@ namespace Welririx.CDR.Use
 		}
 
 		/// <summary>
+		/// Result code of CheckScheduleCondition when the formula refuses the schedule.
+		/// </summary>
+		private const long m_ScheduleConditionNotMet = 4192004;
+
+		/// <summary>
 		/// Runs the inspection type's schedule condition formula; a reply of false refuses the schedule.
 		/// </summary>
 		public Result CheckScheduleCondition()
+		{
+			return CheckScheduleCondition(this);
+		}
+
+		/// <summary>
+		/// The schedule condition of this inspection's type for the inspection to be scheduled.
+		/// </summary>
+		private Result CheckScheduleCondition(IInspection scheduled)
 		{
 			int handler = InspectionType.ScheduleConditionFormula.HandlerKey;
 			if (handler <= 1)
@@ -140,10 +153,10 @@ namespace Welririx.CDR.Use
 				return Result.Success;
 			}
 			object reply;
-			Result r = ServerApplication.InvokeSpecificEvent(handler, UserInfo, out reply, UseApplication, this);
+			Result r = ServerApplication.InvokeSpecificEvent(handler, UserInfo, out reply, UseApplication, scheduled);
 			if (r.IsSuccess && reply is bool && !(bool)reply)
 			{
-				return new Result(4192004, ResultSeverity.Error, "The inspection type's schedule condition is not met");
+				return new Result(m_ScheduleConditionNotMet, ResultSeverity.Error, "The inspection type's schedule condition is not met");
 			}
 			return r;
 		}
@@ -175,7 +188,8 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Saves the result; then the compliance status goes on every open code violation, and a
-		/// re-inspection with a scheduled date is created as a new inspection of the same type.
+		/// re-inspection with a scheduled date is created as a new inspection of the same type when
+		/// the result asks for one.
 		/// </summary>
 		public Result RecordInspectionResult(IInspection reInspection, IInspectionCodeViolation complianceInfo)
 		{
@@ -192,7 +206,7 @@ namespace Welririx.CDR.Use
 			{
 				r += ApplyCompliance(complianceInfo);
 			}
-			if (r.IsSuccess && reInspection != null && reInspection.ScheduledDateTime != NullDefault.DateTimeDefault)
+			if (r.IsSuccess && reInspection != null && reInspection.ScheduledDateTime != NullDefault.DateTimeDefault && AsksForReInspection())
 			{
 				r += ScheduleReInspection(reInspection);
 			}
@@ -200,16 +214,33 @@ namespace Welririx.CDR.Use
 		}
 
 		/// <summary>
-		/// Records the result that another inspection holds (one result for a group).
+		/// The result's action asks for a re-inspection, or the inspection is partial and its result
+		/// checks for partial.
+		/// </summary>
+		private bool AsksForReInspection()
+		{
+			UseInspectionResultAction action = InspectionResult.ResultAction;
+			return action == UseInspectionResultAction.Reschedule || action == UseInspectionResultAction.Reinspect || (IsPartial && InspectionResult.CheckForPartial);
+		}
+
+		/// <summary>
+		/// Records the result that another inspection holds (one result for a group); no
+		/// re-inspection when this inspection's type's schedule condition refuses it.
 		/// </summary>
 		public Result RecordInspectionResult(IInspection result, IInspectionCodeViolation complianceInfo, IInspection reInspection, bool useDefault, bool closeStatus)
 		{
 			InspectionResult.Code = result.InspectionResult.Code;
 			InspectedBy.EmployeeID = result.InspectedBy.EmployeeID;
 			ResultDateTime = result.ResultDateTime;
+			IsPartial = result.IsPartial;
+			SameTripInspectionNumber = result.SameTripInspectionNumber;
 			if (result.Comments.Trim().Length > 0)
 			{
 				Comments = result.Comments;
+			}
+			if (reInspection != null && reInspection.ScheduledDateTime != NullDefault.DateTimeDefault && CheckScheduleCondition(reInspection).Code == m_ScheduleConditionNotMet)
+			{
+				reInspection = null;
 			}
 			return RecordInspectionResult(reInspection, complianceInfo);
 		}

@@ -1,2 +1,2 @@
 <%@ Control Language="C#" Inherits="System.Web.UI.UserControl" %>
-<p class="empty">The inspections have no open code violations.</p>
+<p class="empty">There are no open code violations: none of these inspections has a code violation without a status.</p>

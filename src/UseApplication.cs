@@ -181,7 +181,8 @@ namespace Welririx.CDR.Use
 		}
 
 		/// <summary>
-		/// The inspector the inspection is assigned to, when that employee is an inspector.
+		/// The inspector the inspection is assigned to, when that employee is an inspector: an employee
+		/// object of its own, so that assigning it elsewhere leaves the inspection's as it is.
 		/// </summary>
 		public Result GetAssignedInspector(IInspection inspection, ref IEmployee inspector)
 		{
@@ -190,8 +191,10 @@ namespace Welririx.CDR.Use
 			{
 				return Result.NoDataFound;
 			}
-			inspector = assigned;
-			return Result.Success;
+			IEmployee copy = ServerApplication.NewComponent<IEmployee>(UserInfo);
+			copy.EmployeeID = assigned.EmployeeID;
+			inspector = copy;
+			return copy.LoadByKey();
 		}
 	}
 

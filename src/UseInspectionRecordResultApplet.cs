@@ -640,8 +640,8 @@ namespace Welririx.CDR.Use
 
                     InitialResultCode = insp.InspectionResult.Code;
                 }
-                // Passing true re-enables the save buttons when the new inspection has the same
-                // type as the previous one.
+                // Passing true sets the save buttons by the record right for the inspection now
+                // shown, also when it has the same type as the previous one.
                 res += SetAccessFromInspectionType(true);
             }
 
@@ -1465,8 +1465,9 @@ namespace Welririx.CDR.Use
         }
 
         /// <summary>
-        /// Tabs and the save buttons are recomputed only when the application/inspection type pair
-        /// differs from the stored one. This keeps repeated loads of the same type cheap.
+        /// Tabs are recomputed only when the application/inspection type pair differs from the
+        /// stored one; the save buttons then, and whenever another inspection is shown, follow the
+        /// record right.
         /// </summary>
         private Result SetAccessFromInspectionType(bool cameFromNextPrevious)
         {
@@ -1478,12 +1479,15 @@ namespace Welririx.CDR.Use
                 string strApp = insp.InspectionType.ApplicationType.ApplicationType;
                 string strInsp = insp.InspectionType.Code;
 
-                if (CurrentInspType == null || CurrentInspType != strApp + "/" + strInsp)
+                bool typeChanged = CurrentInspType == null || CurrentInspType != strApp + "/" + strInsp;
+                if (typeChanged)
                 {
                     CurrentInspType = strApp + "/" + strInsp;
 
                     result += SetAccessOnTabPanes(strApp, strInsp);
-
+                }
+                if (typeChanged || cameFromNextPrevious)
+                {
                     string inspecAccPath = "CDR/Use/Application Types/" + strApp + "/Inspection/" + strInsp +
                                           "/Record Inspection Results/Record Inspection Results";
 
@@ -1494,10 +1498,6 @@ namespace Welririx.CDR.Use
                     bool HaveAccToSaveBtn = !CurrentUser.HaveAccRight(inspecAccPath, inspecStatAccPath);
 
                     DisableSaveButton(HaveAccToSaveBtn);
-                }
-                else if (cameFromNextPrevious)
-                {
-                    DisableSaveButton(false);
                 }
             }
             return result;

@@ -17,6 +17,7 @@
       <w:EditBox ID="ebInspResult" runat="server" Caption="Result" Required="true" Bind="Inspection.InspectionResult.Code" PopupMethod="OnResultCodePopup" />
       <w:EditBox ID="ebInspBy" runat="server" Caption="Inspected by" Bind="Inspection.InspectedBy.EmployeeID" />
       <w:EditBox ID="ebResultDateTime" runat="server" Caption="Result date" DataType="DateTime" Bind="Inspection.ResultDateTime" />
+      <w:EditBox ID="ebSameTripInspNo" runat="server" Caption="Same trip inspection #" DataType="Int32" Bind="Inspection.SameTripInspectionNumber" PopupMethod="OnUseInspectionPopup" />
       <w:CheckBox ID="cbPartial" runat="server" Text="Partial inspection" Bind="Inspection.IsPartial" /><br />
       <w:HTMLComments ID="hcComments" runat="server" Caption="Comments" Bind="Inspection.Comments" />
     </w:GroupBox>

@@ -498,7 +498,7 @@ namespace Welririx.CDR.Use
                         {
                             //not an inspector so stop!
                             bNoErrors = false;
-                            r += DisplayMessage("NotAnInspector", GetDecoratedName("EBAssignedTo"));
+                            r += DisplayMessage("NotAnInspector", GetDecoratedName("ebReAssignedTo"));
                         }
                         else
                         {

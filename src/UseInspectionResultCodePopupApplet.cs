@@ -399,7 +399,7 @@ namespace Welririx.CDR.Use
               whHead.Add(new IDOperativeByCommonID("CDR.Use", linkName + "." + refName + ".Description", ComparisonOperator.Like, objInsResult.Description));
             }
 
-            string cbEffectiveOnly = GetDecoratedName("cbEffectiveOnly");
+            string cbEffectiveOnly = GetDecoratedName("ckEffectiveOnly");
             // The effective-only filter applies when the checkbox is absent or checked. It keeps
             // codes whose effective date is null or already reached and whose expire date is null
             // or still to come.
@@ -449,7 +449,6 @@ namespace Welririx.CDR.Use
             whHead.Add(new IDOperativeByCommonID("CDR.Use", "InspectionResult.Description", ComparisonOperator.Like, objInsResult.Description));
           }
 
-          // This branch reads a checkbox with a different name from the grouped branch.
           string ckEffectiveOnly = GetDecoratedName("ckEffectiveOnly");
           if (ckEffectiveOnly == null || (Boolean)GetControlValue(ckEffectiveOnly))
           {
@@ -478,8 +477,8 @@ namespace Welririx.CDR.Use
     }
 
     /// <summary>
-    /// Loads the inspections whose result equals the first deleted key. Only that first key is
-    /// checked, even when several rows are deleted.
+    /// Loads the inspections whose result equals a deleted key, key by key, and stops at the first
+    /// code in use.
     /// </summary>
     public Result OnInspectionResultDelete()
     {
@@ -493,7 +492,7 @@ namespace Welririx.CDR.Use
         return new Result((int)PresentationError.IDS_ERR_NO_GRID_IN_COLLECTION, ResultSeverity.Warning, "Could not find grid or grids deleted keys in control list");
       }
 
-      String rCode = (String)gsInspResult.DeletedKeys[0];
+      foreach (String rCode in gsInspResult.DeletedKeys)
       if (rCode != null && rCode.Length > 0
       && rCode.CompareTo(" ") != 0)
       {
@@ -509,6 +508,10 @@ namespace Welririx.CDR.Use
             // Single quotes are doubled because the code is placed straight into the SQL text.
             whBody.Add(new IDOpFreeForm(" USEINSP.RESULT = '" + rCode.Replace("'", "''") + "'"));
             r = insps.Load(whHead, whBody);
+            if (r.IsSuccess && !r.IsNoDataFound)
+            {
+              return r;
+            }
           }
         }
       }

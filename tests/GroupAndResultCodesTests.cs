@@ -39,7 +39,7 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Contains("Inspection 99 could not be loaded.", Group(m_Web, "2,99").Text);
 
 			Browser b = Group(m_Web, "2,3");
-			Assert.Contains("The inspections have no open code violations.", b.Text);
+			Assert.Contains("none of these inspections has a code violation without a status", b.Text);
 			Assert.Contains("The employee is not an inspector.", b.Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "CMPL" }, { "ebInspBy", "TCLERK" } }).Text);
 			b.Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "CMPL" }, { "ebInspBy", "JSMITH" } });
 			Assert.Contains("Result CMPL is not allowed for inspection(s)  2 ", b.Text);
@@ -59,26 +59,38 @@ namespace Welririx.CDR.Use.Tests
 		{
 			Browser b = Group(m_Web, "4,7");
 			Assert.Equal(new[] { "3|SMOKE|No smoke detector|||Store room|No detector fitted" }, b.Rows("gInspCodeViols").Select(r => string.Join("|", r.Split('|').Select(c => c.Trim()))));
+			Assert.DoesNotContain("UseCVTypePopup", b.Html);
+			Assert.DoesNotContain("__DeleteGridRows", b.Html);
 			b.Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "FAIL" } });
 			Assert.Contains("UseComplianceInfo.aspx", b.Url);
 			b.Post("OnComplyOkay|btnOk", new Dictionary<string, string> { { "EBViolationStatus", "CORR" }, { "EBStatusDateTime", "2026-12-14" } });
 			Assert.Equal("FAIL,FAIL", Results("4, 7"));
 			Assert.Equal("CORR,CORR", m_Web.Database.Row("SELECT group_concat(STATUS, ',') FROM USEINSPCV WHERE APUSEINSPKEY IN (4, 7)"));
 
+			// The fire type's schedule condition refuses: inspection 7 gets no re-inspection.
+			m_Web.Database.Run("INSERT INTO FORMULAHANDLER (HANDLERDISPLAYNAME, CLASSNAME) VALUES ('Never', '" + typeof(RefusingFormula).FullName + "');\n" +
+				"UPDATE USEINSPTYPE SET SCHEDCONDFORMULA = (SELECT MAX(HANDLERKEY) FROM FORMULAHANDLER) WHERE INSPTYPE = 'FIRE';\n");
 			b = Group(m_Web, "3,7").Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "REINS" } });
 			Assert.Contains("UseReInspection.aspx", b.Url);
-			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-03-01 09:00" }, { "ebReAssignedTo", "MBROWN" } });
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-03-01 09:00" }, { "ebReAssignedTo", "TCLERK" } });
+			Assert.Contains("The employee is not an inspector.", b.Text);
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReAssignedTo", "MBROWN" } });
 			Assert.Equal("REINS,REINS", Results("3, 7"));
-			Assert.Equal(2L, m_Web.Database.Scalar("SELECT COUNT(*) FROM USEINSP WHERE SCHEDDTTM = '2027-03-01 09:00:00' AND ASSIGNEDTO = 'MBROWN'"));
+			Assert.Equal("2", m_Web.Database.Row("SELECT group_concat(APUSEKEY) FROM USEINSP WHERE SCHEDDTTM = '2027-03-01 09:00:00' AND ASSIGNEDTO = 'MBROWN'"));
 
-			Assert.Contains("UseReInspection.aspx", Group(m_Web, "6").Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "PART" }, { "cbPartial", "on" } }).Url);
+			b = Group(m_Web, "6").Post("OnInspectionSave|nbSave", new Dictionary<string, string> { { "ebInspResult", "PART" }, { "cbPartial", "on" }, { "ebSameTripInspNo", "2" } });
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-03-02 09:00" } });
+			Assert.Equal("PART|Y|2", m_Web.Database.Row("SELECT RESULT, ISPARTIAL, SAMETRIPNO FROM USEINSP WHERE APUSEINSPKEY = 6"));
+			Assert.Equal(1L, m_Web.Database.Scalar("SELECT COUNT(*) FROM USEINSP WHERE SCHEDDTTM = '2027-03-02 09:00:00'"));
 		}
 
 		[Fact]
 		public void ResultCodesPopupListsTheGroupsCodesAndPicksOne()
 		{
+			m_Web.Database.Run("UPDATE USEINSPRESULT SET EXPDT = '2025-01-01 00:00:00' WHERE CODE = 'COMP';\n");
 			Browser b = Group(m_Web, "2,6").Post("OnResultCodePopup|ebInspResult");
-			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART", "COMP" }, Codes(b));
+			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART" }, Codes(b));
+			Assert.Contains("COMP", Codes(b.Post("OnInspectionResultSearch|btnSearch", new Dictionary<string, string> { { "ckEffectiveOnly", null } })));
 			Assert.Equal(new[] { "COMP" }, Codes(b.Post("OnInspectionResultSearch|btnSearch", new Dictionary<string, string> { { "ebResultCode", "C" } })));
 			b.Post("OnClearSearchCriteria|btnClear");
 			Assert.Equal("", b.Value("ebResultCode"));
@@ -86,14 +98,15 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal("FAIL", b.Value("ebInspResult"));
 
 			b = Group(m_Web, "2,3").Post("OnResultCodePopup|ebInspResult");
-			Assert.Equal(new[] { "CMPL", "COMP", "CPART", "FAIL", "PART", "PASS", "REINS", "REQ", "RESCH" }, Codes(b));
+			Assert.Equal(new[] { "CMPL", "CPART", "FAIL", "PART", "PASS", "REINS", "REQ", "RESCH" }, Codes(b));
 			Assert.Contains("GONE", Codes(b.Post("OnInspectionResultSearch|btnSearch", new Dictionary<string, string> { { "ckEffectiveOnly", null } })));
-			b.Post("__DeleteGridRows|gInspResult", null, "gInspResult$sel=" + Codes(b).IndexOf("GONE"));
-			Assert.DoesNotContain("GONE", Codes(b));
 			m_Web.Database.Run("UPDATE USEINSP SET RESULT = 'REQ' WHERE APUSEINSPKEY = 5;\n");
-			b.Post("__DeleteGridRows|gInspResult", null, "gInspResult$sel=" + Codes(b).IndexOf("REQ"));
+			b.Post("__DeleteGridRows|gInspResult", null, "gInspResult$sel=" + Codes(b).IndexOf("GONE"), "gInspResult$sel=" + Codes(b).IndexOf("REQ"));
 			Assert.Contains("The result code cannot be deleted because it is currently in use.", b.Text);
 			Assert.Contains("REQ", Codes(b));
+			Assert.Contains("GONE", Codes(b));
+			b.Post("__DeleteGridRows|gInspResult", null, "gInspResult$sel=" + Codes(b).IndexOf("GONE"));
+			Assert.DoesNotContain("GONE", Codes(b));
 		}
 
 		[Fact]

@@ -91,10 +91,16 @@ namespace Welririx.CDR.Use.Tests
 			Browser b = Record(null, 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "RESCH" } });
 			Assert.Contains("UseReInspection.aspx", b.Url);
 			Assert.Equal("JSMITH", b.Value("ebReAssignedTo"));
-			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-02-01 10:00" } });
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-02-01 10:00" }, { "ebReAssignedTo", "MBROWN" } });
 			Assert.Contains("UseInspectionRecordResult.aspx", b.Url);
-			Assert.Equal("RESCH", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 2"));
-			Assert.Equal("2027-02-01 10:00|JSMITH| ", m_Web.Database.Row("SELECT SCHEDDTTM, ASSIGNEDTO, RESULT FROM USEINSP WHERE APUSEINSPKEY = 8"));
+			Assert.Equal("RESCH|JSMITH", m_Web.Database.Row("SELECT RESULT, ASSIGNEDTO FROM USEINSP WHERE APUSEINSPKEY = 2"));
+			Assert.Equal("2027-02-01 10:00|MBROWN| ", m_Web.Database.Row("SELECT SCHEDDTTM, ASSIGNEDTO, RESULT FROM USEINSP WHERE APUSEINSPKEY = 8"));
+			// A later compliance-only save in the same window schedules nothing.
+			m_Web.Database.Run("INSERT INTO USEINSPCV (APUSEINSPKEY, CVTYPEKEY, STATUS) VALUES (3, 2, 'OPEN');\n");
+			b.Post("OnInfoNext|button2").Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "CMPL" } });
+			b.Post("OnComplyOkay|btnOk", new Dictionary<string, string> { { "EBViolationStatus", "CORR" } });
+			Assert.Equal("CMPL", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 3"));
+			Assert.Equal(8L, m_Web.Database.Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
 
 			Assert.Contains("UseComplianceInfoReInspection.aspx", Record("MBROWN", 0).Post("OnRecordResultSave|btnAssignInspection", new Dictionary<string, string> { { m_Result, "CPART" }, { "tpgResults_v$cbPartial", "on" } }).Url);
 
@@ -121,16 +127,25 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal(7L, m_Web.Database.Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
 		}
 
+		private static void SaveDisabled(Browser b)
+		{
+			Assert.Matches("<button[^>]*id=\"btnAssignInspection\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnAssignInspection\"", b.Html);
+			Assert.Matches("<button[^>]*id=\"btnSaveClose\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnSaveClose\"", b.Html);
+		}
+
 		[Fact]
 		public void SaveButtonsFollowTheRecordRight()
 		{
 			Assert.DoesNotContain("disabled", Record(null, 0).Html.Substring(Record(null, 0).Html.IndexOf("btnAssignInspection") - 200, 400));
 			using (WebHost web = new WebHost(WebHost.Sample, "MBROWN"))
 			{
+				web.Database.Run("INSERT INTO USEINSP (APUSEKEY, INSPTYPEKEY, TYPENO, RESULT, ASSIGNEDTO, LOC) VALUES (3, 4, 3, ' ', 'MBROWN', 'Roof');\n");
 				Browser b = Record(null, 0, web);
 				Assert.Equal("4", b.Value("ebInspectionNo"));
-				Assert.Matches("<button[^>]*id=\"btnAssignInspection\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnAssignInspection\"", b.Html);
-				Assert.Matches("<button[^>]*id=\"btnSaveClose\"[^>]*disabled|<button[^>]*disabled[^>]*id=\"btnSaveClose\"", b.Html);
+				SaveDisabled(b);
+				// Also on the next inspection, of the same type.
+				Assert.Equal("8", b.Post("OnInfoNext|button2").Value("ebInspectionNo"));
+				SaveDisabled(b);
 			}
 		}
 	}

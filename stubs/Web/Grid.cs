@@ -116,7 +116,7 @@ namespace Welririx.UI.Web.Controls
 			UpdatedRows = new GridRowCollection();
 			DeletedKeys = new ArrayList();
 			GridCommand = new GridCommandState();
-			CanAdd = CanEdit = CanDelete = true;
+			CanAdd = CanEdit = true;
 		}
 
 		public string ID { get; set; }
@@ -132,7 +132,20 @@ namespace Welririx.UI.Web.Controls
 		public ArrayList DeletedKeys { get; private set; }
 		public bool CanAdd { get; set; }
 		public bool CanEdit { get; set; }
-		public bool CanDelete { get; set; }
+		private bool? m_CanDelete;
+
+		/// <summary>Deleting is allowed until the applet says otherwise.</summary>
+		public bool CanDelete
+		{
+			get { return m_CanDelete ?? true; }
+			set { m_CanDelete = value; }
+		}
+
+		/// <summary>True once the applet has given or refused the grid its delete.</summary>
+		public bool DeleteSet
+		{
+			get { return m_CanDelete.HasValue; }
+		}
 		/// <summary>-1 hides the grid, or its add link, or its delete button.</summary>
 		public int ViewAccessID { get; set; }
 		public int AddAccessID { get; set; }

@@ -440,6 +440,8 @@ namespace Welririx.UI.Web.Controls
 				// Links for commands the owner applet has no method for are not offered.
 				if (!string.IsNullOrEmpty(grid.AddMethod) && a.GetType().GetMethod(grid.AddMethod) == null) grid.State.CanAdd = false;
 				if (!string.IsNullOrEmpty(grid.EditMethod) && a.GetType().GetMethod(grid.EditMethod) == null) grid.State.CanEdit = false;
+				// Nor is a delete that the owner neither does its own way nor gave the grid.
+				if (!grid.State.DeleteSet && a.GetType().GetMethod("DeleteGridRows", BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType == typeof(AppletBase)) grid.State.CanDelete = false;
 				GridState.GridRow editor = grid.State.EditorRow;
 				if (editor != null)
 					foreach (GridState.GridCell cell in editor.Cells)
@@ -452,6 +454,13 @@ namespace Welririx.UI.Web.Controls
 			foreach (IValueControl c in BindingPath.All<IValueControl>(this))
 			{
 				AppletBase a = Owner((Control)c);
+				// A look-up the owner has no method for is not offered; a box that only looks up goes with it.
+				EditBox box = c as EditBox;
+				if (box != null && !string.IsNullOrEmpty(box.PopupMethod) && a.GetType().GetMethod(box.PopupMethod) == null)
+				{
+					box.PopupMethod = null;
+					if (string.IsNullOrEmpty(box.Bind)) box.Visible = false;
+				}
 				if (a.PendingValues.ContainsKey(c.ClientID) || IsBound(a, c)) c.Value = ControlShows(a, c);
 				a.VContext.ControlValues[c.ClientID] = c.Value;
 			}
