@@ -250,10 +250,11 @@ namespace Welririx.CDR.Use
 			string mSaveInsp = "";
 
 			// SaveInsp is set to "true" by OnReInspectionOkay, so the second pass skips lookup and
-			// validation already done on the first.
+			// validation already done on the first; it serves that one pass.
 			if(GetStateValue("SaveInsp") != null)
 			{
 				mSaveInsp = (string)GetStateValue("SaveInsp");
+				ClearStateValue("SaveInsp");
 			}
 
 			IInspection objUseInspection = (IInspection)CompList.GetByID(m_UseInspection);
@@ -448,10 +449,11 @@ namespace Welririx.CDR.Use
 					{
 						if(CurrentUser.HasAccess(arrAccessId1) && CurrentUser.HasAccess(arrAccessId2))
 						{					
-							// A blank or single-space number on the application is filled from the
-							// inspection's application.
-							if (oUse.ApplicationNumber.Length == 0 || oUse.ApplicationNumber.CompareTo(" ") == 0)
+							// The application is the one whose number the inspection's application now
+							// holds.
+							if (oUse.ApplicationNumber.CompareTo(objUseInspection.UseApplication.ApplicationNumber) != 0)
 							{
+								oUse.Clear();
 								oUse.ApplicationNumber = objUseInspection.UseApplication.ApplicationNumber;
 							}
 

@@ -43,11 +43,41 @@ namespace Welririx.CDR.Use
 	[Table("USEINSPTYPE")]
 	public class InspectionType : BusinessObject, IInspectionType
 	{
+		/// <summary>
+		/// A type given by its code alone is the one that the code names.
+		/// </summary>
 		[Column("INSPTYPEKEY", Key = true, Identity = true)]
-		public int InspectionTypeKey { get { return Get<int>(); } set { Set(value); } }
+		public int InspectionTypeKey
+		{
+			get
+			{
+				if (!HasKey(Get<int>()) && Code.Trim().Length > 0)
+				{
+					Load();
+				}
+				return Get<int>();
+			}
+			set { Set(value); }
+		}
 
+		/// <summary>
+		/// Another code names another type of the same application type.
+		/// </summary>
 		[Column("INSPTYPE")]
-		public string Code { get { return Get<string>(); } set { Set(value); } }
+		public string Code
+		{
+			get { return Get<string>(); }
+			set
+			{
+				if (value != Code)
+				{
+					int applicationTypeKey = ApplicationType.ApplicationTypeKey;
+					Clear();
+					ApplicationType.ApplicationTypeKey = applicationTypeKey;
+				}
+				Set(value);
+			}
+		}
 
 		[Column("DESCRIPTION")]
 		public string Description { get { return Get<string>(); } set { Set(value); } }

@@ -5,7 +5,7 @@
 <body>
   <form id="Form1" runat="server">
     <w:GroupArea ID="gbViolatedCode" runat="server">
-      <w:EditBox ID="ebStatus" runat="server" Caption="Status" Required="true" />
+      <w:EditBox ID="ebStatus" runat="server" Caption="Status" />
       <w:EditBox ID="ebViolatedStatusDateTime" runat="server" Caption="Status date" DataType="DateTime" />
     </w:GroupArea>
     <w:GroupBox ID="GroupBox2" runat="server" Text="Comment">

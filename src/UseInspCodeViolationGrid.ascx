@@ -9,5 +9,5 @@
   <w:GridColumn ID="gcComments" runat="server" Caption="Comments" Bind="Comments" />
 </w:Grid>
 <w:EditBox ID="ebCVType" runat="server" Caption="Look up a violation type" PopupMethod="UseCVTypePopup" /><br />
-<w:Label ID="lblUpdateStatus" runat="server" Text="Update the status of the ticked violations:" />
+<w:Label ID="lblUpdateStatus" runat="server" Text="Update the status of the ticked violations:" AssociatedControlID="btnUpdateStatus" />
 <w:Button ID="btnUpdateStatus" runat="server" Text="Update status" Method="OnClickUpdateStatus" />

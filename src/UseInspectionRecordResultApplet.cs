@@ -250,9 +250,9 @@ namespace Welririx.CDR.Use
 
                                 if (CurrentUser.HaveAccRight(strAccPath + @"/Delete", "CDR/Use/Status Codes/Application Detail/Delete/Status/" + appDetail.UseApplication.UseApplicationStatus.Code))
                                 {
-                                    // The base delete is called once for every permitted key, each
-                                    // time with the whole grid state. Results accumulate with +=.
-                                    result += base.DeleteGridRows(gs);
+                                    // Each permitted detail is deleted on its own. Results
+                                    // accumulate with +=.
+                                    result += appDetail.Delete();
                                 }
                                 else
                                 {
@@ -297,7 +297,7 @@ namespace Welririx.CDR.Use
 
                                 if (CurrentUser.HaveAccRight(strAccPath + @"/Delete", "CDR/Use/Status Codes/Inspection/Inspection Detail/Delete/Status/" + inspDetail.Inspection.UseApplication.UseApplicationStatus.Code))
                                 {
-                                    result += base.DeleteGridRows(gs);
+                                    result += inspDetail.Delete();
                                 }
                                 else
                                 {
@@ -1264,7 +1264,8 @@ namespace Welririx.CDR.Use
         }
 
         /// <summary>
-        /// Works like DetailPopupClosed, but for inspection detail types on the current inspection.
+        /// Works like DetailPopupClosed, but for inspection detail types on the current inspection;
+        /// key 1, the popup's answer when no row is ticked, adds nothing either.
         /// </summary>
         public Result OnInspectionDetailPopupClosed(params object[] val)
         {
@@ -1273,7 +1274,7 @@ namespace Welririx.CDR.Use
             GridState gs = FindGridState("gridInspectionDetails");
             if (gs != null)
             {
-                if (val.Length > 2 && val[2].ToString().Length > 0)
+                if (val.Length > 2 && val[2].ToString().Length > 0 && int.Parse(val[2].ToString()) > 1)
                 {
                     bool isExist = false;
                     int inspDetTypeKey = int.Parse(val[2].ToString());

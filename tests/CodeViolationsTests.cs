@@ -52,6 +52,9 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal("3|CORR|2026-12-14|Bedroom 2|Detector missing<br><br>Checked again", Violation(4));
 			Assert.Equal("2|CORR|2026-12-14|Hall|Pram moved<br><br>Checked again", Violation(5));
 			Assert.Contains("CORR", b.Rows("gInspCodeViols")[0]);
+			b.Post("OnClickUpdateStatus|tpgCodeViolations_v_uccCodeViolations_view_btnUpdateStatus", null, m_Tick + "0");
+			b.Post("OnUpdateStatusOkay|btnOk", new Dictionary<string, string> { { "ebStatus", "" }, { "ebViolatedStatusDateTime", "2026-12-15" }, { "ebCVComments", "" } });
+			Assert.Equal("3|CORR|2026-12-15|Bedroom 2|Detector missing<br><br>Checked again", Violation(4));
 
 			b.Post("UseCVTypePopup|tpgCodeViolations_v_uccCodeViolations_view_ebCVType").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=1");
 			Assert.Equal("SMOKE", b.Value("tpgCodeViolations_v$uccCodeViolations_view$ebCVType"));
@@ -66,6 +69,9 @@ namespace Welririx.CDR.Use.Tests
 				Browser b = web.ResultPageOfInspection2();
 				Assert.Equal(2, b.Rows("gInspCodeViols").Count);
 				Assert.DoesNotContain("Update the status of the ticked violations", b.Text);
+				Assert.DoesNotContain("OnClickUpdateStatus", b.Html);
+				b.Post("OnClickUpdateStatus|tpgCodeViolations_v_uccCodeViolations_view_btnUpdateStatus", null, m_Tick + "0");
+				Assert.DoesNotContain("UpdateUseCodeViolationStatus.aspx", b.Url);
 				Assert.DoesNotContain("OnCodeViolationChange|", b.Html);
 				Assert.Contains("OnCodeViolationAdd|", b.Html);
 			}

@@ -63,14 +63,18 @@ namespace Welririx.CDR.Use.Tests
 			Browser refused = OpenCreate().Post("SaveUseInspection|btnSave", Form(assignee: "TCLERK"));
 			Assert.Contains("The assigned employee is not an inspector.", refused.Text);
 			Assert.Equal("Final inspection", refused.Value("ebInspectionDescription"));
+			refused.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebApplicationNumber", "A-1003" }, { "ebAssignedTo", "JSMITH" } });
+			Assert.Equal("A-1003|FIN", Row("SELECT a.APNO, t.INSPTYPE FROM USEINSP i JOIN USEAPPL a ON a.APUSEKEY = i.APUSEKEY JOIN USEINSPTYPE t ON t.INSPTYPEKEY = i.INSPTYPEKEY WHERE i.APUSEINSPKEY = 8"));
+			m_Web.Database.Run("DELETE FROM USEINSP WHERE APUSEINSPKEY = 8;\n");
+			Assert.Contains("The result code is not allowed for this inspection type.", OpenCreate().Post("SaveUseInspection|btnSave", Form(result: "REINS")).Text);
 			refused = OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1004"));
 			Assert.Contains("The inspection type is not valid for the application's type.", refused.Text);
 			Assert.Contains("No access is defined for this inspection type", OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1002", type: "FIRE")).Text);
 			Assert.Equal(7L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
 			// After a message the corrected page saves.
 			refused.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspectionType", "FIRE" }, { "ebInspectionDescription", "" } });
-			Assert.Equal("A-1004|FIRE", Row("SELECT a.APNO, t.INSPTYPE FROM USEINSP i JOIN USEAPPL a ON a.APUSEKEY = i.APUSEKEY JOIN USEINSPTYPE t ON t.INSPTYPEKEY = i.INSPTYPEKEY WHERE i.APUSEINSPKEY = 8"));
-			m_Web.Database.Run("DELETE FROM USEINSP WHERE APUSEINSPKEY = 8;\n");
+			Assert.Equal("A-1004|FIRE", Row("SELECT a.APNO, t.INSPTYPE FROM USEINSP i JOIN USEAPPL a ON a.APUSEKEY = i.APUSEKEY JOIN USEINSPTYPE t ON t.INSPTYPEKEY = i.INSPTYPEKEY WHERE i.APUSEINSPKEY = 9"));
+			m_Web.Database.Run("DELETE FROM USEINSP WHERE APUSEINSPKEY = 9;\n");
 
 			Browser b = OpenCreate().Post("SaveUseInspection|btnSave", Form(type: "F"));
 			Assert.Equal(new[] { "Final inspection|FIN|2020-01-01||Intake", "Framing inspection|FRM|||Review" }, b.Rows("gdSearch"));
@@ -78,6 +82,11 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal("FIN", b.Value("ebInspectionType"));
 			Assert.Contains("The result code is not allowed for this inspection type.", b.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspectionResult", "REINS" } }).Text);
 			Assert.Equal(7L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
+			// A type typed over a picked one is the type saved.
+			b = OpenCreate().Post("SaveUseInspection|btnSave", Form(type: "F")).Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=1");
+			b.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspectionType", "FIN" }, { "ebInspectionDescription", "" } });
+			Assert.Equal("FIN", Scalar("SELECT t.INSPTYPE FROM USEINSP i JOIN USEINSPTYPE t ON t.INSPTYPEKEY = i.INSPTYPEKEY WHERE i.APUSEINSPKEY = 10"));
+			m_Web.Database.Run("DELETE FROM USEINSP WHERE APUSEINSPKEY = 10;\n");
 
 			b = OpenCreate().Post("SaveUseInspection|btnSave", Form(hours: "-2"));
 			Assert.Contains("Hours cannot be negative.", b.Text);
@@ -106,6 +115,14 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal("RESCH|JSMITH", Row("SELECT RESULT, RESULTBY FROM USEINSP WHERE APUSEINSPKEY = 8"));
 			Assert.Equal("2027-01-05 09:00|MBROWN|Y|Y| ", Row("SELECT SCHEDDTTM, ASSIGNEDTO, ISSCHEDULED, ISASSIGNED, RESULT FROM USEINSP WHERE APUSEINSPKEY = 9"));
 			Assert.Equal("INSP", Scalar("SELECT USEAPPLSTATUS FROM USEAPPL WHERE APNO = 'A-1001'"));
+
+			// A resumed save that fails leaves the next Save checked again.
+			b = OpenCreate().Post("SaveUseInspection|btnSave", Form(apNumber: "A-1004", result: "RESCH"));
+			b.Post("OnReInspectionOkay|btnOk", new Dictionary<string, string> { { "ebReScheduledDateTime", "2027-01-06 09:00" } });
+			Assert.Contains("CreateUseInspection.aspx", b.Url);
+			b.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspectionType", "FIRE" }, { "ebInspectionDescription", "" }, { "ebAssignedTo", "TCLERK" } });
+			Assert.Contains("The assigned employee is not an inspector.", b.Text);
+			Assert.Equal(9L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
 
 			Assert.Contains("UseReInspection.aspx", OpenCreate().Post("SaveUseInspection|btnSave", Form(result: "PART", partial: true)).Url);
 			Assert.Contains("Successfully created Inspection #10", OpenCreate().Post("SaveUseInspection|btnSave", Form(result: "PART")).Text);
@@ -152,7 +169,7 @@ namespace Welririx.CDR.Use.Tests
 		public void ResultCodeLookupListsTheCodesTheTypeAllows()
 		{
 			Browser b = OpenCreate().Post("OnResultCodePopup|ebInspectionResult", Form(result: ""));
-			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART", "COMP", "GONE", "REINS", "CMPL", "CPART", "REQ" }, b.Rows("gdSearch").Select(r => r.Split('|')[0]));
+			Assert.Equal(new[] { "PASS", "FAIL", "RESCH", "PART", "COMP" }, b.Rows("gdSearch").Select(r => r.Split('|')[0]));
 			b.Post("OnSearchClose|view_btnClose").Post("UseInspectionTypePopup|ebInspectionType").Post("OnSearchSelect|view_btnSelect", null, "view$gdSearch$sel=0");
 
 			b.Post("OnResultCodePopup|ebInspectionResult", new Dictionary<string, string> { { "ebInspectionResult", "P" } });

@@ -35,9 +35,8 @@ namespace Welririx.CDR.Use.Tests
 			Browser b = m_Web.ResultPageOfInspection2();
 			Assert.Equal(new[] { "Parking spaces|2", "Opening hours|8-18" }, Details(b, "gridApplicationDetails"));
 
-			b.Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 1));
+			b.Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 0), Tick(m_AppGrid, 1));
 			Assert.Contains("User does not have access to delete Opening hours application details.", b.Text);
-			b.Post("__DeleteGridRows|" + m_AppGrid, null, Tick(m_AppGrid, 0));
 			Assert.Equal(new[] { "Opening hours|8-18" }, Details(b, "gridApplicationDetails"));
 
 			b.Post("OnAddDetail|" + m_AppGrid);
@@ -81,6 +80,9 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Matches("<button[^>]*id=\"NavBarSelectButton\"[^>]*disabled", b.Html);
 			b.Post("OnRowSelected|InspectionDetailTypeGrid", null, "InspectionDetailTypeGrid$sel=0");
 			Assert.DoesNotMatch("<button[^>]*id=\"NavBarSelectButton\"[^>]*disabled", b.Html);
+			b.Post("OnGridSelected|NavBarSelectButton", null, "InspectionDetailTypeGrid$sel=-1");
+			Assert.Empty(b.Rows("gridInspectionDetails"));
+			b.Post("OnAddInspectionDetail|" + m_InspGrid).Post("OnRowSelected|InspectionDetailTypeGrid", null, "InspectionDetailTypeGrid$sel=0");
 			b.Post("OnGridSelected|NavBarSelectButton");
 			Assert.Equal(new[] { "Smoke detectors|" }, Details(b, "gridInspectionDetails"));
 		}

@@ -308,6 +308,10 @@ namespace Welririx.UI.Web.Controls
 			string method = parts[0];
 			string source = parts.Length > 1 ? parts[1] : null;
 			Control src = source == null ? null : AppletBase.FindIn(this, source);
+			// A button that the page showed hidden or disabled cannot be pressed.
+			Dictionary<string, bool[]> shown;
+			bool[] state;
+			if (src is Button && ServedApplet.ViewSnapshots.TryGetValue(SnapshotKey, out shown) && shown.TryGetValue(src.ClientID, out state) && !(state[0] && state[1])) return;
 			AppletBase target = src == null ? ServedApplet : Owner(src);
 			target.VContext.SourceID = source;
 			if (method == "__DeleteGridRows")
@@ -470,6 +474,12 @@ namespace Welririx.UI.Web.Controls
 				foreach (Command cmd in a.LastingCommands.Concat(a.PendingCommands).ToList()) Apply(cmd);
 				a.PendingCommands.Clear();
 			}
+			// A control that a label names goes with its label when the label is hidden.
+			foreach (System.Web.UI.WebControls.Label label in BindingPath.All<System.Web.UI.WebControls.Label>(this))
+			{
+				Control labelled = string.IsNullOrEmpty(label.AssociatedControlID) || label.Visible ? null : label.NamingContainer.FindControl(label.AssociatedControlID);
+				if (labelled != null) labelled.Visible = false;
+			}
 			if (Header != null) Title = HeaderTitle ?? (ServedApplet.CurrentView == null ? null : ServedApplet.CurrentView.Title) ?? ServedApplet.DefaultTitle ?? Title;
 		}
 
@@ -486,7 +496,10 @@ namespace Welririx.UI.Web.Controls
 			if (command is CmdSetValidationMsg)
 			{
 				CmdSetValidationMsg m = (CmdSetValidationMsg)command;
-				if (m.ControlID != null) m_ValidationMessages[m.ControlID] = m.Message;
+				// Several messages for one control are all shown.
+				string shown;
+				if (m.ControlID != null && m_ValidationMessages.TryGetValue(m.ControlID, out shown) && !shown.Contains(m.Message)) m_ValidationMessages[m.ControlID] = shown + " " + m.Message;
+				else if (m.ControlID != null) m_ValidationMessages[m.ControlID] = m.Message;
 			}
 			else if (command is CmdSetInternalButtonDisabled)
 			{
