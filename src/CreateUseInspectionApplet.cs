@@ -295,9 +295,9 @@ namespace Welririx.CDR.Use
 						else if (objUseInspectionTypes.Count == 1)
 						{
 							IInspectionType objUseInspectionType = NewComponent<IInspectionType>();
-							// Loads by the typed code, which is exact only when the single
-							// Contains match has that same code.
-							objUseInspectionType.Code = strInspType;
+							// Loads by the code of the single Contains match, which may be
+							// longer than the partial code typed.
+							objUseInspectionType.Code = objUseInspectionTypes[0].Code;
 							objUseInspectionType.ApplicationType.ApplicationTypeKey = objUseInspection.UseApplication.ApplicationType.ApplicationTypeKey;
 							objUseInspectionType.Load();
 							mResult += SetControlValueContaining("ebInspectionDescription",objUseInspectionType.Description);
@@ -311,6 +311,16 @@ namespace Welririx.CDR.Use
 				// NoDataFound is treated as a stop even though it counts as success.
 				if (mResult.IsSuccess && !mResult.IsNoDataFound && !mbFailed)
 				{
+                    string strHours = Converter.CastToString(GetControlValueContaining("ebInspHrs"));
+					string strMsg = LoadLocalString("NegativeHours");
+                    // Any minus sign in the hours counts as negative, so "-0" is rejected as well;
+                    // nothing is saved then.
+                    if (strHours.Length > 0 && strHours.Contains("-"))
+					{
+                        Page.AddCommand(new CmdSetValidationMsg(ebInspectionHours.ID, strMsg));
+						return mResult;
+					}
+
 					if(mSaveInsp.CompareTo("true") != 0)
 					{
 						if(objUseInspection.InspectionResult.Code.Trim() != "")
@@ -373,16 +383,7 @@ namespace Welririx.CDR.Use
 									string insKey = objUseInspection.InspectionKey.ToString();
 									int insID = objUseInspection.InspectionKey;
 
-                                    string strHours = Converter.CastToString(GetControlValueContaining("ebInspHrs"));
-									string strMsg = LoadLocalString("NegativeHours");
-                                    // Any minus sign in the hours counts as negative, so "-0" is
-                                    // rejected as well; the inspection is already saved at this
-                                    // point.
-                                    if (strHours.Length > 0 && strHours.Contains("-"))
-									{
-                                        Page.AddCommand(new CmdSetValidationMsg(ebInspectionHours.ID, strMsg));
-									}
-									else if (ParentDelegate != null )
+									if (ParentDelegate != null )
 									{
 										CloseView(appKey, null, true, true, appKey, "Successfully created Inspection #", insKey, "", "Welririx.CDR.Use.UseInspectionViewerApplet", insID);	
 									}

@@ -106,11 +106,12 @@ namespace Welririx.CDR.Use
 			res = base.InitView(key);
 
             // Keys of 1 or less are not loaded, so the inspection stays cleared. This path sets
-            // the key on the violation collection, while InitViewEx sets InspectionKey.
+            // the key on the inspection, as InitViewEx does, and on the violation collection.
             if (res.IsSuccess && key != null && key is int && (int)key > 1)
             {
                 IInspection insp = (IInspection)CompList.GetByID(m_UseInsp);
                 insp.Clear();
+                insp.InspectionKey = (int)key;
                 insp.InspectionCodeViolations.Inspection = (int)key;
                 res = insp.LoadByKey();
             }
@@ -691,10 +692,8 @@ namespace Welririx.CDR.Use
                             baseInspAccessPath + "View Code Violations/View Code Violations/Delete/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code);
                         
-                        // This view path uses "ViewStatus/" where SetAccessIdsFromInspType uses
-                        // "View/Status/", so the two checks may ask for different rights.
                         rs += ShowControl(GetDecoratedName("gInspCodeViols"), CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/View Code Violations",
-                            baseInspAccessPath + "View Code Violations/View Code Violations/ViewStatus/" +
+                            baseInspAccessPath + "View Code Violations/View Code Violations/View/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code));
 
                         String controlName = GetControlName("lblUpdateStatus");

@@ -422,7 +422,7 @@ namespace Welririx.CDR.Use
               // Construct an inspection result instance
               IInspectionResult iInspResult = (IInspectionResult)NewComponent("Welririx.CDR.Use.InspectionResult", CurrentUser);
               iInspResult.Code = link.InspectionResult.Code;
-              r += iInspResult.LoadByKey();
+              r = iInspResult.LoadByKey();
               if (r.IsSuccess && !r.IsNoDataFound)
               {
                 IInspectionResult insResultCode = null;

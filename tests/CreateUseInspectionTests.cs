@@ -91,6 +91,9 @@ namespace Welririx.CDR.Use.Tests
 			b = OpenCreate().Post("SaveUseInspection|btnSave", Form(hours: "-2"));
 			Assert.Contains("Hours cannot be negative.", b.Text);
 			Assert.Contains("CreateUseInspection.aspx", b.Url);
+			Assert.Equal(7L, Scalar("SELECT MAX(APUSEINSPKEY) FROM USEINSP"));
+			b.Post("SaveUseInspection|btnSave", new Dictionary<string, string> { { "ebInspHrs", "2" } });
+			Assert.Equal("1|2", Row("SELECT COUNT(*), MAX(HOURS) FROM USEINSP WHERE APUSEINSPKEY > 7"));
 		}
 
 		[Fact]

@@ -80,6 +80,7 @@ namespace Welririx.CDR.Use.Tests
 			Assert.Equal(" ", m_Web.Database.Scalar("SELECT RESULT FROM USEINSP WHERE APUSEINSPKEY = 3"));
 			Assert.Contains("This is the last record of the list.", b.Post("OnInfoNext|button2").Text);
 			Assert.Equal("2", b.Post("OnInfoPrevious|button1").Value("ebInspectionNo"));
+			Assert.Equal(2, b.Rows("gInspCodeViols").Count);
 
 			b.Post("OnCancelClick|btnCancel");
 			Assert.Contains("ToDo.aspx", b.Url);
