@@ -229,7 +229,7 @@ namespace Welririx.CDR.Use
             string page = "";
             page = (string)GetStateValue("CurrentPage");
 
-            //idea 307, need to change swap view for grid after Reinspection on the anchor page occurred
+            //need to change swap view for grid after Reinspection on the anchor page occurred
             if (page.Length > 0 && page.CompareTo("UseInspectionRecordResultGroup.aspx") == 0)
             {
                 PageValidationMode = Welririx.UI.Web.PageValidationMode.NoEditingControls;

@@ -6,7 +6,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Job 19: the code violations of an inspection on its result page.
+	/// The code violations of an inspection on its result page.
 	/// </summary>
 	public class CodeViolationsTests : IDisposable
 	{

@@ -6,7 +6,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 5 to 9: create a use inspection, with a re-inspection, and its popups.
+	/// Create a use inspection, with a re-inspection, and its popups.
 	/// </summary>
 	public class CreateUseInspectionTests : IDisposable
 	{

@@ -6,7 +6,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 14 to 16: details on the result page, the inspection detail types popup, a detail's log.
+	/// Details on the result page, the inspection detail types popup, a detail's log.
 	/// </summary>
 	public class DetailsTests : IDisposable
 	{

@@ -7,7 +7,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 17 and 18: one result for a group of inspections, and the result codes popup.
+	/// One result for a group of inspections, and the result codes popup.
 	/// </summary>
 	public class GroupAndResultCodesTests : IDisposable
 	{

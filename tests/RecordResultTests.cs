@@ -6,7 +6,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 12 and 13: the inspector's to-do list and recording a result.
+	/// The inspector's to-do list and recording a result.
 	/// </summary>
 	public class RecordResultTests : IDisposable
 	{

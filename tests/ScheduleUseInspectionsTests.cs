@@ -6,7 +6,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 10 and 11: the schedule search and scheduling the chosen inspections.
+	/// The schedule search and scheduling the chosen inspections.
 	/// </summary>
 	public class ScheduleUseInspectionsTests : IDisposable
 	{

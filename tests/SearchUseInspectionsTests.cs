@@ -7,7 +7,7 @@ using Xunit;
 namespace Welririx.CDR.Use.Tests
 {
 	/// <summary>
-	/// Jobs 1 and 2: search use inspections, delete one, through the shell and the pages.
+	/// Search use inspections, delete one, through the shell and the pages.
 	/// </summary>
 	public class SearchUseInspectionsTests : IDisposable
 	{
