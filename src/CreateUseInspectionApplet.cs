@@ -749,7 +749,7 @@ namespace Welririx.CDR.Use
 			object[] objParams = {(bool)true};
 			try
 			{
-				// 先清空步骤号
+				// Clear the step number first
 				object stepNo = GetControlValueContaining("ebSameTripInspNo");
 				// A step number of exactly 1 is cleared before the popup opens; a value that will
 				// not parse is cleared too, through the catch.
