@@ -353,7 +353,7 @@ namespace Welririx.CDR.Use
 						{
 							// This code is the failure AddInspection raises for an inspection type
 							// it will not accept, and it is shown on the type box.
-							if (mResult.Code == 4192003)
+							if (mResult.Code == UseApplication.m_InvalidInspectionType)
 							{
 								mResult += DisplayMessage("InvalidInspType", "ebInspectionType");
 							}
