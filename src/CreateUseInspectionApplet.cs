@@ -746,7 +746,7 @@ namespace Welririx.CDR.Use
 		public Result OnUseInspectionPopup()
 		{
 			Result result = Result.Success;
-			object[] objParams = {(bool)true};
+			object[] objParams = {true};
 			try
 			{
 				// Clear the step number first

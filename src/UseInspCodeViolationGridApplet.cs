@@ -51,7 +51,7 @@ namespace Welririx.CDR.Use
         {
             // Session key for the control that opened the type popup, scoped by instance id so two
             // instances of this applet do not overwrite each other's value.
-            get { return ((Context)VContext).InstanceId + "_SOURCE"; }
+            get { return VContext.InstanceId + "_SOURCE"; }
         }
 
 		#endregion
@@ -142,7 +142,7 @@ namespace Welririx.CDR.Use
 
                                 if (grid3 != null && m_GridNamesList != null && grid3.ClientID.Length > 0)
                                 {
-                                    m_GridNamesList.Add(grid3.ClientID.ToString());
+                                    m_GridNamesList.Add(grid3.ClientID);
                                 }
                             }
                         }
@@ -177,7 +177,7 @@ namespace Welririx.CDR.Use
 
                 if (m_GridNamesList != null && gCodeViol3.ClientID.Length > 0)
                 {
-                    m_GridNamesList.Add(gCodeViol3.ClientID.ToString());
+                    m_GridNamesList.Add(gCodeViol3.ClientID);
                 }
             }            
 

@@ -793,7 +793,7 @@ namespace Welririx.CDR.Use
                 {
                     object retOutput = null;
 
-                    res = ServerApplication.InvokeSpecificEvent(insp.InspectionType.ScheduleConditionFormula.HandlerKey, ((IComponent)CurrentUser).UserInfo, out retOutput, insp.UseApplication, reInsp);
+                    res = ServerApplication.InvokeSpecificEvent(insp.InspectionType.ScheduleConditionFormula.HandlerKey, CurrentUser.UserInfo, out retOutput, insp.UseApplication, reInsp);
 
                     if (res.IsSuccess && retOutput != null)
                     {

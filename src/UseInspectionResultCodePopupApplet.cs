@@ -133,7 +133,7 @@ namespace Welririx.CDR.Use
           // load all inspection types
           foreach (IInspection iInsp in objInspections)
           {
-            iITypeKey = Converter.CastToInt(iInsp.InspectionType.InspectionTypeKey);
+            iITypeKey = iInsp.InspectionType.InspectionTypeKey;
             // Keys of 1 or less are skipped and never count as an inspection type.
             if (iITypeKey > 1)
             {

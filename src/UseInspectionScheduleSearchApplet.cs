@@ -80,7 +80,7 @@ namespace Welririx.CDR.Use
 				// otherwise every unresulted inspection for the application is shown.
 				if ( CurrentUser.Employee.EmployeeID != " " )
 				{
-					oOpCol.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.AssignedTo.EmployeeID", ComparisonOperator.Equal, CurrentUser.Employee.EmployeeID.ToString()));
+					oOpCol.Add(new IDOperativeByCommonID("CDR.Use", "Inspection.AssignedTo.EmployeeID", ComparisonOperator.Equal, CurrentUser.Employee.EmployeeID));
 				}
 
 				// Parcel sites get the control with parcel fields; every other option uses the
