@@ -186,9 +186,7 @@ namespace Welririx.CDR.Use
 
 		public override Result OnValidate()
 		{
-			Result res = Result.Success;
-			res = base.OnValidate();
-            return res;
+            return base.OnValidate();
         }
         #endregion Protected Methods
 

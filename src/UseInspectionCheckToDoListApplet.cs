@@ -207,12 +207,11 @@ namespace Welririx.CDR.Use
 		/// <returns>Result</returns>
 		public Result InitializeToDoListGrid(Grid grid, IAccessUser user, System.Collections.Specialized.StringDictionary parameters)
 		{
-			Grid aGrid = grid;
-			aGrid.Columns.Clear();
-			aGrid.UseBindForId = true;
-			aGrid.MultiSelect = false;
+			grid.Columns.Clear();
+			grid.UseBindForId = true;
+			grid.MultiSelect = false;
 			// Sorts by the scheduled date so the earliest inspections appear first.
-			aGrid.SortColumn = "SCHEDDTTM";
+			grid.SortColumn = "SCHEDDTTM";
 			SaveStateValue("GridID", grid.ID);
 			string sEmployeeId = user.Employee.EmployeeID;
 			SaveStateValue("InspectorID", sEmployeeId);
@@ -228,29 +227,29 @@ namespace Welririx.CDR.Use
 			aColumn.DecimalPlaces = 0;
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
 			aColumn.Zoom = "Welririx.CDR.Use.UseInspectionViewerApplet";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("ADDRKEY", "Address", "Inspection.UseApplication.Address");
 			aColumn.SourceMoniker = "Welririx.Property.AddressColumnsApplet";
 			aColumn.SourceMode = "Compact";
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("LOC", "Location", "Inspection.Location");
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("INSPTYPE", "Inspection Type", "Inspection.InspectionType.Code");
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("TYPENO", "Inspection Type #", "Inspection.InspectionTypeNumber");
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("SCHEDDTTM", "Scheduled On", "Inspection.ScheduledDateTime");
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("APNO", "A/P #", "Inspection.UseApplication.ApplicationNumber");
 			// The A/P # column zooms with the hidden APUSEKEY column, which is why that column
@@ -259,22 +258,22 @@ namespace Welririx.CDR.Use
 			aColumn.Zoom = "Welririx.CDR.Use.UseApplicationViewerApplet";
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
 			aColumn.Width = Unit.Pixel(100);
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("APTYPE", "Application Type", "Inspection.UseApplication.ApplicationType.ApplicationType");
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			aColumn = new GridColumn("APUSEKEY", "", "Inspection.UseApplication.UseApplicationKey");
 			aColumn.HideAlways = true;
 			aColumn.Moniker = "Welririx.CDR.Use.Inspection";
-			aGrid.Columns.Add(aColumn);
+			grid.Columns.Add(aColumn);
  
 			// Must name a column that is in the query; OnRecordResult reads this column's value as
 			// the Int32 selected key.
-			aGrid.KeyColumn = "APUSEINSPKEY";
+			grid.KeyColumn = "APUSEINSPKEY";
  
-			aGrid.AddData(aDataTable);
+			grid.AddData(aDataTable);
 			return Result.Success;
 		}
 
@@ -297,8 +296,7 @@ namespace Welririx.CDR.Use
 		/// <returns></returns>
 		public Result OnValidate()
 		{
-			Result aResult = Result.Success;
-			return aResult;
+			return Result.Success;
 		}
 		/// <summary>
 		/// Reloads the unresolved inspections of the selected inspector

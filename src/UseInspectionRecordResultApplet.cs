@@ -136,9 +136,7 @@ namespace Welririx.CDR.Use
 
         protected override Result RetrieveStateSettings()
         {
-            Result res = base.RetrieveStateSettings();
-
-            return res;
+            return base.RetrieveStateSettings();
         }
         protected override void SaveStateSettings(bool final)
         {
@@ -618,9 +616,7 @@ namespace Welririx.CDR.Use
 
         public Result OnPreviousInspResult()
         {
-            Result result = Result.Success;
-
-            return result;
+            return Result.Success;
         }
 
         public override Result InfoPreviousButtonClicked(object val, bool windowClosed)
@@ -1506,23 +1502,17 @@ namespace Welririx.CDR.Use
 
         private Result SetAccessOnTabSwap()
         {
-            Result result = Result.Success;
-
-            return result;
+            return Result.Success;
         }
 
         private Result SetAccessGridItems(string apType, string inspType)
         {
-            Result result = Result.Success;
-
-            return result;
+            return Result.Success;
         }
 
         private Result SetAccessGridItemsInOnLoad(string apType, string inspType)
         {
-            Result result = Result.Success;
-            
-            return result;
+            return Result.Success;
         }
 
         /// <summary>

@@ -62,9 +62,7 @@ namespace Welririx.CDR.Use
         /// <returns></returns>
         protected override Result RetrieveStateSettings()
         {
-            Result r;
-            r = base.RetrieveStateSettings();
-            return r;
+            return base.RetrieveStateSettings();
         }
 
         /// <summary>
@@ -90,7 +88,6 @@ namespace Welririx.CDR.Use
         {
             Result r = Result.Success;
 
-            string result = (string)GetControlValueContaining("ebInspResult");
             r += this.Page.AddCommand(new CmdSetInternalButtonDisabled("nbInspectionResults", "nbSave", Disable));
 
             return r;
@@ -709,8 +706,7 @@ namespace Welririx.CDR.Use
 
         public Result CloseGroupView()
         {
-            bool success = true;
-            return CloseView(success, (bool)GetStateValue(UPDATED));
+            return CloseView(true, (bool)GetStateValue(UPDATED));
         }
 
         public Result OnClickUpdateStatus()

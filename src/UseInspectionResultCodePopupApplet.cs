@@ -381,7 +381,6 @@ namespace Welririx.CDR.Use
           {
             DBOperativeCollection childWhere = new DBOperativeCollection();
             IInspectionResultGroupLinkCollection inspectionResultGroupLink = (IInspectionResultGroupLinkCollection)NewComponent("Welririx.CDR.Use.InspectionResultGroupLinkCollection", CurrentUser);
-            childWhere = new DBOperativeCollection();
             foreach (IFilterGroup filtGroup in coll)
             {
               // Groups are matched by name, one OR-joined condition per group.
