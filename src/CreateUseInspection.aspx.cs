@@ -100,7 +100,7 @@ namespace Welririx.CDR.Use
 		{
       ((TextBox)ebApplicationNumber).TextChanged +=new EventHandler(ebApplicationNumber_TextChanged);
 			((TextBox)ebInspectionType).TextChanged +=new EventHandler(ebInspectionType_TextChanged);
-			((TextBox)ebCallDateTime).TextChanged +=new EventHandler(EditBox2_TextChanged);
+			((TextBox)ebCallDateTime).TextChanged +=new EventHandler(ebCallDateTime_TextChanged);
 			((TextBox)ebTimePreference).TextChanged +=new EventHandler(ebTimePreference_TextChanged);
 			Applet = "Welririx.CDR.Use.CreateUseInspectionApplet";
 			HeaderTitle = "Create Use Inspection";
@@ -112,7 +112,7 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Not wired to any control in InitializeComponent; ebCallDateTime is attached to
-		/// EditBox2_TextChanged instead.
+		/// ebCallDateTime_TextChanged instead.
 		/// </summary>
 		private void EditBox1_TextChanged(object sender, System.EventArgs e)
 		{
@@ -121,7 +121,7 @@ namespace Welririx.CDR.Use
 		/// Attached to ebCallDateTime; it does nothing, so a date change has no effect until the
 		/// applet reads the control.
 		/// </summary>
-		private void EditBox2_TextChanged(object sender, System.EventArgs e)
+		private void ebCallDateTime_TextChanged(object sender, System.EventArgs e)
 		{
 		}
 

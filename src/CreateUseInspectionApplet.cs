@@ -561,8 +561,8 @@ namespace Welririx.CDR.Use
 		private Result DisplayMessage(string p_strMsgID, string p_strControlID)
 		{
 			Result mResult = Result.Success;
-			string Ti = NullDefault.StringDefault;
-			mResult += ServerApplication.Strings.LoadLocalString(ref Ti, this, p_strMsgID);
+			string strMsg = NullDefault.StringDefault;
+			mResult += ServerApplication.Strings.LoadLocalString(ref strMsg, this, p_strMsgID);
 
 			if (mResult.IsSuccess)
 			{
@@ -570,11 +570,11 @@ namespace Welririx.CDR.Use
 				// that control.
 				if (p_strControlID.Equals(NullDefault.StringDefault))
 				{
-					mResult +=OpenMessageBox(Ti, CmdShowMessageBox.MessageBoxType.Warning);
+					mResult +=OpenMessageBox(strMsg, CmdShowMessageBox.MessageBoxType.Warning);
 				}
 				else
 				{
-					mResult += SetValidationMessage(p_strControlID, Ti);
+					mResult += SetValidationMessage(p_strControlID, strMsg);
 				}
 			}
 
@@ -721,20 +721,20 @@ namespace Welririx.CDR.Use
 		public Result OnResultCodePopup()
 		{
 			Result result = Result.Success;
-			IInspectionResult componentNewPC;
-			componentNewPC = (IInspectionResult)ServerApplication.NewComponent("Welririx.CDR.Use.InspectionResult", null, CurrentUser);
+			IInspectionResult inspRes;
+			inspRes = (IInspectionResult)ServerApplication.NewComponent("Welririx.CDR.Use.InspectionResult", null, CurrentUser);
 
-			if (componentNewPC != null)
+			if (inspRes != null)
 			{
-				componentNewPC.Code = (string)GetControlValueContaining("ebInspectionResult");
+				inspRes.Code = (string)GetControlValueContaining("ebInspectionResult");
 			}
 
 			IInspection objUseInspection = (IInspection)CompList.GetByID(m_UseInspection);
 			if(objUseInspection != null)
 			{
 				VContext.Session[SessionPopupSource] = VContext.SourceID;
-				// Throws if componentNewPC is null, since its Code is read without a check.
-				result = CallChildApplet("Welririx.CDR.Use.UseFilterCodePopupApplet", new EventDelegate(this.PopupClosed), CDRFilterCodeGroupType.InspectionResult, objUseInspection.InspectionType.InspectionTypeKey, componentNewPC.Code);
+				// Throws if inspRes is null, since its Code is read without a check.
+				result = CallChildApplet("Welririx.CDR.Use.UseFilterCodePopupApplet", new EventDelegate(this.PopupClosed), CDRFilterCodeGroupType.InspectionResult, objUseInspection.InspectionType.InspectionTypeKey, inspRes.Code);
 			}
 			return result;
 		}

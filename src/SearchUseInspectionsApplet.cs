@@ -155,11 +155,11 @@ namespace Welririx.CDR.Use
                                     if (result.IsSuccess)
                                     {
                                         // Write it to the screen
-                                        String sApp = "  Delete Inspection # " + ucInspection.InspectionKey + "?";
+                                        String sMsg = "  Delete Inspection # " + ucInspection.InspectionKey + "?";
                                         // The label shows the key as reloaded from the database,
                                         // so a key that no longer loads leaves the label
                                         // unchanged.
-                                        msgLabel.Text = sApp;
+                                        msgLabel.Text = sMsg;
                                     }
                                 }
                             }

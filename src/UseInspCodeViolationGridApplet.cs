@@ -138,11 +138,11 @@ namespace Welririx.CDR.Use
                         {
                             if (childControl != null)
                             {
-                                Grid grid3 = childControl as Grid;
+                                Grid grid = childControl as Grid;
 
-                                if (grid3 != null && m_GridNamesList != null && grid3.ClientID.Length > 0)
+                                if (grid != null && m_GridNamesList != null && grid.ClientID.Length > 0)
                                 {
-                                    m_GridNamesList.Add(grid3.ClientID);
+                                    m_GridNamesList.Add(grid.ClientID);
                                 }
                             }
                         }
@@ -169,15 +169,15 @@ namespace Welririx.CDR.Use
 
             object applet = ParentDelegate.AppletID;
 
-            Grid gCodeViol3 = (Grid)FindControl("gInspCodeViols");
-            if (gCodeViol3 != null)
+            Grid gCodeViol = (Grid)FindControl("gInspCodeViols");
+            if (gCodeViol != null)
             {
                 // Access rights are applied only when the grid exists in this control tree.
                 nRes += SetAccessIdsFromInspType();
 
-                if (m_GridNamesList != null && gCodeViol3.ClientID.Length > 0)
+                if (m_GridNamesList != null && gCodeViol.ClientID.Length > 0)
                 {
-                    m_GridNamesList.Add(gCodeViol3.ClientID);
+                    m_GridNamesList.Add(gCodeViol.ClientID);
                 }
             }            
 
@@ -607,32 +607,32 @@ namespace Welririx.CDR.Use
                             break;
                     }
                     
-                    Grid gCodeViol2 = (Grid) FindControl(GetDecoratedName("gInspCodeViols"));
+                    Grid gCodeViol = (Grid) FindControl(GetDecoratedName("gInspCodeViols"));
                     Label lblUpdateStatus = (Label)FindControl("lblUpdateStatus");
 
-                    if (gCodeViol2 != null && lblUpdateStatus != null)
+                    if (gCodeViol != null && lblUpdateStatus != null)
                     {
                         IInspection insObj = (IInspection)CompList.GetByID(m_UseInsp);
 
                         // Each right combines the application path with an inspection path that
                         // ends in the current application status code, so rights can differ by
                         // status.
-                        gCodeViol2.CanAdd = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Add",
+                        gCodeViol.CanAdd = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Add",
                             baseInspAccessPath + "View Code Violations/View Code Violations/Add/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code);
 
-                        gCodeViol2.CanEdit = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Update",
+                        gCodeViol.CanEdit = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Update",
                             baseInspAccessPath + "View Code Violations/View Code Violations/Update/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code);
 
-                        gCodeViol2.CanDelete = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Delete",
+                        gCodeViol.CanDelete = CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/Delete",
                             baseInspAccessPath + "View Code Violations/View Code Violations/Delete/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code);
                         
                         nRes += ShowControl(GetDecoratedName("gInspCodeViols"), CurrentUser.HaveAccRight(baseApplicationPath + "View Code Violations/View Code Violations/View Code Violations",
                             baseInspAccessPath + "View Code Violations/View Code Violations/View/Status/" +
                             insObj.UseApplication.UseApplicationStatus.Code));
-                        if (!gCodeViol2.CanEdit)
+                        if (!gCodeViol.CanEdit)
                         {
                             // The update-status label is visible only to users who can edit
                             // violations.

@@ -127,10 +127,10 @@ namespace Welririx.CDR.Use
 			// Only keys of 2 or more open the result applet; keys 0 and 1 are ignored.
 			if(iKey > 1) 
 			{
-				// When the child applet closes, ReloadInspection2 runs and reloads the list so the
+				// When the child applet closes, RecordResultClosed runs and reloads the list so the
 				// inspection with its recorded result drops out.
 				CallChildApplet("Welririx.CDR.Use.UseInspectionRecordResultApplet",
-					new EventDelegate(ReloadInspection2), new object[]{iKey});
+					new EventDelegate(RecordResultClosed), new object[]{iKey});
 			}
 			return aResult;
 		}
@@ -327,7 +327,7 @@ namespace Welririx.CDR.Use
 		/// Matches the EventDelegate signature the child applet calls back with; the arguments are
 		/// ignored.
 		/// </summary>
-		public Result ReloadInspection2(params Object[] obj)
+		public Result RecordResultClosed(params Object[] obj)
 		{
 			return ReloadInspection();
 		}

@@ -33,24 +33,24 @@ namespace Welririx.CDR.Use {
             try {
                 // A null key throws here and is reported through the error box.
                 string sKey = oKey.ToString();
-                IInspectionDetail intApp = (IInspectionDetail)NewComponent ("Welririx.CDR.Use.InspectionDetail");
-    			IInspectionDetailLogCollection intAppLogs = (IInspectionDetailLogCollection)NewComponent ("Welririx.CDR.Use.InspectionDetailLogCollection");
+                IInspectionDetail intDetail = (IInspectionDetail)NewComponent ("Welririx.CDR.Use.InspectionDetail");
+    			IInspectionDetailLogCollection intDetailLogs = (IInspectionDetailLogCollection)NewComponent ("Welririx.CDR.Use.InspectionDetailLogCollection");
 
-                if(intApp != null && intAppLogs != null)
+                if(intDetail != null && intDetailLogs != null)
                 {
-                    CompList.Add(intApp,m_DETAIL);
-                    CompList.Add(intAppLogs,m_DETAILLOG);
+                    CompList.Add(intDetail,m_DETAIL);
+                    CompList.Add(intDetailLogs,m_DETAILLOG);
     				// An empty key still opens the window, with unloaded components; a non-numeric
     				// key throws in Int32.Parse.
     				if(sKey.Length > 0) {
-    					intApp.InspectionDetailKey = Int32.Parse(sKey);
-                        intAppLogs.InspectionDetail = Int32.Parse(sKey);
+    					intDetail.InspectionDetailKey = Int32.Parse(sKey);
+                        intDetailLogs.InspectionDetail = Int32.Parse(sKey);
 
-                        aResult = intApp.LoadByKey();
+                        aResult = intDetail.LoadByKey();
                         if(aResult.IsSuccess) {
                             // Logs load only after the detail loads, so a missing detail leaves
                             // the log list unloaded.
-                            aResult = intAppLogs.Load();
+                            aResult = intDetailLogs.Load();
 						}
                     }
                     // The popup opens at a fixed 673 by 536 size even when loading failed.

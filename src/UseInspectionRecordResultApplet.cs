@@ -1050,11 +1050,11 @@ namespace Welririx.CDR.Use
             object[] oPar = new object[] { true };
             try
             {
-                object samTripInspNo = GetControlValueContaining("ebSameTripInspNo");
+                object sameTripInspNo = GetControlValueContaining("ebSameTripInspNo");
 
-                if (samTripInspNo != null)
+                if (sameTripInspNo != null)
                 {
-                    if (Converter.CastToString(samTripInspNo).Length > 0 && int.Parse(Converter.CastToString(samTripInspNo)) == 1)
+                    if (Converter.CastToString(sameTripInspNo).Length > 0 && int.Parse(Converter.CastToString(sameTripInspNo)) == 1)
                     {
                         SetControlValueContaining("ebSameTripInspNo", "");
                     }
@@ -1492,9 +1492,9 @@ namespace Welririx.CDR.Use
 
                     // A true value means the user lacks the record right, and the buttons are
                     // disabled.
-                    bool HaveAccToSaveBtn = !CurrentUser.HaveAccRight(inspecAccPath, inspecStatAccPath);
+                    bool noAccToSaveBtn = !CurrentUser.HaveAccRight(inspecAccPath, inspecStatAccPath);
 
-                    DisableSaveButton(HaveAccToSaveBtn);
+                    DisableSaveButton(noAccToSaveBtn);
                 }
             }
             return result;

@@ -275,7 +275,7 @@ namespace Welririx.CDR.Use
             //SERvER VALIDATION!!
             if(ValidatePageControls())
             {
-                HashSet<string> sAppNamesWMissingRights = new HashSet<string>();
+                HashSet<string> sInspKeysWMissingRights = new HashSet<string>();
                 string sViolationKeys = string.Empty;
                 string sCircumvented = string.Empty;
                 bool bHasInaccessibleRecord = false;
@@ -308,14 +308,14 @@ namespace Welririx.CDR.Use
                         if (inspection.InspectionResult.Code.Length > 0 && inspection.InspectionResult.Code.CompareTo(" ") != 0)
                         {
                             bNoErrors = true;
-                            #region CHeck exception date
+                            #region Check for partial
 
-                            bool bPERMITDateOutside = false;
+                            bool bPartial = false;
                             if (inspection.InspectionResult.CheckForPartial)
                             {
                                 if (inspection.IsPartial)
                                 {
-                                    bPERMITDateOutside = true;
+                                    bPartial = true;
                                 }
                                 else
                                 {
@@ -323,14 +323,14 @@ namespace Welririx.CDR.Use
                                     {
                                         if (current.IsPartial)
                                         {
-                                            bPERMITDateOutside = true;
+                                            bPartial = true;
                                             break;
                                         }
                                     }
                                 }
                             }
                             #endregion
-                            if ((inspection.InspectionResult.ResultAction == UseInspectionResultAction.Reinspect) || bPERMITDateOutside)
+                            if ((inspection.InspectionResult.ResultAction == UseInspectionResultAction.Reinspect) || bPartial)
                             {
                                 //if there are violations, display the popup to allow reset of status
                                 foreach (IInspection current in inspections)
@@ -406,7 +406,7 @@ namespace Welririx.CDR.Use
                                         string sInspTypeName = current.InspectionType.Code;
                                         if (!CurrentUser.HasAccess(new string[] { "CDR", "Use", "Application Types", sAppTypeName, m_INSPECTION, sInspTypeName, "Record Inspection Results", "Record Inspection Results" }) || !CurrentUser.HasAccess(new string[] { "CDR", "Use", "Status Codes", m_INSPECTION, "Record Inspection Results", "View", "Status", current.UseApplication.UseApplicationStatus.Code }))
                                         {
-                                            sAppNamesWMissingRights.Add(current.InspectionKey.ToString());
+                                            sInspKeysWMissingRights.Add(current.InspectionKey.ToString());
                                             bHasInaccessibleRecord = true;
                                             continue;
                                         }
@@ -426,9 +426,9 @@ namespace Welririx.CDR.Use
 
                                 if (bHasInaccessibleRecord)
                                 {
-                                    string[] missingAppNames = new string[sAppNamesWMissingRights.Count];
-                                    sAppNamesWMissingRights.CopyTo(missingAppNames);
-                                    OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", missingAppNames)));
+                                    string[] missingInspKeys = new string[sInspKeysWMissingRights.Count];
+                                    sInspKeysWMissingRights.CopyTo(missingInspKeys);
+                                    OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", missingInspKeys)));
                                 }
 
                                 #region check for journal entries
@@ -484,14 +484,14 @@ namespace Welririx.CDR.Use
             bool bNoErrors = true;
             if (ValidatePageControls())
             {
-                IInspection inspection = (IInspection)CompList.GetByID(m_USEREINSPECTION);
+                IInspection reInspection = (IInspection)CompList.GetByID(m_USEREINSPECTION);
 
-                if (inspection != null)
+                if (reInspection != null)
                 {
                     //ensure the chosen inspector is actually an inspector:
-                    if (inspection.AssignedTo != null && inspection.AssignedTo.EmployeeID.Length > 0 && inspection.AssignedTo.EmployeeID.CompareTo(" ") != 0)
+                    if (reInspection.AssignedTo != null && reInspection.AssignedTo.EmployeeID.Length > 0 && reInspection.AssignedTo.EmployeeID.CompareTo(" ") != 0)
                     {
-                        if (!inspection.AssignedTo.IsInspector)
+                        if (!reInspection.AssignedTo.IsInspector)
                         {
                             //not an inspector so stop!
                             bNoErrors = false;
@@ -499,12 +499,12 @@ namespace Welririx.CDR.Use
                         }
                         else
                         {
-                            inspection.IsAssigned = true;
+                            reInspection.IsAssigned = true;
                         }
                     }
                     else
                     {
-                        inspection.IsAssigned = false;
+                        reInspection.IsAssigned = false;
                     }
 
                     if (bNoErrors)
@@ -534,17 +534,17 @@ namespace Welririx.CDR.Use
             bool bNoErrors = true;
             if (ValidatePageControls())
             {
-                HashSet<string> sAppNamesWMissingRights = new HashSet<string>();
+                HashSet<string> sInspKeysWMissingRights = new HashSet<string>();
                 bool bHasInaccessibleRecord = false;
 
-                IInspection inspection = (IInspection)CompList.GetByID(m_USEREINSPECTION);
+                IInspection reInspection = (IInspection)CompList.GetByID(m_USEREINSPECTION);
 
-                if (inspection != null)
+                if (reInspection != null)
                 {
                     //ensure the chosen inspector is actually an inspector:
-                    if (inspection.AssignedTo != null && inspection.AssignedTo.EmployeeID.Length > 0 && inspection.AssignedTo.EmployeeID.CompareTo(" ") != 0)
+                    if (reInspection.AssignedTo != null && reInspection.AssignedTo.EmployeeID.Length > 0 && reInspection.AssignedTo.EmployeeID.CompareTo(" ") != 0)
                     {
-                        if (!inspection.AssignedTo.IsInspector)
+                        if (!reInspection.AssignedTo.IsInspector)
                         {
                             //not an inspector so stop!
                             bNoErrors = false;
@@ -552,12 +552,12 @@ namespace Welririx.CDR.Use
                         }
                         else
                         {
-                            inspection.IsAssigned = true;
+                            reInspection.IsAssigned = true;
                         }
                     }
                     else
                     {
-                        inspection.IsAssigned = false;
+                        reInspection.IsAssigned = false;
                     }
 
                     if (bNoErrors)
@@ -566,7 +566,7 @@ namespace Welririx.CDR.Use
                         IInspectionCollection inspections = (IInspectionCollection)CompList.GetByID(m_INSPECTIONS);
                         IInspectionCodeViolation inspCodeViolationInfo = (IInspectionCodeViolation)CompList.GetByID(m_USECOMPLIANCEINFO);
 
-                        if (inspectionResult != null && inspection != null && inspections != null && inspCodeViolationInfo != null)
+                        if (inspectionResult != null && reInspection != null && inspections != null && inspCodeViolationInfo != null)
                         {
                             string sViolationKeys = "";
                             string sExceptionScheduleLater = "";
@@ -576,13 +576,13 @@ namespace Welririx.CDR.Use
                                 current.ProcessCollectionsRecursively = true;
                                 if (CDRUtils.ValidateFilterCode(CDRProductFamily.Use, CDRFilterCodeGroupType.InspectionTypeResultSearch, current.InspectionType.InspectionTypeKey, inspectionResult.InspectionResult.Code, CurrentUser))
                                 {
-                                    if (inspection.ScheduledDateTime != NullDefault.DateTimeDefault && current.InspectionType.ScheduleConditionFormula.HandlerKey > 1)
+                                    if (reInspection.ScheduledDateTime != NullDefault.DateTimeDefault && current.InspectionType.ScheduleConditionFormula.HandlerKey > 1)
                                     {
                                         
                                         #region check exceptions
                                         Object oRetVal = null;
 
-                                        r = ServerApplication.InvokeSpecificEvent(current.InspectionType.ScheduleConditionFormula.HandlerKey, CurrentUser.UserInfo, out oRetVal, current.UseApplication, inspection);
+                                        r = ServerApplication.InvokeSpecificEvent(current.InspectionType.ScheduleConditionFormula.HandlerKey, CurrentUser.UserInfo, out oRetVal, current.UseApplication, reInspection);
                                         if (r.IsSuccess && oRetVal != null && oRetVal.GetType() == typeof(bool) && ((bool)oRetVal == false))
                                         {
                                             sExceptionScheduleLater += " " + current.InspectionKey + " ";
@@ -596,12 +596,12 @@ namespace Welririx.CDR.Use
                                     string sInspTypeName = current.InspectionType.Code;
                                     if (!CurrentUser.HasAccess(new string[] { "CDR", "Use", "Application Types", sAppTypeName, m_INSPECTION, sInspTypeName, "Record Inspection Results", "Record Inspection Results" }) || !CurrentUser.HasAccess(new string[] { "CDR", "Use", "Status Codes", m_INSPECTION, "Record Inspection Results", "View", "Status", current.UseApplication.UseApplicationStatus.Code }))
                                     {
-                                        sAppNamesWMissingRights.Add(current.InspectionKey.ToString());
+                                        sInspKeysWMissingRights.Add(current.InspectionKey.ToString());
                                         bHasInaccessibleRecord = true;
                                         continue;
                                     }
 
-                                    r = current.RecordInspectionResult(inspectionResult, inspCodeViolationInfo, inspection, bUseDefault, bCloseStatus);
+                                    r = current.RecordInspectionResult(inspectionResult, inspCodeViolationInfo, reInspection, bUseDefault, bCloseStatus);
 
                                     if (r.IsSuccess == false)
                                     {
@@ -617,9 +617,9 @@ namespace Welririx.CDR.Use
                             //Reports the inspections the user has no rights to record results for
                             if(bHasInaccessibleRecord)
                             {
-                                string[] missingAppNames = new string[sAppNamesWMissingRights.Count];
-                                sAppNamesWMissingRights.CopyTo(missingAppNames);
-                                OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", missingAppNames)));
+                                string[] missingInspKeys = new string[sInspKeysWMissingRights.Count];
+                                sInspKeysWMissingRights.CopyTo(missingInspKeys);
+                                OpenMessageBox(LoadLocalString("RecordResultsInsufficientAccessRights", string.Join(", ", missingInspKeys)));
                             }
 
                             #region check group journal

@@ -158,34 +158,34 @@ namespace Welririx.CDR.Use
           foreach (IInspectionType itCurr in iTCol)
           {
             DBOperativeCollection opCol = new DBOperativeCollection();
-            IFilterGroupCollection pgColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Use.FilterGroupCollection", CurrentUser.UserInfo);
-            if ((coll != null) && (pgColl != null))
+            IFilterGroupCollection fgColl = (IFilterGroupCollection)NewComponent("Welririx.CDR.Use.FilterGroupCollection", CurrentUser.UserInfo);
+            if ((coll != null) && (fgColl != null))
             {
               opCol.Add(new IDOperativeByCommonID("CDR.Use", "FilterGroup.GroupType", ComparisonOperator.Equals, CDRFilterCodeGroupType.INSP_RESULT));
               opCol.Add(new IDOperativeByCommonID("CDR.Use", "FilterGroup.InspectionTypeLinks.InspectionType", ComparisonOperator.Equals, itCurr.InspectionTypeKey));
-              r += pgColl.Load(opCol);
+              r += fgColl.Load(opCol);
               // A type with no result-code filter groups means the full code list must be shown,
               // so collecting stops here.
-              if (pgColl.Count == 0)
+              if (fgColl.Count == 0)
               {
                 bCanLoad = true;
                 break;
               }
-              foreach (IFilterGroup pgCurr in pgColl)
+              foreach (IFilterGroup fgCurr in fgColl)
               {
                 // One group flagged to show all codes overrides the others and ends collection.
-                if (pgCurr.ShowAllCode)
+                if (fgCurr.ShowAllCode)
                 {
                   showAllCode = true;
                   break;
                 }
 
-                IFilterGroup iFrmlGrp = null;
+                IFilterGroup iFilterGrp = null;
                 // Groups shared by several matches are added only once.
-                coll.FindByKey(pgCurr.FilterGroupKey, ref iFrmlGrp);
-                if (iFrmlGrp == null)
+                coll.FindByKey(fgCurr.FilterGroupKey, ref iFilterGrp);
+                if (iFilterGrp == null)
                 {
-                  r += coll.Add(pgCurr);
+                  r += coll.Add(fgCurr);
                 }
               }
               if (showAllCode)
@@ -340,11 +340,11 @@ namespace Welririx.CDR.Use
 
       if (objGrid != null)
       {
-        GridState gsWO = GetControlValue(objGrid) as GridState;
+        GridState gsInspResult = GetControlValue(objGrid) as GridState;
 
-        if (gsWO != null && gsWO.SelectedRows.Count > 0)
+        if (gsInspResult != null && gsInspResult.SelectedRows.Count > 0)
         {
-          CloseModalView(gsWO);
+          CloseModalView(gsInspResult);
         }
       }
       return r;

@@ -385,11 +385,11 @@ namespace Welririx.CDR.Use
         VContext.Session.Remove(SessionPopupSource);
 
         // retrieve the selected key (should only be 1 since multiselect is false)
-        GridState atributes = info[0] as GridState;
-        if (atributes.SelectedKey != null)
+        GridState gs = info[0] as GridState;
+        if (gs.SelectedKey != null)
         {
           // sets the control value with the selected key from the UseApplications popup.
-          return SetControlValue(tempSrc, Converter.CastToString(atributes.SelectedKey));
+          return SetControlValue(tempSrc, Converter.CastToString(gs.SelectedKey));
         }
       }
       return Result.Success;
