@@ -1,7 +1,6 @@
 using System;
 using Welririx.CDR.Use;
 using Welririx.Core;
-using Welririx.CDR.Use;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;

@@ -7,7 +7,7 @@ namespace Welririx.CDR.Use {
     /// <summary>
     ///Generated for the UseInspectionDetailsPopup view
     ///</summary>
- 	/// <seealso cref="UseInspectionDetailsApplet"/>
+ 	/// <seealso cref="UseInspectionDetailsPopupApplet"/>
     public class UseInspectionDetailsPopup : Welririx.UI.Web.Controls.Page {
         
         /// <summary>

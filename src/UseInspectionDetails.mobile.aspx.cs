@@ -7,7 +7,7 @@ namespace Welririx.CDR.Use {
     /// <summary>
     ///Generated for the UseInspectionDetails view
     ///</summary>
- 	/// <seealso cref="UseInspectionDetailsApplet"/>
+ 	/// <seealso cref="UseInspectionRecordResultApplet"/>
     public class UseInspectionDetails : System.Web.UI.UserControl {
         
         /// <summary>

@@ -30,7 +30,7 @@ namespace Welririx.UI.Web.Controls
 		public string HeaderTitle { get; set; }
 
 		/// <summary>The moniker of the applet that a page names as its own; opened directly, the page starts it.</summary>
-		public new string Applet { get; set; }
+		public string Applet { get; set; }
 
 		/// <summary>The applet instance this request serves.</summary>
 		public AppletBase ServedApplet { get; protected set; }
